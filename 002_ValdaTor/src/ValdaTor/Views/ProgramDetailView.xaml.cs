@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+using SolnoRo.ZalriVikService.ViewModels;
+
+namespace ValdaTor.Views
+{
+    public partial class ProgramDetailView : UserControl
+    {
+        /// <summary>
+        /// Loads this screen's XAML layout; named elements exist only after this.
+        /// </summary>
+        public ProgramDetailView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using SolnoRo.ZalriVikService.ViewModels;
+
+namespace ValdaTor.Views
+{
+    /// <summary>
+    /// 阅读考试详情
+    /// </summary>
+    public sealed partial class ReadTestingDetailView : UserControl
+    {
+        /// <summary>
+        /// Loads the XAML layout; must run before any named element is touched.
+        /// </summary>
+        public ReadTestingDetailView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+using SolnoRo.ZalriVikService.ViewModels;
+
+namespace ValdaTor.Views
+{
+    public partial class RegisterLoginView : UserControl
+    {
+        /// <summary>
+        /// Loads the XAML layout; fields from the markup exist only afterwards.
+        /// </summary>
+        public RegisterLoginView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System.Windows.Controls;
+using QuaroDor.Manager;
+using QuaroDor.Message.MessageModel;
+
+namespace ValdaTor.Views
+{
+    /// <summary>
+    /// 听力准备
+    /// </summary>
+    public partial class SpeakingTestListenPrepareView : UserControl
+    {
+        /// <summary>
+        /// 构造方法
+        /// </summary>
+        public SpeakingTestListenPrepareView()
+        {
+            // Loads the XAML layout; any code touching named elements in this view must come after
+            // this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+using SolnoRo.ZalriVikService.ViewModels;
+using QuaroDor.Message.MessageModel;
+using QuaroDor.Manager;
+using QuaroDor.Logger;
+using QuaroDor.Message;
+using SolnoRo.ZalriVikService.ViewModels.SpeakingTestUnitObjects;
+using SolnoRo.ZalriVikService.Services;
+
+namespace ValdaTor.Views
+{
+    /// <summary>
+    /// 口语考试详情
+    /// </summary>
+    public partial class SpeakingTestUnitView : UserControl
+    {
+        /// <summary>
+        /// Loads the XAML layout; named elements are null before this call, so keep any later setup
+        /// below it.
+        /// </summary>
+        public SpeakingTestUnitView()
+        {
+            InitializeComponent();
+        }
+    }
+}

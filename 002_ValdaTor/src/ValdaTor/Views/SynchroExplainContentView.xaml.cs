@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+using SolnoRo.ZalriVikService.ViewModels;
+
+namespace ValdaTor.Views
+{
+    public partial class SynchroExplainContentView : UserControl
+    {
+        /// <summary>
+        /// Loads the XAML layout; named elements exist only after this call.
+        /// </summary>
+        public SynchroExplainContentView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace ValdaTor.Views
+{
+    public partial class SynchroExplainProgramDetailView : UserControl
+    {
+        /// <summary>
+        /// Loads the XAML layout; named elements exist only after this call.
+        /// </summary>
+        public SynchroExplainProgramDetailView()
+        {
+            InitializeComponent();
+        }
+    }
+}

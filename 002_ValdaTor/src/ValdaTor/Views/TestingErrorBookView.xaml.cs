@@ -1,0 +1,21 @@
+using System.Windows.Controls;
+using QuaroDor.Manager;
+using SolnoRo.ZalriVikService.ViewModels;
+using QuaroDor.Message;
+using QuaroDor.Message.MessageModel;
+
+namespace ValdaTor.Views
+{
+    /// <summary>
+    /// 测试错题本
+    /// </summary>
+    public sealed partial class TestingErrorBookView : UserControl
+    {
+        public TestingErrorBookView()
+        {
+            // Loads the XAML layout; named elements from the markup stay null until this call
+            // returns.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+using SolnoRo.ZalriVikService.ViewModels;
+using QuaroDor.Message;
+
+namespace ValdaTor.Views
+{
+    public partial class UserWordDetailView : UserControl
+    {
+        public UserWordDetailView()
+        {
+            // Loads the XAML layout; named elements exist only after this call.
+            InitializeComponent();
+        }
+    }
+}
