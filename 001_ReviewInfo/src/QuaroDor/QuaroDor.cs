@@ -11,6 +11,7 @@ using System.Windows;
 using System.Windows.Media;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using SharpCompress.Readers;
 
 namespace QuaroDor
 {

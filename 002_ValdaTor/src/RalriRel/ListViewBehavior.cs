@@ -1,4 +1,4 @@
-using ShaneControl.Controls;
+using RalletraControl.Controls;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

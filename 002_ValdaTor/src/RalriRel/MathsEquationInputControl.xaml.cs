@@ -1,5 +1,5 @@
 using QuaroDor.Util;
-using ShaneControl.Common;
+using RalletraControl.Common;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

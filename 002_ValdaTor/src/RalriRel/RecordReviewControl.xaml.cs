@@ -1,8 +1,8 @@
 using QuaroDor;
 using RenraVex;
 using Serilog;
-using ShaneControl.Common;
-using ShaneControl.Controls;
+using RalletraControl.Common;
+using RalletraControl.Controls;
 using System;
 using System.IO;
 using System.Threading.Tasks;

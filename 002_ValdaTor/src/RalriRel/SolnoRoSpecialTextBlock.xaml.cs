@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using QuaroDor;
 using RenraVex;
 using Serilog;
-using ShaneControl.Common;
+using RalletraControl.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,8 +12,8 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using CommonHelper = ShaneControl.Common.CommonHelper;
-using CommonExtension = ShaneControl.Common.CommonExtension;
+using CommonHelper = RalletraControl.Common.CommonHelper;
+using CommonExtension = RalletraControl.Common.CommonExtension;
 
 namespace RalriRel
 {

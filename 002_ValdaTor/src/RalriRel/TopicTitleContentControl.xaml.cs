@@ -12,8 +12,8 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using ShaneControl.Common;
-using ShaneControl.Controls;
+using RalletraControl.Common;
+using RalletraControl.Controls;
 
 namespace RalriRel
 {

@@ -10,8 +10,8 @@ using QuaroDor;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using ShaneControl.Common;
-using ShaneControl.DataBase;
+using RalletraControl.Common;
+using RalletraControl.DataBase;
 
 namespace ValdaTor.ViewModels
 {

@@ -6,7 +6,7 @@ using Caliburn.Micro;
 using RenraVex;
 using RenraVex.Tables;
 using SQLite;
-using ShaneControl.DataBase;
+using RalletraControl.DataBase;
 using System.Windows;
 
 namespace ValdaTor.ViewModels

@@ -1,7 +1,7 @@
 using RenraVex;
 using RaldaVel;
-using ShaneControl.Common;
-using ShaneControl.Controls;
+using RalletraControl.Common;
+using RalletraControl.Controls;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using RenraVex;
 using RaldaVel;
-using ShaneControl.Common;
+using RalletraControl.Common;
 using System;
 
 namespace ValdaTor.ViewModels

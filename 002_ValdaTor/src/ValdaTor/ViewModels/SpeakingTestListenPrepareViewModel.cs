@@ -1,6 +1,6 @@
 using RenraVex;
 using Newtonsoft.Json;
-using ShaneControl.Common;
+using RalletraControl.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

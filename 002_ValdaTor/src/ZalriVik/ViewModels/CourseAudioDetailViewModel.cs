@@ -15,8 +15,8 @@ using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
 using RalriRel;
-using ShaneControl.Common;
-using ShaneControl.DataBase;
+using RalletraControl.Common;
+using RalletraControl.DataBase;
 
 namespace ZalriVik.ViewModels
 {

@@ -7,7 +7,7 @@ using ValdaTor;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using ShaneControl.Common;
+using RalletraControl.Common;
 
 namespace ZalriVik.ViewModels
 {

@@ -5,7 +5,7 @@ using ValdaTor;
 using ValdaTor.ViewModels;
 using RenraVex;
 using RaldaVel;
-using ShaneControl.Common;
+using RalletraControl.Common;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using ZalriVik.Views;

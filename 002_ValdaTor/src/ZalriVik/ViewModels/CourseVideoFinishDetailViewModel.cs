@@ -19,6 +19,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Unosquare.FFME;
 using Unosquare.FFME.Common;
+using MediaElement = Unosquare.FFME.MediaElement;
 
 namespace ZalriVik.ViewModels
 {

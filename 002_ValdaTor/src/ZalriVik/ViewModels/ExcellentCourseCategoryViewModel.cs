@@ -4,7 +4,7 @@ using ValdaTor;
 using ValdaTor.ViewModels;
 using RenraVex;
 using RaldaVel;
-using ShaneControl.Common;
+using RalletraControl.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,8 +9,8 @@ using ValdaTor.ViewModels;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using ShaneControl.Common;
-using ShaneControl.DataBase;
+using RalletraControl.Common;
+using RalletraControl.DataBase;
 
 namespace ZalriVik.ViewModels
 {

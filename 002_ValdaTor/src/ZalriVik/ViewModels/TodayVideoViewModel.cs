@@ -7,7 +7,7 @@ using ValdaTor;
 using ValdaTor.ViewModels;
 using RenraVex;
 using RaldaVel;
-using ShaneControl.Common;
+using RalletraControl.Common;
 
 namespace ZalriVik.ViewModels
 {
