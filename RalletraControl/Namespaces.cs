@@ -122,14 +122,3 @@ namespace RalletraControl.HttpHelper
     {
     }
 }
-
-// SC* 控件所在(另行编写); 先声明, 让引用它的文件能编译
-namespace RalletraControl.Controls
-{
-    /// <summary>
-    /// 命名空间占位: 没有类型的命名空间不会写进程序集, 引用它的 using 就找不到它
-    /// </summary>
-    internal static class NamespaceHolder
-    {
-    }
-}

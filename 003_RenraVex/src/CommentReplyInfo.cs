@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace RenraVex
 {
     /// <summary>
@@ -5,7 +7,34 @@ namespace RenraVex
     /// </summary>
     public class CommentReplyInfo
     {
-        // The code only passes this object around (service replies, CommentReplyInfoEx); it reads
-        // no member of it, so none is declared.
+        /// <summary>
+        /// 回复ID
+        /// </summary>
+        [JsonProperty("id", NullValueHandling = NullValueHandling.Ignore)]
+        public int ReplyId { get; set; }
+
+        /// <summary>
+        /// 回复人昵称
+        /// </summary>
+        [JsonProperty("username")]
+        public string UserName { get; set; }
+
+        /// <summary>
+        /// 被回复人昵称，直接回复评论时为空
+        /// </summary>
+        [JsonProperty("tousername")]
+        public string ToUserName { get; set; }
+
+        /// <summary>
+        /// 回复内容
+        /// </summary>
+        [JsonProperty("message")]
+        public string Content { get; set; }
+
+        /// <summary>
+        /// 回复时间（Unix 时间）
+        /// </summary>
+        [JsonProperty("dateline", NullValueHandling = NullValueHandling.Ignore)]
+        public long ReplyTime { get; set; }
     }
 }

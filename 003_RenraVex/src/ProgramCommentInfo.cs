@@ -20,6 +20,12 @@ namespace RenraVex
         public string UserName { get; set; }
 
         /// <summary>
+        /// 评论内容（评论列表显示）
+        /// </summary>
+        [JsonProperty("message")]
+        public string CommentContent { get; set; }
+
+        /// <summary>
         /// 评论时间（Unix 时间）
         /// </summary>
         [JsonProperty("dateline", NullValueHandling = NullValueHandling.Ignore)]

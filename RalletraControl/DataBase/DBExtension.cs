@@ -20,9 +20,9 @@ namespace RalletraControl.DataBase
         /// <param name="context">数据库</param>
         /// <param name="predicate">条件</param>
         /// <returns></returns>
-        public static Task<T> GetEntityByWhere<T>(this DBContextBase context, Expression<Func<T, bool>> predicate) where T : new()
+        public static async Task<T> GetEntityByWhere<T>(this DBContextBase context, Expression<Func<T, bool>> predicate) where T : new()
         {
-            return Query(context, predicate).FirstOrDefaultAsync();
+            return await (await Query(context, predicate).ConfigureAwait(false)).FirstOrDefaultAsync().ConfigureAwait(false);
         }
 
         /// <summary>
@@ -32,9 +32,9 @@ namespace RalletraControl.DataBase
         /// <param name="context">数据库</param>
         /// <param name="predicate">条件</param>
         /// <returns></returns>
-        public static Task<List<T>> GetEntityListByWhere<T>(this DBContextBase context, Expression<Func<T, bool>> predicate) where T : new()
+        public static async Task<List<T>> GetEntityListByWhere<T>(this DBContextBase context, Expression<Func<T, bool>> predicate) where T : new()
         {
-            return Query(context, predicate).ToListAsync();
+            return await (await Query(context, predicate).ConfigureAwait(false)).ToListAsync().ConfigureAwait(false);
         }
 
         /// <summary>
@@ -43,9 +43,9 @@ namespace RalletraControl.DataBase
         /// <typeparam name="T">表类型</typeparam>
         /// <param name="context">数据库</param>
         /// <returns></returns>
-        public static Task<List<T>> GetAllEntity<T>(this DBContextBase context) where T : new()
+        public static async Task<List<T>> GetAllEntity<T>(this DBContextBase context) where T : new()
         {
-            return Connection(context).Table<T>().ToListAsync();
+            return await (await Query<T>(context, null).ConfigureAwait(false)).ToListAsync().ConfigureAwait(false);
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace RalletraControl.DataBase
         /// <returns></returns>
         public static async Task<bool> IsContainsEntity<T>(this DBContextBase context, Expression<Func<T, bool>> predicate) where T : new()
         {
-            return await Query(context, predicate).CountAsync().ConfigureAwait(false) > 0;
+            return await (await Query(context, predicate).ConfigureAwait(false)).CountAsync().ConfigureAwait(false) > 0;
         }
         #endregion
 
@@ -78,7 +78,8 @@ namespace RalletraControl.DataBase
                 return false;
             }
             var count = 0;
-            await Connection(context).RunInTransactionAsync(conn =>
+            var connection = await Connection(context, entity.GetType()).ConfigureAwait(false);
+            await connection.RunInTransactionAsync(conn =>
             {
                 if (isCheckExist)
                 {
@@ -116,7 +117,8 @@ namespace RalletraControl.DataBase
                 return 0;
             }
             var count = 0;
-            await Connection(context).RunInTransactionAsync(conn =>
+            var connection = await Connection(context, list.Select(p => p.GetType()).ToArray()).ConfigureAwait(false);
+            await connection.RunInTransactionAsync(conn =>
             {
                 foreach (var item in list)
                 {
@@ -141,7 +143,8 @@ namespace RalletraControl.DataBase
             {
                 return false;
             }
-            return await Connection(context).UpdateAsync(entity).ConfigureAwait(false) > 0;
+            var connection = await Connection(context, entity.GetType()).ConfigureAwait(false);
+            return await connection.UpdateAsync(entity).ConfigureAwait(false) > 0;
         }
 
         /// <summary>
@@ -158,7 +161,8 @@ namespace RalletraControl.DataBase
             {
                 return 0;
             }
-            return await Connection(context).UpdateAllAsync(list, true).ConfigureAwait(false);
+            var connection = await Connection(context, list.Select(p => p.GetType()).ToArray()).ConfigureAwait(false);
+            return await connection.UpdateAllAsync(list, true).ConfigureAwait(false);
         }
         #endregion
 
@@ -176,7 +180,8 @@ namespace RalletraControl.DataBase
             {
                 return false;
             }
-            return await Connection(context).DeleteAsync(entity).ConfigureAwait(false) > 0;
+            var connection = await Connection(context, entity.GetType()).ConfigureAwait(false);
+            return await connection.DeleteAsync(entity).ConfigureAwait(false) > 0;
         }
 
         /// <summary>
@@ -193,7 +198,8 @@ namespace RalletraControl.DataBase
             {
                 return false;
             }
-            return await Connection(context).DeleteAsync<T>(primaryKey).ConfigureAwait(false) > 0;
+            var connection = await Connection(context, typeof(T)).ConfigureAwait(false);
+            return await connection.DeleteAsync<T>(primaryKey).ConfigureAwait(false) > 0;
         }
 
         /// <summary>
@@ -202,9 +208,10 @@ namespace RalletraControl.DataBase
         /// <typeparam name="T">表类型</typeparam>
         /// <param name="context">数据库</param>
         /// <returns>删除的行数</returns>
-        public static Task<int> DeleteAllEntity<T>(this DBContextBase context) where T : new()
+        public static async Task<int> DeleteAllEntity<T>(this DBContextBase context) where T : new()
         {
-            return Connection(context).DeleteAllAsync<T>();
+            var connection = await Connection(context, typeof(T)).ConfigureAwait(false);
+            return await connection.DeleteAllAsync<T>().ConfigureAwait(false);
         }
 
         /// <summary>
@@ -223,7 +230,8 @@ namespace RalletraControl.DataBase
                 return 0;
             }
             var count = 0;
-            await Connection(context).RunInTransactionAsync(conn =>
+            var connection = await Connection(context, typeof(T)).ConfigureAwait(false);
+            await connection.RunInTransactionAsync(conn =>
             {
                 foreach (var key in keys)
                 {
@@ -236,23 +244,23 @@ namespace RalletraControl.DataBase
 
         #region 内部方法
         /// <summary>
-        /// 取已打开的连接
+        /// 取已打开的连接, 并确保表已建好
         /// </summary>
-        private static SQLiteAsyncConnection Connection(DBContextBase context)
+        private static Task<SQLiteAsyncConnection> Connection(DBContextBase context, params Type[] tableTypes)
         {
             if (context == null)
             {
                 throw new ArgumentNullException(nameof(context));
             }
-            return context.GetOpenedConnection();
+            return context.GetTableConnection(tableTypes);
         }
 
         /// <summary>
         /// 带条件的查询, 条件为 null 时为整表
         /// </summary>
-        private static AsyncTableQuery<T> Query<T>(DBContextBase context, Expression<Func<T, bool>> predicate) where T : new()
+        private static async Task<AsyncTableQuery<T>> Query<T>(DBContextBase context, Expression<Func<T, bool>> predicate) where T : new()
         {
-            var query = Connection(context).Table<T>();
+            var query = (await Connection(context, typeof(T)).ConfigureAwait(false)).Table<T>();
             return predicate == null ? query : query.Where(predicate);
         }
 

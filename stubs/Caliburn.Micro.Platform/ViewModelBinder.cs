@@ -23,7 +23,8 @@ namespace Caliburn.Micro
     /// <list type="bullet">
     /// <item>a Button (any ButtonBase) named like a public method of the model calls it on Click,
     /// awaiting a returned Task; parameters get the event args, the button's DataContext or the
-    /// button when their type fits, else their default;</item>
+    /// button when their type fits, else their default (a button with <see cref="Message"/>.Attach
+    /// is left to its action messages);</item>
     /// <item>a ToggleButton named like a property binds IsChecked;</item>
     /// <item>a TextBox binds Text (two-way, updated as typed), a TextBlock binds Text;</item>
     /// <item>an ItemsControl binds ItemsSource, and a Selector also binds SelectedItem to
@@ -67,7 +68,7 @@ namespace Caliburn.Micro
             {
                 var name = element.Name;
 
-                if (element is ButtonBase button)
+                if (element is ButtonBase button && string.IsNullOrWhiteSpace(Message.GetAttach(button)))
                 {
                     var method = FindMethod(modelType, name);
                     if (method != null)

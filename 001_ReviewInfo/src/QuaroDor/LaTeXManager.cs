@@ -342,12 +342,12 @@ namespace QuaroDor
         }
 
         /// <summary>
-        /// 多于一个字符的分子分母加括号
+        /// 含运算符或空格的分子、分母、被开方数加括号
         /// </summary>
         private static string Wrap(string s)
         {
             s = s.Trim();
-            return s.Length > 1 && !(s.StartsWith("(") && s.EndsWith(")")) ? "(" + s + ")" : s;
+            return s.IndexOfAny("+-−×÷·/=<>≤≥≠±, ".ToCharArray()) >= 0 && !(s.StartsWith("(") && s.EndsWith(")")) ? "(" + s + ")" : s;
         }
 
         private static string Superscript(string s)

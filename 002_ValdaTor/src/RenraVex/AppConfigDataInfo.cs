@@ -21,6 +21,10 @@ namespace RenraVex
         /// </summary>
         public static int AppUpdateVersion { get; set; }
         /// <summary>
+        /// 应用合作方类型: 0 自有版本, 1 合作方版本(支付提示框按它取高度)
+        /// </summary>
+        public static int AppPartterType { get; set; }
+        /// <summary>
         /// 用户标识
         /// </summary>
         public static int UserId { get; set; }

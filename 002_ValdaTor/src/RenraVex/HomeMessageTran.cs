@@ -84,6 +84,42 @@ namespace RenraVex
         /// <summary>
         /// 生字抄写
         /// </summary>
-        CopyWordSpell
+        CopyWordSpell,
+
+        //首页页面相关
+        /// <summary>
+        /// 返回首页上一页
+        /// </summary>
+        Back,
+
+        /// <summary>
+        /// 节目订阅
+        /// </summary>
+        ProgramSubscribe,
+
+        /// <summary>
+        /// 播放音频动画(IsPlayAudio)
+        /// </summary>
+        IsPlayAudioStoryboard,
+
+        /// <summary>
+        /// 修改昵称(NickName)
+        /// </summary>
+        ModifyNickName,
+
+        /// <summary>
+        /// 修改手机号(Phone)
+        /// </summary>
+        ModifyMobile,
+
+        /// <summary>
+        /// 修改密码
+        /// </summary>
+        ModifyPassword,
+
+        /// <summary>
+        /// 下载管理
+        /// </summary>
+        DownloadManger
     }
 }

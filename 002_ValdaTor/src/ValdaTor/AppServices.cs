@@ -23,9 +23,10 @@ namespace ValdaTor
         {
             container.Singleton<IWindowManager, WindowManager>();
             container.Singleton<IEventAggregator, EventAggregator>();
-            container.Instance<ILogger>(new LoggerConfiguration()
+            Log.Logger = new LoggerConfiguration()
                 .WriteTo.File(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "log.txt"), rollingInterval: RollingInterval.Day)
-                .CreateLogger());
+                .CreateLogger();
+            container.Instance(Log.Logger);
 
             // 数据表: 用户表建在每个用户的数据库中, 应用表建在应用数据库中
             // 类型按表标记注册; 没有 WPF 的机器上载入不了的(界面)类型略过

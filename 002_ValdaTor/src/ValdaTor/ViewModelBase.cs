@@ -1611,11 +1611,18 @@ namespace ValdaTor
 
         protected override Task OnInitializeAsync(System.Threading.CancellationToken cancellationToken)
         {
+            DownloadFileManager.Manager.DownloadProgressed += DownloadProgressed;
+            DownloadFileManager.Manager.DownloadCompleted += DownloadCompleted;
             return base.OnInitializeAsync(cancellationToken);
         }
 
         protected override Task OnDeactivateAsync(bool close, System.Threading.CancellationToken cancellationToken)
         {
+            if (close)
+            {
+                DownloadFileManager.Manager.DownloadProgressed -= DownloadProgressed;
+                DownloadFileManager.Manager.DownloadCompleted -= DownloadCompleted;
+            }
             return base.OnDeactivateAsync(close, cancellationToken);
         }
 

@@ -6,8 +6,8 @@ namespace RenraVex.Media
     public enum ArticleDownloadStatus
     {
         /// <summary>
-        /// 播放文件已下载。下载时写入的状态是 1，其它页面把非 0 都当作已下载。
+        /// 播放文件已下载(UserAritcleTable: -1 下载成功)
         /// </summary>
-        PlayFileDownloaded = 1
+        PlayFileDownloaded = -1
     }
 }

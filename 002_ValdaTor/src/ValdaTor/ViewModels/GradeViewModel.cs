@@ -4,6 +4,9 @@ using Caliburn.Micro;
 using QuaroDor;
 using RenraVex;
 using RaldaVel;
+using RalletraControl.Common;
+using RalletraControl.DataBase;
+using RenraVex.Tables;
 
 namespace ValdaTor.ViewModels
 {
@@ -63,8 +66,44 @@ namespace ValdaTor.ViewModels
             // becomes -1 only when a list loads without a user level.
             if (CurrentGradeIndex > -1)
             {
-                await NavigationToWindow(new MainViewModel(), false);
+                // The choice is saved to the server and the user's record first; the study
+                // categories of the grade are then loaded for the home screens.
+                if (await SaveGradeChoice())
+                {
+                    await SetStudyDifficultLevelInfo(AppConfigDataInfo.UserGradeId, GradeList[CurrentGradeIndex].GradeName, false);
+                    await NavigationToWindow(new MainViewModel(), false);
+                }
+                else
+                {
+                    NotifyInfo("设置年级失败,请稍后再试");
+                }
             }
+        }
+
+        /// <summary>
+        /// 保存选择的年级: 服务器的用户等级、用户记录的 UserGradeId 与 AppConfigDataInfo.UserGradeId
+        /// </summary>
+        /// <returns>是否保存成功</returns>
+        public async Task<bool> SaveGradeChoice()
+        {
+            if (GradeList == null || CurrentGradeIndex < 0 || CurrentGradeIndex >= GradeList.Count)
+            {
+                return false;
+            }
+            var gradeId = GradeList[CurrentGradeIndex].GradeId;
+            if (!await UserService.ServiceInstance.SetUserLevelInfo(gradeId, 0))
+            {
+                return false;
+            }
+            var user = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
+            if (user == null)
+            {
+                return false;
+            }
+            user.UserGradeId = gradeId;
+            await UserDBContext.Instance.UpdateEntity(user);
+            AppConfigDataInfo.UserGradeId = gradeId;
+            return true;
         }
 
         protected override Task OnInitialize()
@@ -90,7 +129,7 @@ namespace ValdaTor.ViewModels
 
                 // Holds the user's level id, not a position in GradeList, and falls back to -1
                 // when the server returns no user level.
-                CurrentGradeIndex = response.Data.UserLevelInfo?.LevelId ?? -1;
+                CurrentGradeIndex = GradeList.FindIndex(p => p.GradeId == (response.Data.UserLevelInfo?.LevelId ?? -1));
             }
         }
 

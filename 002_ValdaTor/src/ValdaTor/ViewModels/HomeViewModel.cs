@@ -259,7 +259,7 @@ namespace ValdaTor.ViewModels
 
             // Loading overlay stays up until both the base data and the recommended page have
             // finished.
-            await LoadingOperate(true, "", true);
+            LoadingOperate("加载中");
 
             // Base data and the default recommended page load in parallel, so the recommended page
             // cannot rely on the membership status or coin balance already being refreshed.
@@ -270,7 +270,7 @@ namespace ValdaTor.ViewModels
                     ProgramRecommendClick()
                 });
 
-            await LoadingOperate(false, "", true);
+            LoadingOperate();
         }
         #endregion
 

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using RenraVex;
 using RaldaVel;
-using RaldaVel.CourseService;
 using QuaroDor;
 using RalletraControl.Service;
 using System.Windows.Threading;

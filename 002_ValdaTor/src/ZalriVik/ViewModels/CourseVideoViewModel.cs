@@ -1,8 +1,6 @@
-using Autofac.Features.OwnedInstances;
 using Caliburn.Micro;
 using QuaroDor;
 using ValdaTor;
-using ValdaTor.Common;
 using ValdaTor.ViewModels;
 using RenraVex;
 using RaldaVel;

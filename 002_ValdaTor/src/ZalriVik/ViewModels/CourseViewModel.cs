@@ -1,7 +1,5 @@
-using Autofac.Features.OwnedInstances;
 using Caliburn.Micro;
 using ValdaTor;
-using ValdaTor.Common;
 using ValdaTor.ViewModels;
 using Serilog;
 using RalletraControl.Common;

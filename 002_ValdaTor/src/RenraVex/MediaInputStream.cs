@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Unosquare.FFME.Common;
 
-namespace RaldaVel.Media
+namespace RenraVex
 {
     /// <summary>
     /// 播放器的输入流: 播放器从中读取媒体内容(载入到内存/临时文件的网络媒体, 或解密后的本地文件)
@@ -119,7 +119,6 @@ namespace RaldaVel.Media
             if (isOwnStream)
                 stream?.Dispose();
             stream = null;
-            GC.SuppressFinalize(this);
         }
 
         private static Uri CreateUri(string uri)

@@ -3,12 +3,12 @@ using SolnoRo.ZalriVikService.ViewModels;
 
 namespace ValdaTor.Views
 {
-    public partial class RegisterLoginView : UserControl
+    public partial class LoginView : UserControl
     {
         /// <summary>
         /// Loads the XAML layout; fields from the markup exist only afterwards.
         /// </summary>
-        public RegisterLoginView()
+        public LoginView()
         {
             InitializeComponent();
         }

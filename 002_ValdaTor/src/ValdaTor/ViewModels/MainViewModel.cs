@@ -1,0 +1,107 @@
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using Caliburn.Micro;
+using RalletraControl.DataBase;
+
+namespace ValdaTor.ViewModels
+{
+    /// <summary>
+    /// 主窗口(窗口名 MainContentView): 承载首页 HomeViewModel;
+    /// 首页的菜单页面经 NavigationToView 交给窗口的视图模型, 这里转给首页, 首页的菜单因此一直显示
+    /// </summary>
+    public class MainViewModel : ViewModelBase
+    {
+        #region 属性
+
+        private bool isPlayAudio;
+        /// <summary>
+        /// 是否正在播放音频(播放器与关闭媒体窗口时设置)
+        /// </summary>
+        public bool IsPlayAudio
+        {
+            get { return isPlayAudio; }
+            set { Set(ref isPlayAudio, value); }
+        }
+
+        /// <summary>
+        /// 首页
+        /// </summary>
+        public HomeViewModel Home { get; private set; }
+
+        #endregion
+
+        #region 窗口操作
+
+        /// <summary>
+        /// 窗口最小化
+        /// </summary>
+        public void WindowMinimum()
+        {
+            CurrentWindow.WindowState = WindowState.Minimized;
+        }
+
+        /// <summary>
+        /// 窗口最大化/还原
+        /// </summary>
+        public void WindowMaximum()
+        {
+            IsMaximize = !IsMaximize;
+        }
+
+        /// <summary>
+        /// 关闭应用(关闭窗口提示中确定)
+        /// </summary>
+        public void CloseApp()
+        {
+            var conn = AppDBContext.Instance.DbContext?.GetConnection();
+            conn?.Close();
+            conn?.Dispose();
+            Application.Current.Shutdown();
+        }
+
+        /// <summary>
+        /// 取消关闭
+        /// </summary>
+        public void CloseShow()
+        {
+            IsShowCloseWindowPrompt = false;
+        }
+
+        #endregion
+
+        #region 子页面
+
+        /// <summary>
+        /// 首页以外的页面在首页中打开
+        /// </summary>
+        public override Task ActivateItemAsync(IScreen item, CancellationToken cancellationToken = default)
+        {
+            if (Home != null && item != null && item != Home)
+            {
+                return Home.ActivateItemAsync(item, cancellationToken);
+            }
+            return base.ActivateItemAsync(item, cancellationToken);
+        }
+
+        /// <summary>
+        /// 关闭首页时(返回操作)改为关闭首页当前的页面, 首页保留
+        /// </summary>
+        public override Task DeactivateItemAsync(IScreen item, bool close, CancellationToken cancellationToken = default)
+        {
+            if (Home != null && item == Home && close)
+            {
+                return Home.ActiveItem == null ? Task.CompletedTask : Home.DeactivateItemAsync(Home.ActiveItem, true, cancellationToken);
+            }
+            return base.DeactivateItemAsync(item, close, cancellationToken);
+        }
+
+        protected override async Task OnInitialize()
+        {
+            Home = new HomeViewModel();
+            await ActivateItemAsync(Home);
+        }
+
+        #endregion
+    }
+}
