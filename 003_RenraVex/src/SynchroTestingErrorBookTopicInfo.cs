@@ -36,6 +36,21 @@ namespace RenraVex
         public string QuestionReadText { get; set; }
 
         /// <summary>
+        /// 选择题的选项；不是选择题时为 null
+        /// </summary>
+        [JsonProperty(PropertyName = "option")]
+        public List<string> Option { get; set; }
+
+        /// <summary>
+        /// 正确答案，多空题用"|"分隔
+        /// </summary>
+        [JsonProperty(PropertyName = "answer")]
+        public string Answer { get; set; }
+
+        [JsonProperty(PropertyName = "analyze")]
+        public string Analyze { get; set; }
+
+        /// <summary>
         /// 做错的时间（Unix 秒）
         /// </summary>
         [JsonProperty(PropertyName = "time", NullValueHandling = NullValueHandling.Ignore)]

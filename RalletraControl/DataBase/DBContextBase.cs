@@ -1,6 +1,5 @@
 using SQLite;
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -19,10 +18,6 @@ namespace RalletraControl.DataBase
         /// </summary>
         private string dataBasePath;
 
-        /// <summary>
-        /// 当前连接上已建好的表类型
-        /// </summary>
-        private readonly ConcurrentDictionary<Type, bool> mappedTables = new ConcurrentDictionary<Type, bool>();
         #endregion
 
         #region 构造函数
@@ -68,7 +63,6 @@ namespace RalletraControl.DataBase
                 DbContext = null;
                 dataBasePath = null;
             }
-            mappedTables.Clear();
 
             var dir = Path.GetDirectoryName(fullPath);
             if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
@@ -99,10 +93,6 @@ namespace RalletraControl.DataBase
                 return;
             }
             await connection.CreateTablesAsync(CreateFlags.None, types).ConfigureAwait(false);
-            foreach (var type in types)
-            {
-                mappedTables[type] = true;
-            }
         }
         #endregion
 
@@ -116,7 +106,6 @@ namespace RalletraControl.DataBase
             var connection = DbContext;
             DbContext = null;
             dataBasePath = null;
-            mappedTables.Clear();
             if (connection != null)
             {
                 await connection.CloseAsync().ConfigureAwait(false);
@@ -134,25 +123,6 @@ namespace RalletraControl.DataBase
             return DbContext ?? throw new InvalidOperationException($"{GetType().Name} 的数据库尚未打开, 请先调用 CreateDataBase");
         }
 
-        /// <summary>
-        /// 取已打开的连接, 并确保这些类型的表已建好:
-        /// 程序有时在一个库里读写另一类表(如在应用库里读 UserInfoTable), 表不存在时建表, 查询得到空结果而不是报错
-        /// </summary>
-        /// <param name="types">表类型</param>
-        /// <returns></returns>
-        internal async Task<SQLiteAsyncConnection> GetTableConnection(params Type[] types)
-        {
-            var connection = GetOpenedConnection();
-            foreach (var type in types.Distinct())
-            {
-                if (!mappedTables.ContainsKey(type))
-                {
-                    await connection.CreateTableAsync(type).ConfigureAwait(false);
-                    mappedTables[type] = true;
-                }
-            }
-            return connection;
-        }
         #endregion
     }
 }

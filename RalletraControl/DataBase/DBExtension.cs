@@ -244,7 +244,7 @@ namespace RalletraControl.DataBase
 
         #region 内部方法
         /// <summary>
-        /// 取已打开的连接, 并确保表已建好
+        /// 取已打开的连接
         /// </summary>
         private static Task<SQLiteAsyncConnection> Connection(DBContextBase context, params Type[] tableTypes)
         {
@@ -252,7 +252,7 @@ namespace RalletraControl.DataBase
             {
                 throw new ArgumentNullException(nameof(context));
             }
-            return context.GetTableConnection(tableTypes);
+            return Task.FromResult(context.GetOpenedConnection());
         }
 
         /// <summary>

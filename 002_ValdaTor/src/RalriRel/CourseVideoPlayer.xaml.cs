@@ -445,6 +445,66 @@ namespace RalriRel
             ReTimeKeeping();
         }
 
+        /// <summary>
+        /// 全屏/退出全屏
+        /// </summary>
+        private void FullScreenMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            isFull = !isFull;
+            // The full-screen subtitles follow the subtitle mode (0 or 1 both lines, 2 English,
+            // 3 Chinese, 4 none) and are not shown in quiz mode; outside full screen they are
+            // hidden.
+            tbFullEnSrt.Visibility = isFull && !IsTest && new int[] { 0, 1, 2 }.Contains(fullSrt) ? Visibility.Visible : Visibility.Collapsed;
+            tbFullCnSrt.Visibility = isFull && !IsTest && new int[] { 0, 1, 3 }.Contains(fullSrt) ? Visibility.Visible : Visibility.Collapsed;
+            // Leaving full screen brings back the bars that the full-screen timer may have hidden.
+            if (!isFull && !IsTest && gdTopPanel.Visibility == Visibility.Collapsed)
+            {
+                BeginStoryBoard("ShowTopBottom");
+            }
+            // The host view (CourseVideoDetailViewModel.FullScreenOperate) widens the video.
+            FullScreenChanged?.Invoke(this, new SolnoroBaseEventArgs { BoolValue = isFull });
+            var window = Window.GetWindow(this) as ValdaTor.Views.OtherContentView;
+            if (window != null)
+            {
+                var wvm = window.DataContext as ValdaTor.ViewModels.OtherContentViewModel;
+                if (wvm != null)
+                {
+                    wvm.IsHideOperateTools = isFull;
+                    // A window that was already wide when full screen began keeps no margin
+                    // after it ends.
+                    if (isFull)
+                        isHasMagin = window.ActualWidth > 920;
+                    window.Margin = isFull || isHasMagin ? new Thickness(0) : new Thickness(10);
+                    window.WindowState = isFull ? WindowState.Maximized : WindowState.Normal;
+                }
+            }
+            // The mouse position is taken now, so the cursor timer counts idle time from the
+            // switch; both timers restart.
+            mousePosition = QuaroDor.Common.GetMousePoint();
+            ReTimeKeeping();
+        }
+
+        /// <summary>
+        /// 点击画面: 单击显示/隐藏操作按钮, 双击全屏/退出全屏
+        /// </summary>
+        private void MediaPlayerMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // Quiz mode has its own play button and no bars to show.
+            if (IsTest)
+                return;
+            if (e.ClickCount > 1)
+            {
+                // The single click's toggle waits 0.2 s in TimeKeepingClickOp; a second click
+                // within that time cancels it, so a double click only switches full screen.
+                TimeKeepingClickOp(true);
+                FullScreenMouseLeftButtonUp(imgFullScreen, e);
+            }
+            else
+            {
+                TimeKeepingClickOp(false);
+            }
+        }
+
         private async void SliderValuePreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             // Clearing isStartMove before the seek lets position ticks update the display again.

@@ -1036,6 +1036,28 @@ namespace RalriRel
         }
 
         /// <summary>
+        /// 点击画面: 单击显示/隐藏操作栏, 双击全屏/退出全屏(仅视频)
+        /// </summary>
+        private void MediaPlayerMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // Only the video layouts 0–2 have a picture to click; the audio layouts keep their bars.
+            if (!new[] { 0, 1, 2 }.Contains(OperateType))
+                return;
+            if (e.ClickCount > 1)
+            {
+                // The single click's toggle waits 0.2 s in TimeKeepingClickOp; a second click
+                // within that time cancels it, so a double click only switches full screen.
+                TimeKeepingClickOp(true);
+                if (imgFullScreen.Visibility == Visibility.Visible)
+                    FullScreenMouseLeftButtonUp(imgFullScreen, e);
+            }
+            else
+            {
+                TimeKeepingClickOp();
+            }
+        }
+
+        /// <summary>
         /// 打开菜单
         /// </summary>
         private void MenuMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -1310,6 +1332,37 @@ namespace RalriRel
                 isStartMove = true;
                 await MediaPlayerManager.ManagerInstance.MediaPlayer.Pause();
             }
+        }
+
+        /// <summary>
+        /// 拖动进度条结束: 跳到进度条的位置继续播放
+        /// </summary>
+        private async void SliderValuePreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            // Only a drag that the down handler started (isStartMove set, player paused) seeks.
+            if (!isStartMove)
+                return;
+            // The slider value is in seconds, the sentence time codes in milliseconds.
+            var pos = TimeSpan.FromSeconds(sliderValue.Value);
+            if (SentenceTimeCodeList?.Count() > 0)
+            {
+                // The current sentence becomes the last one starting at or before the new
+                // position (the time codes are ascending).
+                var index = SentenceTimeCodeList.Count(p => p <= pos.TotalMilliseconds) - 1;
+                senIndex = index < 0 ? 0 : index;
+                CurrentPlaySentenceChanged?.Invoke(this, new SolnoroBaseEventArgs { IntValue = senIndex });
+                if (OperateType == 2 && vm is CourseMediaViewModel player)
+                {
+                    tbEnSrt.Text = player.CurrentPlaySentence?.SentenceEnglish;
+                    tbCnSrt.Text = player.CurrentPlaySentence?.SentenceChinese;
+                }
+            }
+            MediaPlayerManager.ManagerInstance.MediaPlayer.Position = pos;
+            await Task.Delay(200);
+            // Cleared after the seek has settled, so a stale tick cannot move the slider back.
+            isStartMove = false;
+            await MediaPlayerManager.ManagerInstance.MediaPlayer.Play();
+            SetMainStoryboard(new[] { 3, 4, 5 }.Contains(OperateType));
         }
 
         /// <summary>
@@ -1643,6 +1696,68 @@ namespace RalriRel
                 SingleOrDefault(p => p.Name.EndsWith("View") && p.Name == "MainContentView"))?.DataContext as MainViewModel;
             if (main != null)
                 main.IsPlayAudio = isPlay;
+        }
+
+        /// <summary>
+        /// 播放动画是否已开始(之后以暂停/继续控制)
+        /// </summary>
+        private bool isPlayStoryboard;
+
+        /// <summary>
+        /// 设置播放器的状态显示
+        /// </summary>
+        /// <param name="state">Init(打开中)、Play、Pause、FullScreen、UnFullScreen、SentenceLoop、UnSentenceLoop</param>
+        private void SetStateInfo(string state)
+        {
+            var storyboard = Resources["PlayStoryboard"] as Storyboard;
+            switch (state)
+            {
+                case "Init":
+                    // Opening: the loading ring turns round the play button until the media plays
+                    // or fails, and the turning of the button starts again from 0.
+                    prPlayPause.Visibility = Visibility.Visible;
+                    if (isPlayStoryboard)
+                    {
+                        storyboard?.Stop(this);
+                        isPlayStoryboard = false;
+                    }
+                    imgPlayPause.ToolTip = "播放";
+                    break;
+                case "Play":
+                    // Playing: the play button turns (PlayStoryboard) as long as the media plays.
+                    prPlayPause.Visibility = Visibility.Collapsed;
+                    if (isPlayStoryboard)
+                    {
+                        storyboard?.Resume(this);
+                    }
+                    else
+                    {
+                        storyboard?.Begin(this, true);
+                        isPlayStoryboard = storyboard != null;
+                    }
+                    imgPlayPause.ToolTip = "暂停";
+                    break;
+                case "Pause":
+                    prPlayPause.Visibility = Visibility.Collapsed;
+                    if (isPlayStoryboard)
+                        storyboard?.Pause(this);
+                    imgPlayPause.ToolTip = "播放";
+                    break;
+                case "FullScreen":
+                    imgFullScreen.ToolTip = "退出全屏";
+                    break;
+                case "UnFullScreen":
+                    imgFullScreen.ToolTip = "全屏";
+                    break;
+                case "SentenceLoop":
+                    imgSentenceLoop.Opacity = 1;
+                    imgSentenceLoop.ToolTip = "单句循环:已开启";
+                    break;
+                case "UnSentenceLoop":
+                    imgSentenceLoop.Opacity = 0.5;
+                    imgSentenceLoop.ToolTip = "单句循环:已关闭";
+                    break;
+            }
         }
 
         private bool HaveUsedTo()

@@ -556,7 +556,7 @@ namespace ValdaTor.ViewModels
             {
                 // Cleared first so playing the same word again still raises a change.
                 this.WordPlayUrl = "";
-                string path = await this.GetAndSaveWordPronouncePath(info.Word);
+                string path = await this.GetAndSaveWordPronouncePath(info.Word, false);
                 if (string.IsNullOrEmpty(path))
                 {
                     this.NotifyInfo("获取单词读音失败,请检查网络", false);

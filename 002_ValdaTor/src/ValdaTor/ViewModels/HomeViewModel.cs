@@ -345,7 +345,7 @@ namespace ValdaTor.ViewModels
         {
             // Everything below needs a local user row; without one, the membership status, coin
             // balance, temp folder and review engine are all left untouched.
-            UserInfoTable userInfo = await AppDBContext.Instance.GetEntityByWhere<UserInfoTable>
+            UserInfoTable userInfo = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>
                 (p => p.UserId == AppConfigDataInfo.UserId);
 
             if (userInfo is not null)
@@ -362,7 +362,7 @@ namespace ValdaTor.ViewModels
 
                     // A missing end_time is stored as 0.
                     userInfo.VIPTime = vipInfo?.Data?["end_time"]?.ToObject<long>() ?? 0;
-                    await AppDBContext.Instance.UpdateEntity(userInfo);
+                    await UserDBContext.Instance.UpdateEntity(userInfo);
                 }
 
                 // Copied even when the service gave no data, so the app-wide flag always matches

@@ -91,7 +91,15 @@ namespace ValdaTor.ViewModels
         {
             if (Home != null && item == Home && close)
             {
-                return Home.ActiveItem == null ? Task.CompletedTask : Home.DeactivateItemAsync(Home.ActiveItem, true, cancellationToken);
+                // 返回操作先取消了"当前页面"(首页)的消息订阅: 首页保留, 取消的是首页当前页面的订阅
+                EventAggregator.SubscribeOnPublishedThread(Home);
+                var page = Home.ActiveItem;
+                if (page == null)
+                {
+                    return Task.CompletedTask;
+                }
+                EventAggregator.Unsubscribe(page);
+                return Home.DeactivateItemAsync(page, true, cancellationToken);
             }
             return base.DeactivateItemAsync(item, close, cancellationToken);
         }

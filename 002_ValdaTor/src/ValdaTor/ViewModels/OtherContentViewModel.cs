@@ -96,9 +96,9 @@ namespace ValdaTor.ViewModels
             base.OnViewAttached(view, context);
         }
 
-        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
+        protected override async Task OnActivatedAsync(CancellationToken cancellationToken)
         {
-            await base.OnActivateAsync(cancellationToken);
+            await base.OnActivatedAsync(cancellationToken);
             // 页面在窗口显示之前成为当前页面, 按窗口查找 ActiveItem 的代码(如媒体窗口)随即可用
             if (ShowViewModel != null && ActiveItem == null)
             {

@@ -903,12 +903,11 @@ namespace ValdaTor.ViewModels
             LoadingOperate("处理中");
             // The flag is flipped before it is stored, so the saved rows record the new state.
             IsSubscribe = !IsSubscribe;
-            // The row is read through UserDBContext but written through AppDBContext below.
             var list = await UserDBContext.Instance.GetAllEntity<ProgramInfoTable>().ConfigureAwait(true);
             ProgramInfoTable pt = list?.SingleOrDefault(p => p.ProgramId == this.ProgramId);
             if (pt is null)
             {
-                await AppDBContext.Instance.AddEntity(new ProgramInfoTable
+                await UserDBContext.Instance.AddEntity(new ProgramInfoTable
                 {
                     ProgramId = this.ProgramId,
                     ProgramName = this.ProTitle,
@@ -929,7 +928,7 @@ namespace ValdaTor.ViewModels
                 // The sort position is the number of subscribed rows read before this update, and
                 // 0 when unsubscribing.
                 pt.ProgramSort = IsSubscribe ? (list?.Count(p => p.IsSubscribe) ?? 1) : 0;
-                await AppDBContext.Instance.UpdateEntity(pt).ConfigureAwait(true);
+                await UserDBContext.Instance.UpdateEntity(pt).ConfigureAwait(true);
             }
             var contentLog = await this.GetContentInfo<List<ProgramSyncPara>>("ProgramSyncLog").ConfigureAwait(true);
             if (contentLog is null) { contentLog = new List<ProgramSyncPara>(); }

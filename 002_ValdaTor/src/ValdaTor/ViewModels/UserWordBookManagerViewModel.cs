@@ -224,7 +224,7 @@ public class UserWordBookManagerViewModel : ViewModelBase
             var ids = list.Select(p => p.WordName).ToArray();
             foreach (var item in ids)
             {
-                await WordInfoOperate(2, item, opChangeCategory: true);
+                await WordInfoOperate(2, item, isLocal: true);
             }
             // The reload, header rebuild and event happen only if the sync reports success in
             // Item1; on failure the local list is left as it was before the reload.
@@ -289,7 +289,7 @@ public class UserWordBookManagerViewModel : ViewModelBase
                 {
                     foreach (var o in wDbItemList)
                     {
-                        await WordInfoOperate(3, o.WordName, opCategoryId: kv.Key, opWordMastery: o.WordLevel, opChangeCategory: true);
+                        await WordInfoOperate(3, o.WordName, cId: kv.Key, wLevel: o.WordLevel, isLocal: true);
                     }
 
                     await LoadWordMangerList();

@@ -481,7 +481,7 @@ namespace ZalriVik.ViewModels
             IsFinishedReach = false;
             FinishCourseCount = 0;
 
-            var clockResult = await DataHandle(async () => await CourseService.ServiceInstance.GetCourseClockInDataInfo());
+            var clockResult = await DataHandle(async () => await CourseService.ServiceInstance.GetCourseClockInDataInfo(1));
             if (clockResult?.Data != null)
             {
                 TotalClockInDays = clockResult.Data.TotalDay;

@@ -209,7 +209,7 @@ namespace ZalriVik.ViewModels
             {
                 CourseInfo = p,
                 PayShowText = $"{p.Price:C2}",
-                UpdateText = p.IsFinish == 1 ? $"共{p.Num}期" : $"已更新{p.Num}期",
+                UpdateText = p.IsFinish == (int)IsFinish.完结 ? $"共{p.Num}期" : $"已更新{p.Num}期",
                 ItemWidth = CurrentView?.ActualWidth > 920d ? 476 : 412
             }).ToBindableCollection();
         }
