@@ -127,8 +127,8 @@ namespace ValdaTor.ViewModels
                     GradeId = p.LevelId
                 }).ToBindableCollection();
 
-                // Holds the user's level id, not a position in GradeList, and falls back to -1
-                // when the server returns no user level.
+                // The position of the user's level in GradeList, -1 when the server returns no
+                // user level.
                 CurrentGradeIndex = GradeList.FindIndex(p => p.GradeId == (response.Data.UserLevelInfo?.LevelId ?? -1));
             }
         }
