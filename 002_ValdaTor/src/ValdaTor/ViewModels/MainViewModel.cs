@@ -2,7 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Caliburn.Micro;
-using RalletraControl.DataBase;
 
 namespace ValdaTor.ViewModels
 {
@@ -10,7 +9,7 @@ namespace ValdaTor.ViewModels
     /// 主窗口(窗口名 MainContentView): 承载首页 HomeViewModel;
     /// 首页的菜单页面经 NavigationToView 交给窗口的视图模型, 这里转给首页, 首页的菜单因此一直显示
     /// </summary>
-    public class MainViewModel : ViewModelBase
+    public class MainViewModel : WindowHostViewModel
     {
         #region 属性
 
@@ -28,45 +27,6 @@ namespace ValdaTor.ViewModels
         /// 首页
         /// </summary>
         public HomeViewModel Home { get; private set; }
-
-        #endregion
-
-        #region 窗口操作
-
-        /// <summary>
-        /// 窗口最小化
-        /// </summary>
-        public void WindowMinimum()
-        {
-            CurrentWindow.WindowState = WindowState.Minimized;
-        }
-
-        /// <summary>
-        /// 窗口最大化/还原
-        /// </summary>
-        public void WindowMaximum()
-        {
-            IsMaximize = !IsMaximize;
-        }
-
-        /// <summary>
-        /// 关闭应用(关闭窗口提示中确定)
-        /// </summary>
-        public void CloseApp()
-        {
-            var conn = AppDBContext.Instance.DbContext?.GetConnection();
-            conn?.Close();
-            conn?.Dispose();
-            Application.Current.Shutdown();
-        }
-
-        /// <summary>
-        /// 取消关闭
-        /// </summary>
-        public void CloseShow()
-        {
-            IsShowCloseWindowPrompt = false;
-        }
 
         #endregion
 

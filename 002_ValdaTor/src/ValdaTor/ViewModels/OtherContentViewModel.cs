@@ -2,7 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Caliburn.Micro;
-using RalletraControl.DataBase;
 
 namespace ValdaTor.ViewModels
 {
@@ -10,7 +9,7 @@ namespace ValdaTor.ViewModels
     /// 副窗口: 显示 ShowViewModel 为当前页面, 窗口名为该页面的视图名(如 CourseMediaView),
     /// 按窗口名查找窗口的代码(媒体窗口、返回上一窗口)因此能找到它
     /// </summary>
-    public class OtherContentViewModel : ViewModelBase
+    public class OtherContentViewModel : WindowHostViewModel
     {
         #region 属性
 
@@ -23,45 +22,6 @@ namespace ValdaTor.ViewModels
         /// 窗口名: 显示页面的视图名
         /// </summary>
         public string ShowViewName => GetViewName(ShowViewModel);
-
-        #endregion
-
-        #region 窗口操作
-
-        /// <summary>
-        /// 窗口最小化
-        /// </summary>
-        public void WindowMinimum()
-        {
-            CurrentWindow.WindowState = WindowState.Minimized;
-        }
-
-        /// <summary>
-        /// 窗口最大化/还原
-        /// </summary>
-        public void WindowMaximum()
-        {
-            IsMaximize = !IsMaximize;
-        }
-
-        /// <summary>
-        /// 关闭应用(关闭窗口提示中确定)
-        /// </summary>
-        public void CloseApp()
-        {
-            var conn = AppDBContext.Instance.DbContext?.GetConnection();
-            conn?.Close();
-            conn?.Dispose();
-            Application.Current.Shutdown();
-        }
-
-        /// <summary>
-        /// 取消关闭
-        /// </summary>
-        public void CloseShow()
-        {
-            IsShowCloseWindowPrompt = false;
-        }
 
         #endregion
 
