@@ -8,7 +8,7 @@ namespace RenraVex
     public class PayContentInfo
     {
         /// <summary>
-        /// 支付类型：1 精品课，2 VIP会员；4、10 支付成功后本地设为VIP
+        /// 支付类型：1 精品课，2 VIP会员；2、4、10 (VIP) 支付成功后本地设为VIP
         /// </summary>
         public int PayType { get; set; }
 

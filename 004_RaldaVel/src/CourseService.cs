@@ -716,17 +716,16 @@ namespace RaldaVel
                         { "device-id",dId},
                         { "Wrap-Create-Time"  ,"true"}
                     };
-                    // Only rType 1 (Chinese) sets an engine type; any other value goes to the
-                    // default host with no engine header.
+                    // Only rType 1 (Chinese) sets an engine type; any other value sends no
+                    // engine header.
                     if (rType == 1) dictHeader["X-EngineType"] = "oral.zh_CH";
                     // Waits a fixed 250 ms before every upload, which adds that much delay to each
                     // scoring call.
                     await Task.Delay(250);
-                    // rType 1 gets the "cn-" host prefix and mode "E"; every other value uses the
-                    // plain host and mode "C". The open stream and its path go in the "voice" form
-                    // part.
+                    // rType 1 gets mode "E"; every other value uses mode "C". The open stream and
+                    // its path go in the "voice" form part.
                     var responseData = await GetResponseStringByPost(
-                        $"https://{(rType == 1 ? "cn-" : "")}edu.hivoice.cn:443/eval/mp3",
+                        ServiceReqInfo.SpeechScoreUrl,
                                 new Dictionary<string, object>
                                 {
                                     {"text",content},

@@ -46,7 +46,7 @@ namespace RaldaVel
         {
             var res = await GetResponseStringByPost(ServiceReqInfo.FileUploadUrl,
                 new Dictionary<string, object> { { "type", type }, { "key", saveKey } },
-                new Dictionary<string, string> { { "uid", ServiceReqInfo.RequestUID.ToString() }, { "token", ServiceReqInfo.RequestToken ?? "" } },
+                new Dictionary<string, string> { { "uid", ServiceReqInfo.RequestUID.ToString() }, { "key", ServiceReqInfo.RequestKey ?? "" }, { "token", ServiceReqInfo.RequestToken ?? "" } },
                 new Dictionary<string, (Stream, string)> { { "file", (stream, Path.GetFileName(saveKey)) } });
             var data = JsonConvert.DeserializeObject<DataResponse<string>>(res);
             return data?.Code == "200" ? data.Data : null;

@@ -105,7 +105,7 @@ namespace RaldaVel
                 // Types 2, 4 and 10 use the VIP order path. isShowQrCode chooses between the
                 // desktop path and the uwp path.
                 var isVIP = new int[] { 2, 4, 10 }.Contains(type);
-                string invokeName =string.Format( "http://i.orders.example/orders/wechat{0}{1}/{2}/{3}/{4}?t={5}",
+                string invokeName =string.Format(ServiceReqInfo.PayOrderUrl + "wechat{0}{1}/{2}/{3}/{4}?t={5}",
                         isVIP ? "vip" : "",
                         isShowQrCode ? "desktop" : "uwp",
                         pId,

@@ -96,6 +96,20 @@ namespace RalriRel
             wordPlayer.Play();
         }
 
+        /// <summary>
+        /// 把查询的单词加入生词本(本地单词表与同步日志)
+        /// </summary>
+        private async void AddWordClick(object sender, RoutedEventArgs e)
+        {
+            var info = vm?.RowingWordInfo;
+            if (info == null || string.IsNullOrEmpty(info.Word))
+            {
+                return;
+            }
+            await vm.WordInfoOperate(ParaphraseWordOper.Add, info.Word, info.Spell, info.Desc, info.PlayUrl);
+            vm.NotifyInfo("添加单词成功");
+        }
+
         private void CloseWordClick(object sender, RoutedEventArgs e)
         {
             wordPlayer.Stop();
@@ -134,6 +148,12 @@ namespace RalriRel
             {
                 spBindMobile.Visibility = Visibility.Visible;
                 return;
+            }
+            // A VIP order is for the chosen plan: its id and price are the product and price of the order.
+            if (info.PriceList?.ElementAtOrDefault(info.SelectedTypeIndex) is PayPriceInfo price)
+            {
+                info.PayId = price.Id;
+                info.TotalPrice = price.Price;
             }
             var (oid, name, url) = await vm.PayQrCodeView(method, info);
             if (string.IsNullOrEmpty(oid) || string.IsNullOrEmpty(url))
@@ -194,6 +214,24 @@ namespace RalriRel
             else
             {
                 vm.NotifyInfo("尚未完成支付");
+            }
+        }
+
+        private async void BeansPayClick(object sender, RoutedEventArgs e)
+        {
+            var info = vm?.PayInfo;
+            if (info == null)
+            {
+                return;
+            }
+            vm.LoadingOperate("支付中");
+            var (isSuccess, msg) = await vm.SolnoRoBeansPayOperate(info);
+            vm.LoadingOperate();
+            vm.NotifyInfo(string.IsNullOrEmpty(msg) ? (isSuccess ? "支付成功" : "支付失败") : msg);
+            if (isSuccess)
+            {
+                vm.PayInfo = null;
+                ActiveScreen()?.PaySuccessOperate();
             }
         }
 

@@ -524,9 +524,9 @@ namespace ValdaTor
             var result = await UserService.ServiceInstance.GetOrderPayIsSuccess(orderId);
             if (result)
             {
-                // Only pay types 4 and 10 grant VIP locally. Other successful orders only return
-                // true.
-                if (new[] { 4, 10 }.Contains(info?.PayType ?? 0))
+                // Only the VIP pay types 2, 4 and 10 grant VIP locally. Other successful orders
+                // only return true.
+                if (new[] { 2, 4, 10 }.Contains(info?.PayType ?? 0))
                 {
                     AppConfigDataInfo.UserIsVIP = true;
                     var udt = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
@@ -592,6 +592,44 @@ namespace ValdaTor
             }
             LoadingOperate();
             return result;
+        }
+
+        /// <summary>
+        /// 可可豆支付: 精品课(PayType 1)购买该课程, VIP会员按选中的价格区间开通
+        /// </summary>
+        /// <param name="info">支付内容信息</param>
+        /// <returns>是否成功与服务器的提示</returns>
+        public async Task<(bool IsSuccess, string Msg)> SolnoRoBeansPayOperate(PayContentInfo info)
+        {
+            if (info?.PayType == 1)
+            {
+                // The prompt does not know the course's media type; 2 (audio) is sent as the search type.
+                var res = await DataHandle(() => UserService.ServiceInstance.SolnoRoBeansPayInfo(2, new List<int> { info.PayId }));
+                var item = res.Data?.FirstOrDefault(p => p.ProductId == info.PayId);
+                if (item != null)
+                    AppConfigDataInfo.UserSolnoRoBeans = (int)item.SolnoRoBeans;
+                return (item?.PayStatus == 1, res.Msg);
+            }
+            var price = info?.PriceList?.ElementAtOrDefault(info.SelectedTypeIndex);
+            if (price == null)
+                return (false, "请选择会员套餐");
+            var vRes = await DataHandle(() => UserService.ServiceInstance.SolnoRoBeansPayVIPInfo(price.Id));
+            if (vRes.Data == null)
+                return (false, vRes.Msg);
+            AppConfigDataInfo.UserSolnoRoBeans = vRes.Data.SurplusPoint;
+            if (vRes.Data.PayState == 1)
+            {
+                // The server gives the new end time; a lifetime membership is -1, as in CheckPayIsSuccess.
+                AppConfigDataInfo.UserIsVIP = true;
+                var udt = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
+                if (udt != null)
+                {
+                    udt.UserIsVIP = true;
+                    udt.VIPTime = vRes.Data.EndTimestamp;
+                    await UserDBContext.Instance.UpdateEntity(udt);
+                }
+            }
+            return (vRes.Data.PayState == 1, vRes.Msg);
         }
 
         #endregion
@@ -1643,8 +1681,8 @@ namespace ValdaTor
             var res = await UserService.ServiceInstance.GetUserWeixinPayQrCode(type, pId, AppConfigDataInfo.UserId, true);
             if (CheckIsHandleData(res))
             {
-                orderId = res?.Data.OrderId;
-                url = res.Data.PayQrCodeUrl;
+                orderId = res.Data?.OrderId;
+                url = res.Data?.PayQrCodeUrl;
             }
             // The tuple holds the order id, the display name of the payment method and the QR code
             // url. Empty strings mean the request failed.
@@ -1663,9 +1701,7 @@ namespace ValdaTor
             string orderId = "";
             string url = "";
             var res = await DataHandle(() => UserService.ServiceInstance.GetUserAlipayInfo(new UserPayInfoPara() { OrderPrice = price, OrderType = type, ProductId = pId }));
-            // DataHandle never returns null, so this check is always true. Data can still be null
-            // here.
-            if (res != null)
+            if (res?.Data != null)
             {
                 orderId = res.Data.OrderId;
                 url = res.Data.AliPayUrl;

@@ -60,28 +60,36 @@ namespace ValdaTor.ViewModels
         #region 选择教材
 
         /// <summary>
-        /// 选择了教材：记到配置与用户记录上，通知语文菜单，然后关闭
+        /// 选择了教材：记下选择，然后关闭
         /// </summary>
         public async Task SelectedCourseInfo(SelectedBookItemInfo info)
         {
             if (info != null)
             {
-                AppConfigDataInfo.ChineseCourseId = info.CourseId;
-                AppConfigDataInfo.ChineseCourseName = info.CourseName;
-                AppConfigDataInfo.ChineseCourseImage = info.CourseImage;
-                AppConfigDataInfo.ChinesePressName = PressName;
-                var udt = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
-                if (udt != null)
-                {
-                    udt.ChineseBookId = info.CourseId;
-                    udt.ChineseBookName = info.CourseName;
-                    udt.ChineseBookImage = info.CourseImage;
-                    udt.ChinesePressName = PressName;
-                    await UserDBContext.Instance.UpdateEntity(udt);
-                }
-                await EventAggregator.PublishOnUIThreadAsync(new BookMessageTran { BookSubjectType = 2, IsSelectBook = true });
+                await SaveCourseChoice(info);
                 await BackPageOperate();
             }
+        }
+
+        /// <summary>
+        /// 记下选择的教材：记到配置与用户记录上，通知语文菜单
+        /// </summary>
+        public async Task SaveCourseChoice(SelectedBookItemInfo info)
+        {
+            AppConfigDataInfo.ChineseCourseId = info.CourseId;
+            AppConfigDataInfo.ChineseCourseName = info.CourseName;
+            AppConfigDataInfo.ChineseCourseImage = info.CourseImage;
+            AppConfigDataInfo.ChinesePressName = PressName;
+            var udt = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
+            if (udt != null)
+            {
+                udt.ChineseBookId = info.CourseId;
+                udt.ChineseBookName = info.CourseName;
+                udt.ChineseBookImage = info.CourseImage;
+                udt.ChinesePressName = PressName;
+                await UserDBContext.Instance.UpdateEntity(udt);
+            }
+            await EventAggregator.PublishOnUIThreadAsync(new BookMessageTran { BookSubjectType = 2, IsSelectBook = true });
         }
 
         #endregion

@@ -250,7 +250,7 @@ namespace ValdaTor.ViewModels
         /// <summary>
         /// 读取下载记录
         /// </summary>
-        private async Task LoadDownloadList()
+        public async Task LoadDownloadList()
         {
             var rows = await UserDBContext.Instance.GetEntityListByWhere<UserAritcleTable>(p => p.DownloadStatus != 0);
             var programs = await UserDBContext.Instance.GetAllEntity<UserProgramTable>();

@@ -279,6 +279,15 @@ namespace ValdaTor.ViewModels
             AppConfigDataInfo.UserHeadImage = user.UserHeadImage;
             AppConfigDataInfo.UserGradeId = user.UserGradeId;
             AppConfigDataInfo.UserIsVIP = user.UserIsVIP;
+            // 用户记录上选过的教材(科目菜单读它们; 没选过时为 0, 菜单会先打开教材选择)
+            AppConfigDataInfo.MathsCourseId = user.MathsBookId;
+            AppConfigDataInfo.MathsCourseName = user.MathsBookName;
+            AppConfigDataInfo.MathsCourseImage = user.MathsBookImage;
+            AppConfigDataInfo.MathsPressName = user.MathsPressName;
+            AppConfigDataInfo.ChineseCourseId = user.ChineseBookId;
+            AppConfigDataInfo.ChineseCourseName = user.ChineseBookName;
+            AppConfigDataInfo.ChineseCourseImage = user.ChineseBookImage;
+            AppConfigDataInfo.ChinesePressName = user.ChinesePressName;
             AppConfigDataInfo.DataToken = ServiceReqInfo.RequestToken;
             AppConfigDataInfo.DataDecryptKey = ServiceReqInfo.RequestKey;
             // 下载目录: 配置中保存的路径, 没有时为用户目录下的 Download

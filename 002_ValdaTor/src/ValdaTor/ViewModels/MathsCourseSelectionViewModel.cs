@@ -65,33 +65,41 @@ namespace ValdaTor.ViewModels
         #region 选择教材
 
         /// <summary>
-        /// 选择了教材：取教材详情，记到配置与用户记录上，通知数学菜单，然后关闭
+        /// 选择了教材：记下选择，然后关闭
         /// </summary>
         public async Task SelectedCourseInfo(MathsCourseInfo info)
         {
             if (info != null)
             {
                 LoadingOperate("加载中");
-                // The detail fills what the list item lacks; without it the list item is used.
-                var res = await DataHandle(() => CourseService.ServiceInstance.GetSingleMathsCourseDataInfo(info.CourseId), false);
-                var book = res.Data ?? info;
-                AppConfigDataInfo.MathsCourseId = info.CourseId;
-                AppConfigDataInfo.MathsCourseName = string.IsNullOrEmpty(book.CourseName) ? info.CourseName : book.CourseName;
-                AppConfigDataInfo.MathsCourseImage = string.IsNullOrEmpty(book.CourseImage) ? info.CourseImage : book.CourseImage;
-                AppConfigDataInfo.MathsPressName = string.IsNullOrEmpty(book.PressName) ? SelectedPress?.PressName : book.PressName;
-                var udt = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
-                if (udt != null)
-                {
-                    udt.MathsBookId = AppConfigDataInfo.MathsCourseId;
-                    udt.MathsBookName = AppConfigDataInfo.MathsCourseName;
-                    udt.MathsBookImage = AppConfigDataInfo.MathsCourseImage;
-                    udt.MathsPressName = AppConfigDataInfo.MathsPressName;
-                    await UserDBContext.Instance.UpdateEntity(udt);
-                }
+                await SaveCourseChoice(info);
                 LoadingOperate();
-                await EventAggregator.PublishOnUIThreadAsync(new BookMessageTran { BookSubjectType = 3, IsSelectBook = true });
                 await BackPageOperate();
             }
+        }
+
+        /// <summary>
+        /// 记下选择的教材：取教材详情，记到配置与用户记录上，通知数学菜单
+        /// </summary>
+        public async Task SaveCourseChoice(MathsCourseInfo info)
+        {
+            // The detail fills what the list item lacks; without it the list item is used.
+            var res = await DataHandle(() => CourseService.ServiceInstance.GetSingleMathsCourseDataInfo(info.CourseId), false);
+            var book = res.Data ?? info;
+            AppConfigDataInfo.MathsCourseId = info.CourseId;
+            AppConfigDataInfo.MathsCourseName = string.IsNullOrEmpty(book.CourseName) ? info.CourseName : book.CourseName;
+            AppConfigDataInfo.MathsCourseImage = string.IsNullOrEmpty(book.CourseImage) ? info.CourseImage : book.CourseImage;
+            AppConfigDataInfo.MathsPressName = string.IsNullOrEmpty(book.PressName) ? SelectedPress?.PressName : book.PressName;
+            var udt = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
+            if (udt != null)
+            {
+                udt.MathsBookId = AppConfigDataInfo.MathsCourseId;
+                udt.MathsBookName = AppConfigDataInfo.MathsCourseName;
+                udt.MathsBookImage = AppConfigDataInfo.MathsCourseImage;
+                udt.MathsPressName = AppConfigDataInfo.MathsPressName;
+                await UserDBContext.Instance.UpdateEntity(udt);
+            }
+            await EventAggregator.PublishOnUIThreadAsync(new BookMessageTran { BookSubjectType = 3, IsSelectBook = true });
         }
 
         #endregion

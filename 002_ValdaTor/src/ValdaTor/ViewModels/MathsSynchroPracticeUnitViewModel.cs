@@ -187,12 +187,20 @@ namespace ValdaTor.ViewModels
         {
             if (info != null)
             {
-                currentUnit = info;
-                UnitName = info.UnitName;
-                IsShowPractice = false;
-                IsShowResult = false;
-                await LoadingDataOperateInfo(LoadLevelList(), "加载中");
+                await LoadingDataOperateInfo(OpenUnit(info), "加载中");
             }
+        }
+
+        /// <summary>
+        /// 打开单元：记下当前单元并加载它的关卡
+        /// </summary>
+        public async Task OpenUnit(MathSynchroPracticeUnitDataInfo info)
+        {
+            currentUnit = info;
+            UnitName = info.UnitName;
+            IsShowPractice = false;
+            IsShowResult = false;
+            await LoadLevelList();
         }
 
         /// <summary>
@@ -202,9 +210,17 @@ namespace ValdaTor.ViewModels
         {
             if (info != null && currentUnit != null)
             {
-                currentLevel = info;
-                await LoadingDataOperateInfo(LoadTopicList(), "加载中");
+                await LoadingDataOperateInfo(OpenLevel(info), "加载中");
             }
+        }
+
+        /// <summary>
+        /// 打开关卡：记下当前关卡并加载它的题目
+        /// </summary>
+        public async Task OpenLevel(MathsSynchroPracticeLevelInfo info)
+        {
+            currentLevel = info;
+            await LoadTopicList();
         }
 
         /// <summary>
@@ -294,6 +310,16 @@ namespace ValdaTor.ViewModels
                 NotifyInfo("还没有作答", false);
                 return;
             }
+            LoadingOperate("正在提交");
+            await ScorePractice();
+            LoadingOperate();
+        }
+
+        /// <summary>
+        /// 计分并显示结果，上传成绩(每次练习只传一次)
+        /// </summary>
+        public async Task ScorePractice()
+        {
             // Each topic is weighted by its sub-question count; unanswered topics score 0.
             double actual = TopicList.Sum(p => (p.IsAnswerTopic ? p.TopicScore : 0) * SubCount(p));
             double total = TopicList.Sum(p => SubCount(p) * 100);
@@ -313,10 +339,8 @@ namespace ValdaTor.ViewModels
             // The score is uploaded once per practice, even if the result is reopened.
             if (!isUploaded)
             {
-                LoadingOperate("正在提交");
                 var res = await DataHandle(() => CourseService.ServiceInstance.SetMathsSynchroPracticeLogInfo(new[] { practiceLog }), false);
                 isUploaded = res?.Code == "200";
-                LoadingOperate();
             }
         }
 

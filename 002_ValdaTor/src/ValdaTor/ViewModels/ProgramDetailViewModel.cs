@@ -932,13 +932,14 @@ namespace ValdaTor.ViewModels
             }
             var contentLog = await this.GetContentInfo<List<ProgramSyncPara>>("ProgramSyncLog").ConfigureAwait(true);
             if (contentLog is null) { contentLog = new List<ProgramSyncPara>(); }
-            // The sync log holds one entry per program. A new entry keeps the default
-            // ProgramOpStatus, and an existing one records 0 for subscribe and 2 for unsubscribe.
+            // The sync log holds one entry per program; it records 0 for subscribe and 2 for
+            // unsubscribe.
             if (contentLog.SingleOrDefault(p => p.ProgramId == ProgramId) is null)
             {
                 contentLog.Add(new ProgramSyncPara
                 {
                     ProgramId = ProgramId,
+                    ProgramOpStatus = IsSubscribe ? 0 : 2,
                     ProgramSort = list?.Count(p => p.IsSubscribe) ?? 1
                 });
             }

@@ -85,7 +85,7 @@ namespace ValdaTor.ViewModels
             // pageIndex is incremented even when the last page has been reached. pageCount stays 0
             // until the first page returns data, so an empty first page marks everything as
             // loaded.
-            if (++pageIndex < pageCount)
+            if (++pageIndex <= pageCount)
             {
                 await LoadMyWorksList();
                 // Setting the flag to true and then straight back to false sends a change

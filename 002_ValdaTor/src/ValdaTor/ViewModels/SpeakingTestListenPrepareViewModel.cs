@@ -1,3 +1,4 @@
+using QuaroDor;
 using RenraVex;
 using Newtonsoft.Json;
 using RalletraControl.Common;
@@ -444,7 +445,25 @@ namespace ValdaTor.ViewModels
 
         async Task LoadSentenceList()
         {
-         
+            // A chapter is an article, the same content its read-along (CourseFollowReadViewModel)
+            // loads. A sentence ends where the next one starts; the last plays to the end (0).
+            var cDataInfo = await GetChapterDataInfo(1, ChapterId, BookId);
+            if (cDataInfo == null) return;
+            PrepareTitle = cDataInfo.ChapterTitle;
+            MediaPlayUrl = cDataInfo.AudioPlayUrl;
+            var starts = cDataInfo.ContentList?.Select(p => p.SentenceStartPoint > 0 ? p.SentenceStartPoint : p.SentenceStartTime.ConvertMinSecMilTimeString().TotalMilliseconds).ToList() ?? new List<double>();
+            SentenceList = cDataInfo.ContentList?.Select((p, i) => new SentenceInfo
+            {
+                SentenceId = i + 1,
+                SentenceEnglish = p.SentenceEnglish,
+                SentenceChinese = p.SentenceChinese,
+                SentenceStartPoint = starts[i],
+                SentenceEndPoint = i + 1 < starts.Count ? starts[i + 1] : 0,
+                SelectedBackground = "Transparent"
+            }).ToBindableCollection() ?? new Caliburn.Micro.BindableCollection<SentenceInfo>();
+            SlowPlayText = "开启";
+            SingleSentenceText = "开启";
+            IsShowSlowPlay = IsShowSingleLoop = SentenceList.Count > 0;
         }
         #endregion
     }

@@ -113,7 +113,19 @@ namespace ValdaTor.ViewModels
         public async Task WorksPraise(SpeakRankUserInfoEx info)
         {
             if (info == null) return;
-            await Task.Delay(1);
+            // As on the work page: the like time is saved only after the server accepts the like,
+            // under the key LoadRankDetailInfo reads for the one-day limit.
+            if (await CourseService.ServiceInstance.PraiseRecordRequestSubmit(info.RankInfo.CatId, info.RankInfo.RecordId))
+            {
+                info.IsPraise = false;
+                info.PraiseNum++;
+                await SaveContentInfo(DateTime.Now.DateTimeToUnixTime(), $"SpeakRankPraiseTime_{info.RankInfo.UserId}_{info.RankInfo.RecordId}");
+                NotifyInfo("点赞成功");
+            }
+            else
+            {
+                NotifyInfo("点赞失败,请重试");
+            }
         }
 
         /// <summary>

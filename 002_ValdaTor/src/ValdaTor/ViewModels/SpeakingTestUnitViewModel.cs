@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -138,7 +139,14 @@ namespace ValdaTor.ViewModels
         /// <returns></returns>
         public async Task EnterMyWorks()
         {
-            await Task.Delay(1);
+            await NavigationToWindow(new OtherContentViewModel
+            {
+                ShowViewModel = new SpeakingMyWorksViewModel
+                {
+                    IsNewWindow = true
+                },
+                IsMaximize = Window.GetWindow((DependencyObject)CurrentView).ActualWidth > 920
+            }, true);
         }
 
         /// <summary>
@@ -185,7 +193,32 @@ namespace ValdaTor.ViewModels
 
         private async Task LoadCourseSpeakingUnitList()
         {
+            await LoadUnitList();
             NoticeKeepTimer();
+        }
+
+        /// <summary>
+        /// 加载当前英语教材的单元与章节
+        /// </summary>
+        private async Task LoadUnitList()
+        {
+            // The units are the lesson groups of the chosen English textbook; each lesson is a
+            // chapter that can be tested.
+            var res = await DataHandle(() => CourseService.ServiceInstance.GetSyncLessonBookDataInfo(AppConfigDataInfo.CourseId, false, 1, 1000));
+            UnitList = (res.Data?.DoubleContentList ?? new List<CourseContentDataInfo>()).Select(g => new CourseUnitInfoEx
+            {
+                UnitId = g.CategoryId,
+                UnitName = g.CategoryName,
+                ChapterList = (g.CourseContentList ?? new List<CourseContentItemInfo>()).Select((p, i) => new CourseUnitChapterInfoEx
+                {
+                    ChapterId = p.Id,
+                    ChapterName = p.Title,
+                    UnitId = g.CategoryId,
+                    IsDeepenBackgroun = i % 2 != 0
+                }).ToBindableCollection()
+            }).ToBindableCollection();
+            IsSupportSpeakingTest = UnitList.Count > 0;
+            NoSupportText = IsSupportSpeakingTest ? null : "当前教材暂不支持口语测评";
         }
     }
 }

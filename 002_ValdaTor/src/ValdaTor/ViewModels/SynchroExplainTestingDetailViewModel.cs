@@ -256,6 +256,16 @@ namespace ValdaTor.ViewModels
                 p.IsFinishTopic = true;
             });
             LoadingOperate("计算中");
+            await ScoreAndUpload();
+            LoadingOperate("");
+        }
+
+        /// <summary>
+        /// 计算加权得分、显示结果，上传成绩(只传一次)并保存考试信息
+        /// </summary>
+        /// <returns></returns>
+        public async Task ScoreAndUpload()
+        {
             // Each result is weighted by its sub-question count, with 100 as the full mark per
             // sub-question. For example, results (100 points, 2 subs) and (50 points, 1 sub) give
             // 250 of 300, which is 83.3%, rounded to 83.
@@ -280,7 +290,6 @@ namespace ValdaTor.ViewModels
             //无需上传记录
             if (testingExamCurrent.IsFinishExam && testingExamCurrent.IsUpScore)
             {
-                LoadingOperate("");
                 return;
             }
             //上传记录
@@ -311,7 +320,6 @@ namespace ValdaTor.ViewModels
             });
             //保存考试信息
             await SaveContentInfo(testingExamCurrent, $"LogSynchroExplainTesting{(CourseType == (int)CurriculumType.FocusClass ? "Raise" : "")}Exam_{ProgramId}{ChapterId}");
-            LoadingOperate("");
         }
 
         /// <summary>
@@ -828,79 +836,9 @@ namespace ValdaTor.ViewModels
                 #region 语文
                 case (int)KnowledgeType.CHINESE:
                     {
-                        if (chsExamList?.Count > 0)
-                        {
-                            //成绩日志
-                            int currentIndex = testingExamCurrent.TestResultList.Count;
-                            List<TestingTopicInfo> topicInfoList = new List<TestingTopicInfo>();
-                            foreach (var p in chsExamList)
-                            {
-                                TestingTopicInfo tTopic = new TestingTopicInfo();
-                                var log = testingExamCurrent.TestResultList.SingleOrDefault(t => t.QuestionId == p.Id);//记录日志
-                                #region 赋值
-                                tTopic.TopicId = p.Id;
-                                tTopic.TopicParentId = p.ParentQId;
-                                tTopic.TopicCategoryId = p.KnowledgeId;
-                                tTopic.TopicCategoryDesc = p.KnowledgeName;
-                                tTopic.TopicTitle = ChapterTitle;
-                                tTopic.TopicTitleDesc = p.QuestionDesc;
-                                tTopic.IsShowTitleDesc = true;
-                                tTopic.IsShowTopic = true;
-                                // Type 3 shows all detail titles joined with "/" as its question.
-                                tTopic.TopicQuestion = p.Type == 3 ? string.Join('/', p.DetailList.Select(d => d.Title)) : p.Question;
-                                tTopic.FillTopicQuestion = p.Question;
-                                tTopic.TopicDetailList = GetDetailList(p.DetailList, p.Type);
-                                tTopic.ReadText = p.QuestionRead;
-                                tTopic.SubjectType = (int)KnowledgeType.CHINESE;
-                                tTopic.TopicType = p.Type;
-                                tTopic.TopicSubNum = p.Grade;
-                                tTopic.OptionWordList = p.Option?.ToBindableCollection();
-                                tTopic.TopicOptionList = GetChineseTopicOptionList(p.Type, p.Option);
-                                tTopic.AttchmentProblemType = p.LigatureType;
-                                // For the matching type 4, each side shows images when the
-                                // ligature type names that side, and text otherwise.
-                                tTopic.LeftList = !new int[] { 4 }.Contains(p.Type) ? null : GetTopicAttachmentProblemList(new int[] { (int)ChineseLigatureType.LeftUpset, (int)ChineseLigatureType.LeftToRightUpset }.Contains(p.LigatureType) ? 1 : 2, p.Question);
-                                tTopic.RightList = !new int[] { 4 }.Contains(p.Type) ? null : GetTopicAttachmentProblemList(new int[] { (int)ChineseLigatureType.RightUpset, (int)ChineseLigatureType.LeftToRightUpset }.Contains(p.LigatureType) ? 1 : 2, p.Answer);
-                                tTopic.IsUpsetAttachment = true;
-                                tTopic.IsPictureOp = new int[] { 15 }.Contains(p.Type);
-                                tTopic.TopicPictureUrl = string.IsNullOrEmpty(p.Picture) ? null : p.Picture;
-                                tTopic.IsExistsPicture = !string.IsNullOrEmpty(p.Picture);
-                                tTopic.TopicAnswer = GetChineseTopicAnswer(p);
-                                // Saved matching answers for type 4 are read as space-separated
-                                // integers. A missing cache entry gives null.
-                                tTopic.AttachmentAnswer = new int[] { 4 }.Contains(p.Type) ? (await GetContentInfo<string>($"CNAttachmentTopic{p.Id}"))?.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries).Select(s => Convert.ToInt32(s)).ToList() : null;
-                                tTopic.TopicAnalyze = p.Analyze;
-                                tTopic.IsHasAnalyze = !string.IsNullOrEmpty(p.Analyze);
-                                tTopic.TopicAnswerInfo = p.Info;
-                                tTopic.TopicWidth = 720;
-                                tTopic.IsOnlyButton = true;
-                                tTopic.IsAnswerTopic = log != null;
-                                tTopic.TopicScore = log?.QuestionPoint ?? 0;
-                                tTopic.MyTopicAnswer = log?.AnswerList?.Count > 0 ? string.Join(p.Type == 14 ? "|" : " ", log.AnswerList) : null;
-                                //语文选择、填空类型题目清空问题视为已答
-                                tTopic.IsFinishTopic = log?.AnswerList?.Count > 0 || new int[] { 4 }.Contains(p.Type);
-                                #endregion
-                                topicInfoList.Add(tTopic);
-                            }
-                            TopicList = topicInfoList?.ToBindableCollection();
-                            // Details are filled for every topic up to two past the resume point,
-                            // capped at the list size. For example, 3 logged of 10 fills indices 0
-                            // to 4.
-                            for (int i = 0; i < (currentIndex + 2 >= TopicList.Count ? TopicList.Count : currentIndex + 2); i++)
-                            {
-                                SetTopicInfo(i);
-                            }
-                            // When every topic already has a result, the test goes straight to
-                            // scoring and the result view.
-                            if (currentIndex >= TopicList.Count)
-                            {
-                                await TestingFinished();
-                            }
-                            else
-                            {
-                                TopicCurrentIndex = currentIndex;
-                            }
-                        }
+                        // The Chinese topics are built in a method of their own; only they use the
+                        // matching-topic items.
+                        await SetChineseTestingTopicList();
                         break;
                     }
                 #endregion
@@ -948,6 +886,86 @@ namespace ValdaTor.ViewModels
                         break;
                     }
                     #endregion
+            }
+        }
+        /// <summary>
+        /// 设置语文测试题目列表
+        /// </summary>
+        /// <returns></returns>
+        private async Task SetChineseTestingTopicList()
+        {
+            if (chsExamList?.Count > 0)
+            {
+                //成绩日志
+                int currentIndex = testingExamCurrent.TestResultList.Count;
+                List<TestingTopicInfo> topicInfoList = new List<TestingTopicInfo>();
+                foreach (var p in chsExamList)
+                {
+                    TestingTopicInfo tTopic = new TestingTopicInfo();
+                    var log = testingExamCurrent.TestResultList.SingleOrDefault(t => t.QuestionId == p.Id);//记录日志
+                    #region 赋值
+                    tTopic.TopicId = p.Id;
+                    tTopic.TopicParentId = p.ParentQId;
+                    tTopic.TopicCategoryId = p.KnowledgeId;
+                    tTopic.TopicCategoryDesc = p.KnowledgeName;
+                    tTopic.TopicTitle = ChapterTitle;
+                    tTopic.TopicTitleDesc = p.QuestionDesc;
+                    tTopic.IsShowTitleDesc = true;
+                    tTopic.IsShowTopic = true;
+                    // Type 3 shows all detail titles joined with "/" as its question.
+                    tTopic.TopicQuestion = p.Type == 3 ? string.Join('/', p.DetailList.Select(d => d.Title)) : p.Question;
+                    tTopic.FillTopicQuestion = p.Question;
+                    tTopic.TopicDetailList = GetDetailList(p.DetailList, p.Type);
+                    tTopic.ReadText = p.QuestionRead;
+                    tTopic.SubjectType = (int)KnowledgeType.CHINESE;
+                    tTopic.TopicType = p.Type;
+                    tTopic.TopicSubNum = p.Grade;
+                    tTopic.OptionWordList = p.Option?.ToBindableCollection();
+                    tTopic.TopicOptionList = GetChineseTopicOptionList(p.Type, p.Option);
+                    tTopic.AttchmentProblemType = p.LigatureType;
+                    // For the matching type 4, each side shows images when the
+                    // ligature type names that side, and text otherwise.
+                    tTopic.LeftList = !new int[] { 4 }.Contains(p.Type) ? null : GetTopicAttachmentProblemList(new int[] { (int)ChineseLigatureType.LeftUpset, (int)ChineseLigatureType.LeftToRightUpset }.Contains(p.LigatureType) ? 1 : 2, p.Question);
+                    tTopic.RightList = !new int[] { 4 }.Contains(p.Type) ? null : GetTopicAttachmentProblemList(new int[] { (int)ChineseLigatureType.RightUpset, (int)ChineseLigatureType.LeftToRightUpset }.Contains(p.LigatureType) ? 1 : 2, p.Answer);
+                    tTopic.IsUpsetAttachment = true;
+                    tTopic.IsPictureOp = new int[] { 15 }.Contains(p.Type);
+                    tTopic.TopicPictureUrl = string.IsNullOrEmpty(p.Picture) ? null : p.Picture;
+                    tTopic.IsExistsPicture = !string.IsNullOrEmpty(p.Picture);
+                    tTopic.TopicAnswer = GetChineseTopicAnswer(p);
+                    // Saved matching answers for type 4 are read as space-separated
+                    // integers. A missing cache entry gives null.
+                    tTopic.AttachmentAnswer = new int[] { 4 }.Contains(p.Type) ? (await GetContentInfo<string>($"CNAttachmentTopic{p.Id}"))?.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries).Select(s => Convert.ToInt32(s)).ToList() : null;
+                    tTopic.TopicAnalyze = p.Analyze;
+                    tTopic.IsHasAnalyze = !string.IsNullOrEmpty(p.Analyze);
+                    tTopic.TopicAnswerInfo = p.Info;
+                    tTopic.TopicWidth = 720;
+                    tTopic.IsOnlyButton = true;
+                    tTopic.IsAnswerTopic = log != null;
+                    tTopic.TopicScore = log?.QuestionPoint ?? 0;
+                    tTopic.MyTopicAnswer = log?.AnswerList?.Count > 0 ? string.Join(p.Type == 14 ? "|" : " ", log.AnswerList) : null;
+                    //语文选择、填空类型题目清空问题视为已答
+                    tTopic.IsFinishTopic = log?.AnswerList?.Count > 0 || new int[] { 4 }.Contains(p.Type);
+                    #endregion
+                    topicInfoList.Add(tTopic);
+                }
+                TopicList = topicInfoList?.ToBindableCollection();
+                // Details are filled for every topic up to two past the resume point,
+                // capped at the list size. For example, 3 logged of 10 fills indices 0
+                // to 4.
+                for (int i = 0; i < (currentIndex + 2 >= TopicList.Count ? TopicList.Count : currentIndex + 2); i++)
+                {
+                    SetTopicInfo(i);
+                }
+                // When every topic already has a result, the test goes straight to
+                // scoring and the result view.
+                if (currentIndex >= TopicList.Count)
+                {
+                    await TestingFinished();
+                }
+                else
+                {
+                    TopicCurrentIndex = currentIndex;
+                }
             }
         }
         /// <summary>

@@ -167,16 +167,7 @@ namespace ValdaTor.ViewModels
             }
             isDeleting = true;
             LoadingOperate("正在处理");
-            bool isSuccess;
-            try
-            {
-                isSuccess = await CourseService.ServiceInstance.DeleteTestingErrorTopic(CurrentTopic.TopicCourse, CurrentTopic.ErrorTopicInfo.QuestionId);
-            }
-            catch (Exception ex)
-            {
-                Logger.Error(ex, $"{this}___{ex.Message}");
-                isSuccess = false;
-            }
+            var isSuccess = await RemoveCurrentTopic();
             LoadingOperate();
             isDeleting = false;
             if (!isSuccess)
@@ -185,14 +176,37 @@ namespace ValdaTor.ViewModels
                 return;
             }
             NotifyInfo("已移出错题本", false);
-            ErrorTopicList.RemoveAt(currentIndex);
-            await EventAggregator.PublishOnUIThreadAsync(new TestingErrorTopicMessageTran { ListType = 1 });
             if (ErrorTopicList.Count == 0)
             {
                 await BackPageOperate();
-                return;
             }
-            ShowTopic(Math.Min(currentIndex, ErrorTopicList.Count - 1));
+        }
+
+        /// <summary>
+        /// 从错题本移除当前错题：成功后从列表去掉、通知错题列表刷新，并显示下一题
+        /// </summary>
+        /// <returns>是否移除成功</returns>
+        public async Task<bool> RemoveCurrentTopic()
+        {
+            try
+            {
+                if (!await CourseService.ServiceInstance.DeleteTestingErrorTopic(CurrentTopic.TopicCourse, CurrentTopic.ErrorTopicInfo.QuestionId))
+                {
+                    return false;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex, $"{this}___{ex.Message}");
+                return false;
+            }
+            ErrorTopicList.RemoveAt(currentIndex);
+            await EventAggregator.PublishOnUIThreadAsync(new TestingErrorTopicMessageTran { ListType = 1 });
+            if (ErrorTopicList.Count > 0)
+            {
+                ShowTopic(Math.Min(currentIndex, ErrorTopicList.Count - 1));
+            }
+            return true;
         }
 
         #endregion

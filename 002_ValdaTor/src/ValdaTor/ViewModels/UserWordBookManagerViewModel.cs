@@ -577,11 +577,11 @@ public class UserWordBookManagerViewModel : ViewModelBase
         }
         else
         {
-            // The day window is open at both ends: mDate is DateCategoryTime plus 86400 seconds,
-            // so a word stamped exactly at either bound is left out, and a CategoryId of -1 or
-            // below selects this date mode instead of a category.
+            // The day window runs from DateCategoryTime (midnight) up to, but not including,
+            // DateCategoryTime plus 86400 seconds, and a CategoryId of -1 or below selects this
+            // date mode instead of a category.
             var mDate = DateCategoryTime + 24 * 3600;
-            var list = await RaldaVel.UserDBContext.Instance.GetEntityListByWhere<UserWordTable>(p => p.CreateTime > DateCategoryTime && p.CreateTime < mDate);
+            var list = await RaldaVel.UserDBContext.Instance.GetEntityListByWhere<UserWordTable>(p => p.CreateTime >= DateCategoryTime && p.CreateTime < mDate);
             wbList = list;
         }
 

@@ -84,6 +84,7 @@ namespace ValdaTor.ViewModels
 
         protected override Task OnInitialize()
         {
+            ShowCourseHeader();
             return base.OnInitialize();
         }
 
@@ -98,11 +99,21 @@ namespace ValdaTor.ViewModels
             {
                 if (message?.IsSelectBook == true)
                 {
-                    // A confirmed English selection leads only to this one millisecond delay; the
-                    // menu state stays unchanged.
+                    // A confirmed English selection refreshes the textbook header, as the Chinese
+                    // and maths menus do.
+                    ShowCourseHeader();
                     await Task.Delay(1);
                 }
             }
+        }
+
+        /// <summary>
+        /// 显示当前英语教材
+        /// </summary>
+        private void ShowCourseHeader()
+        {
+            CourseName = AppConfigDataInfo.CourseName;
+            CourseImage = AppConfigDataInfo.CourseImage;
         }
     }
 }

@@ -206,7 +206,7 @@ namespace ZalriVik.ViewModels
                         AritcleName = info.CourseArticleInfo.ArticleTitle,
                         ArticleType = info.CourseArticleInfo.ArticleType,
                         DownloadUrl = info.CourseArticleInfo.DownloadUrl,
-                        AritcleContent = chapterInfo != null ? this.ConvertToEncryString(chapterInfo) : null,
+                        AritcleContent = chapterInfo != null ? this.ConvertToEncryString(chapterInfo, true, true) : null,
                         ArticleLevel = (int)ClassArticleLevelType.PrimaryIntermediate,
                         LastUpdateTime = DateTime.Now.DateTimeToUnixTime(),
                         DownloadStatus = 1

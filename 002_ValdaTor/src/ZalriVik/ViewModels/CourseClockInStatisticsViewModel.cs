@@ -257,7 +257,7 @@ namespace ZalriVik.ViewModels
                 {
                     // Dates are compared as local yyyy-MM-dd strings, so a course watched at 23:59
                     // yesterday does not count for today.
-                    var finishData =  data.Where(p=>p.LogInfo.Timestamp.UnixTimeToDataTime().ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd"));
+                    var finishData =  data.Where(p=>p.LogInfo.Timestamp.UnixTimeToDataTime(true).ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd"));
                     FinishCourseCount = finishData?.Count() ?? 0;
                     IsFinishCourse = FinishCourseCount > 0;
                     // IsMoreSixtyScore is left unchanged when the cache has no entries; with

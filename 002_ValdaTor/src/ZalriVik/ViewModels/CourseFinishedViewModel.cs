@@ -330,7 +330,7 @@ namespace ZalriVik.ViewModels
                         ArticleType = info.StudyItemInfo.CourseType,
                         DownloadUrl = cDataInfo.DownloadUrl,
                         ArticleLevel = 1,
-                        AritcleContent = cDataInfo != null ? this.ConvertToEncryString(cDataInfo) : null,
+                        AritcleContent = cDataInfo != null ? this.ConvertToEncryString(cDataInfo, true, true) : null,
                         ProgramId = info.StudyItemInfo.CatId,
                         LastUpdateTime = DateTime.Now.DateTimeToUnixTime(),
                         DownloadStatus = 1

@@ -135,6 +135,7 @@ namespace ZalriVik.ViewModels
                         logList.Add(new()
                         {
                             ProgramId = p.ProgramId,
+                            ProgramOpStatus = 2,
                             ProgramSort = sortCount > 0 ? sortCount-- : num++
                         });
                     else

@@ -99,6 +99,14 @@ namespace ZalriVik.ViewModels
         }
 
         /// <summary>
+        /// 支付成功后重新加载会员信息
+        /// </summary>
+        public async override void PaySuccessOperate()
+        {
+            await OnInitialize();
+        }
+
+        /// <summary>
         /// Runs LoadVIPInfo under the loading indicator.
         /// </summary>
         protected override Task OnInitialize()
