@@ -240,5 +240,31 @@ namespace RenraVex
             get { return isMask; }
             set { Set(ref isMask, value); }
         }
+
+        /// <summary>
+        /// 跟读录音文件名（不带扩展名）
+        /// </summary>
+        private string recordFileName;
+        /// <summary>
+        /// 跟读录音文件名（不带扩展名）
+        /// </summary>
+        public string RecordFileName
+        {
+            get { return recordFileName; }
+            set { Set(ref recordFileName, value); }
+        }
+
+        /// <summary>
+        /// 跟读评测得分文本
+        /// </summary>
+        private string scoreText;
+        /// <summary>
+        /// 跟读评测得分文本
+        /// </summary>
+        public string ScoreText
+        {
+            get { return scoreText; }
+            set { Set(ref scoreText, value); }
+        }
     }
 }

@@ -2,7 +2,9 @@ using System.Reflection;
 using QuaroDor;
 using RaldaVel;
 using RalletraControl.Common;
+using Newtonsoft.Json;
 using RenraVex;
+using ReviewInfo;
 using ValdaTor.ViewModels;
 
 namespace ValdaTor.Tests
@@ -29,11 +31,12 @@ namespace ValdaTor.Tests
             (Task)vm.GetType().GetMethod(loader, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(vm, null);
 
         /// <summary>
-        /// Records the samples (16 kHz mono) through MediaOperate as RecordReviewControl does; returns the WAV file.
+        /// Records the samples (16 kHz mono) through MediaOperate as RecordReviewControl does, to the file (without
+        /// ".wav") or a new one; returns the WAV file.
         /// </summary>
-        private static string Record(short[] samples)
+        private static string Record(short[] samples, string file = null)
         {
-            var file = Path.Combine(AppConfigDataInfo.GetSpokenTestRecordPath(), "Speaking", Guid.NewGuid().ToString("N"));
+            file ??= Path.Combine(AppConfigDataInfo.GetSpokenTestRecordPath(), "Speaking", Guid.NewGuid().ToString("N"));
             var recorder = MediaOperate.OperateInstance;
             recorder.AudioSource = new SampleSource(samples);
             try
@@ -237,6 +240,63 @@ namespace ValdaTor.Tests
             Assert.Equal("50701", bad.Code);
             Assert.Null(bad.Data);
             Assert.Equal(2, (await CourseService.ServiceInstance.GetCourseFollowReadRankInfo(3401, 34011)).Data.PeopleNum);
+        }
+
+        [Fact]
+        public async Task ReadAlongScoresEachRecordedSentenceAndSubmitsThemAsOneWork()
+        {
+            server.Store.AddUser("reader8", "pass888");
+            await SignIn("reader8", "pass888");
+            // Chapter 550101 read along under a book of its own, so the seeded works of 3101 stay as they are.
+            var read = new CourseFollowReadViewModel { MediaId = 550101, ProgramId = 3501, MediaName = "Unit 1 Hello!" };
+            await Load(read, "LoadCourseSentenceList");
+
+            // Nothing scored yet: nothing to submit.
+            Assert.Null(await read.SubmitFollowReadLog());
+
+            // Seven words want 2.8 s, eight 3.2 s: the first read in full, the second half.
+            var (first, second) = (read.FollowReadSentenceList[0], read.FollowReadSentenceList[1]);
+            Record(Tone(2.8), first.RecordFileName);
+            await read.SentenceRecordCompleted(first);
+            Record(Tone(1.6), second.RecordFileName);
+            await read.SentenceRecordCompleted(second);
+            Assert.Equal(("100", "85"), (first.ScoreText, second.ScoreText));
+
+            var result = await read.SubmitFollowReadLog();
+            var mine = await CourseService.ServiceInstance.GetMyCourseWorkInfoList(1);
+            Assert.Equal((result.Data[0].LogId, 550101, 93), (mine.Data[0].RecordId, mine.Data[0].NewsId, mine.Data[0].Score));
+            var work = (await CourseService.ServiceInstance.GetRecordScoreDetailInfo(3501, result.Data[0].LogId)).Data;
+            Assert.Equal((100, 100, 75), (work.Accuracy, work.Fluency, work.Integrity));
+            Assert.Equal(new[] { first.SentenceEnglish, second.SentenceEnglish }, work.SentenceList.Select(p => p.SentenceEnglish));
+        }
+
+        [Fact]
+        public async Task WordRecordingIsScoredByTheEngineAndCachedForThePopup()
+        {
+            await SignIn();
+            var engine = QuaroDor.Common.CreateEngine();
+            var vm = new CourseFollowReadViewModel();
+            foreach (var (word, seconds) in new[] { ("apple", 1.0), ("star", 0.5) })
+            {
+                // The popup's request: the word as refText.
+                var para = JsonConvert.SerializeObject(new ReviewParameter
+                {
+                    AppInfo = new ReviewAPPInfo { UserId = AppConfigDataInfo.UserId.ToString() },
+                    AudioInfo = new ReviewAudioInfo(),
+                    RequestInfo = new ReviewRequestInfo { CoreType = "en.us.word.eval", RefText = word, PhonemeOutPut = 1 }
+                });
+                var result = await QuaroDor.Common.StartReview(engine, para, new byte[64], Record(Tone(seconds)));
+                await vm.SaveContentInfo(result, $"RowingWordTable_{word}");
+
+                // Read back as the popup reads it: the score and the first word's phonemes.
+                var cached = await vm.GetContentInfo<ReviewResultDataInfo>($"RowingWordTable_{word}");
+                Assert.Equal((word, result.ResultInfo.TotalScore), (cached.RefText, cached.ResultInfo.TotalScore));
+                Assert.InRange(cached.ResultInfo.TotalScore, 1, 100);
+                Assert.Equal(word.Select(c => c.ToString()), cached.ResultInfo.WordList[0].PhonicsList.Select(p => p.PhonemeList[0]));
+            }
+
+            // No engine (before the home screen creates one): the review does not start.
+            await Assert.ThrowsAsync<Exception>(() => QuaroDor.Common.StartReview(IntPtr.Zero, "{}", new byte[64], Record(Tone(0.5))));
         }
         #endregion
 

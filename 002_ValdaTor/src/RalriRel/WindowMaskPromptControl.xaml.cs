@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using RenraVex;
 using RalletraControl.Common;
 using System;
@@ -72,6 +73,35 @@ namespace RalriRel
             // 信息对象不通知变更, 重新赋值使提示刷新
             vm.RowingWordInfo = null;
             vm.RowingWordInfo = info;
+        }
+
+        /// <summary>
+        /// 单词录音完成: 以评测引擎评测录音, 缓存评测结果后刷新得分与音素
+        /// </summary>
+        private async void WordRecordCompleted(object sender, EventArgs e)
+        {
+            var info = vm?.RowingWordInfo;
+            if (info == null || string.IsNullOrEmpty(info.Word))
+            {
+                return;
+            }
+            try
+            {
+                var para = JsonConvert.SerializeObject(new ReviewInfo.ReviewParameter
+                {
+                    AppInfo = new ReviewInfo.ReviewAPPInfo { UserId = AppConfigDataInfo.UserId.ToString() },
+                    AudioInfo = new ReviewInfo.ReviewAudioInfo(),
+                    RequestInfo = new ReviewInfo.ReviewRequestInfo { CoreType = "en.us.word.eval", RefText = info.Word, PhonemeOutPut = 1 }
+                });
+                var result = await QuaroDor.Common.StartReview(AppConfigDataInfo.ReviewEngine, para, new byte[64], info.SaveFileName + ".wav");
+                await vm.SaveContentInfo(result, $"RowingWordTable_{info.Word}");
+                await CheckRowingWordInfo();
+            }
+            catch (Exception ex)
+            {
+                vm.Logger.Error(ex, $"{this}___{ex.Message}");
+                vm.NotifyInfo("评测失败,请稍后再试");
+            }
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using RaldaVel;
 using RalletraControl.Common;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -44,6 +45,16 @@ namespace ValdaTor.ViewModels
             }
         }
 
+        /// <summary>
+        /// 已评测句子的评测结果
+        /// </summary>
+        private readonly Dictionary<SentenceInfo, ReviewInfo.HivoiceReviewResultInfo> sentenceScores = new Dictionary<SentenceInfo, ReviewInfo.HivoiceReviewResultInfo>();
+
+        /// <summary>
+        /// 开始跟读时间
+        /// </summary>
+        private DateTime startTime = DateTime.Now;
+
         protected override Task OnInitialize()
         {
             return LoadingDataOperateInfo(LoadCourseSentenceList(), "加载中");
@@ -62,7 +73,7 @@ namespace ValdaTor.ViewModels
                     cDataInfo.VideoPlayUrl = host + cDataInfo.VideoPlayUrl?.TrimStart('/');
                 MediaPlayUrl = cDataInfo.VideoPlayUrl;
 
-                FollowReadSentenceList = cDataInfo.ContentList?.Select(p =>
+                FollowReadSentenceList = cDataInfo.ContentList?.Select((p, i) =>
                 {
                     // Only types 3 and 4 derive the start point from the text time, and only when
                     // no positive point was supplied; other types keep the value as given.
@@ -97,10 +108,68 @@ namespace ValdaTor.ViewModels
                         ImageUrl = p.ImageInfo?.Url,
                         IsShowImg = !String.IsNullOrEmpty(p.ImageInfo?.Url),
                         IsShowChineseTranslation = !(AppConfigDataInfo.AudioContentShowType == 1),
-                        IsShowEnglishTranslation = !(AppConfigDataInfo.AudioContentShowType == 2)
+                        IsShowEnglishTranslation = !(AppConfigDataInfo.AudioContentShowType == 2),
+                        RecordFileName = Path.Combine(AppConfigDataInfo.GetSpokenTestRecordPath(), "CourseFollowRead", $"{MediaId}", $"{i}")
                     };
                 })?.ToList();
             }
+        }
+
+        /// <summary>
+        /// 句子录音完成: 评测该句录音并显示得分
+        /// </summary>
+        /// <param name="info">跟读的句子</param>
+        public async Task SentenceRecordCompleted(SentenceInfo info)
+        {
+            try
+            {
+                var res = await CourseService.ServiceInstance.GetAudioScoreInfo(info.SentenceEnglish, AppConfigDataInfo.UnisoundKey, Environment.MachineName, info.RecordFileName + ".wav", 0);
+                if (res?.ResultInfo != null)
+                {
+                    sentenceScores[info] = res.ResultInfo;
+                    info.ScoreText = res.ResultInfo.Score.ChinaRound(0).ToString();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex, $"{this}___{ex.Message}");
+            }
+        }
+
+        /// <summary>
+        /// 提交跟读
+        /// </summary>
+        public async Task SubmitFollowRead()
+        {
+            var res = await SubmitFollowReadLog();
+            NotifyInfo(res == null ? "请先跟读句子" : res.Msg);
+        }
+
+        /// <summary>
+        /// 把已评测的句子作为一个跟读作品上传; 没有已评测的句子时不上传, 返回 null
+        /// </summary>
+        public async Task<DataResponse<List<CourseFollowReadResultDataInfo>>> SubmitFollowReadLog()
+        {
+            var readList = FollowReadSentenceList?.Where(sentenceScores.ContainsKey).ToList();
+            if (!(readList?.Count > 0))
+            {
+                return null;
+            }
+            // 准确度、流利度、完整度为评测的 [0,7] 分, 换算成百分制
+            var lines = readList.SelectMany(p => sentenceScores[p].SentenceList).ToList();
+            var log = new CourseFollowReadLogUpInfo
+            {
+                ArticleId = MediaId,
+                ProgramId = ProgramId,
+                ArticleTitle = MediaName,
+                UsedTime = (int)(DateTime.Now - startTime).TotalSeconds,
+                Point = (int)readList.Average(p => sentenceScores[p].Score).ChinaRound(0),
+                Accuracy = (int)(lines.Average(p => p.Pronunciation) * 100 / 7).ChinaRound(0),
+                Fluency = (int)(lines.Average(p => p.Fluency) * 100 / 7).ChinaRound(0),
+                Integrity = (int)(lines.Average(p => p.Integrity) * 100 / 7).ChinaRound(0),
+                SentenceList = readList.Select(p => new CourseFollowReadLogSentenceInfo { SentenceEnglish = p.SentenceEnglish, SentenceStart = (int)p.SentenceStartPoint, SentenceEnd = (int)p.SentenceEndPoint }).ToList()
+            };
+            return await DataHandle(() => CourseService.ServiceInstance.SetCourseFollowReadLogInfo(new List<CourseFollowReadLogUpInfo> { log }));
         }
     }
 }
