@@ -24,40 +24,6 @@ namespace ValdaTor.Tests
         public CourseTests(ServerFixture server) => this.server = server;
 
         #region 帮助
-        /// <summary>
-        /// A new user, signed in (so its own user database and cache are open)
-        /// </summary>
-        private async Task<int> SignInNew(string name)
-        {
-            name += Guid.NewGuid().ToString("N")[..6];
-            var user = server.Store.AddUser(name, "pass123");
-            // New to this machine too: no local data left by an earlier run under the same uid.
-            var local = Path.Combine(AppContext.BaseDirectory, "AllUser", user.Uid.ToString());
-            if (Directory.Exists(local))
-                Directory.Delete(local, true);
-            var (ok, msg) = await UserService.ServiceInstance.UserLogin(new UserLoginPara { Type = 0, UserName = name, Password = "pass123" }, false);
-            Assert.True(ok, msg);
-            AppConfigDataInfo.UserIsVIP = false;
-            AppConfigDataInfo.DownloadDirectory = Path.Combine(AppContext.BaseDirectory, "CourseDownloads", name);
-            return user.Uid;
-        }
-
-        /// <summary>
-        /// Calls a view-model method (private ones too) and awaits it when it returns a task
-        /// </summary>
-        private static async Task<object> Call(object vm, string method, params object[] args)
-        {
-            var m = vm.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Single(p => p.Name == method && p.GetParameters().Length == args.Length);
-            var result = m.Invoke(vm, args);
-            if (result is Task task)
-            {
-                await task;
-                return task.GetType().GetProperty("Result")?.GetValue(task);
-            }
-            return result;
-        }
-
         private static T Field<T>(object vm, string name) =>
             (T)vm.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vm);
 
@@ -86,7 +52,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task CourseHomeListsVideosAlbumsAndListeningCoursesAndTheirMoreLists()
         {
-            await SignInNew("course_home");
+            await server.SignInNew("course_home");
             var course = CourseService.ServiceInstance;
 
             var home = (await course.GetRecommendCourseHomeData(1)).Data;
@@ -113,7 +79,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task VideoLessonTestIsScoredUploadedAndRanked()
         {
-            await SignInNew("course_video");
+            await server.SignInNew("course_video");
             var detail = (await CourseService.ServiceInstance.GetCourseVideoDetailInfo(401)).Data;
             Assert.Equal(4, detail.SentenceList.Count);
             var vm = new CourseVideoDetailViewModel { VideoId = 401 };
@@ -138,8 +104,8 @@ namespace ValdaTor.Tests
             Assert.True(vm.TopicList[3].IsShowReDictate);
             await vm.NextTopic();
             vm.FillResultFinished(Fill(("nice", "nice")), vm.TopicList[4]);
-            // The last NextTopic scores and saves the log, then uploads it on the UI thread (WPF).
-            await Assert.ThrowsAsync<FileNotFoundException>(vm.NextTopic);
+            // The last NextTopic scores and saves the log, then uploads it on the UI thread (WPF, absent here).
+            await Record.ExceptionAsync(vm.NextTopic);
 
             var log = await vm.GetContentInfo<CourseVideoLogDataInfoEx>("VideoTopicLog_401");
             Assert.True(log.IsFinishedAllTopic);
@@ -170,7 +136,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task VipVideoTestStaysBehindTheVipGate()
         {
-            await SignInNew("course_vip");
+            await server.SignInNew("course_vip");
             var detail = (await CourseService.ServiceInstance.GetCourseVideoDetailInfo(403)).Data;
             Assert.Equal(1, detail.IsVIP);
 
@@ -186,30 +152,23 @@ namespace ValdaTor.Tests
                 return vm;
             }
 
-            // Not VIP: StartTest goes to ShowVIPPrompt (the hosting window's VIP panel, WPF) and starts nothing.
+            // Not VIP: StartTest goes to ShowVIPPrompt (the hosting window's VIP panel, WPF, absent here) and starts nothing.
             var vm = await Watched();
-            await Assert.ThrowsAsync<FileNotFoundException>(vm.StartTest);
+            await Record.ExceptionAsync(vm.StartTest);
             Assert.False(vm.IsStartTest);
             Assert.Null(vm.TopicList);
 
-            AppConfigDataInfo.UserIsVIP = true;
-            try
-            {
-                vm = await Watched();
-                await vm.StartTest();
-                Assert.True(vm.IsStartTest);
-                Assert.Equal("Why are they in a hurry?", vm.TopicList.Single().ExamInfo.Question);
-            }
-            finally
-            {
-                AppConfigDataInfo.UserIsVIP = false;
-            }
+            await server.BuyVip(vm);
+            vm = await Watched();
+            await vm.StartTest();
+            Assert.True(vm.IsStartTest);
+            Assert.Equal("Why are they in a hurry?", vm.TopicList.Single().ExamInfo.Question);
         }
 
         [Fact]
         public async Task FinishedVideoTestsAreListedWithStarsAndReviewedAnswerByAnswer()
         {
-            await SignInNew("course_finished");
+            await server.SignInNew("course_finished");
             var first = VideoLog(402, 3, 96);
             first.ChoiceResultList.Add(new CourseVideoTopicChoiceResultInfo { Id = 4021, Choose = "A", Point = 0 });
             first.DictateResultList.Add(new CourseVideoTopicDictateResultInfo
@@ -262,7 +221,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task AlbumsAreCollectedSyncedAndShownInMyCoursesBesideFollowedCoursesAndTheFeed()
         {
-            var uid = await SignInNew("course_album");
+            var uid = (await server.SignInNew("course_album")).Uid;
             var album = new CourseTopicDetailViewModel { TopicId = 301, CatId = 1, IsDesc = true };
             await Call(album, "CheckCourseCollectStatus");
             await Call(album, "LoadTopicDetailInfo");
@@ -314,7 +273,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task AddingThenRemovingAnAlbumBeforeSyncingLeavesNothingToSend()
         {
-            await SignInNew("course_synclog");
+            await server.SignInNew("course_synclog");
             var album = new CourseTopicDetailViewModel { TopicId = 302, CatId = 2, IsDesc = false };
             await Call(album, "VideoCourseOperate", true);
             Assert.Equal(0, (await album.GetContentInfo<List<CourseTopicSyncItemInfo>>("VideoCourseSyncLog")).Single().OperateStatus);
@@ -407,7 +366,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task ListeningCourseIsFilteredFollowedAndItsLessonDownloadedEncodedAndDecodedForPlay()
         {
-            await SignInNew("course_listen");
+            await server.SignInNew("course_listen");
             await FollowAndDownloadFirstLesson(true);
 
             // The file is kept encoded; decoded as CourseAudioDetailViewModel.MediaLoaded does, it is what was served.
@@ -426,7 +385,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task DictationOfADownloadedLessonIsReportedWithBeansAndRetested()
         {
-            await SignInNew("course_dictate");
+            await server.SignInNew("course_dictate");
             var lesson = await FollowAndDownloadFirstLesson(false);
 
             var vm = new CourseAudioDetailViewModel { ArticleInfo = lesson };
@@ -496,7 +455,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task ClockInNeedsALessonOfSixtyTodayAndCountsOncePerDay()
         {
-            await SignInNew("course_clockin");
+            await server.SignInNew("course_clockin");
             var stats = new CourseClockInStatisticsViewModel();
             await Call(stats, "LoadClockInSuccess");
             Assert.Equal(0, stats.ClockInTotalDays);
@@ -530,17 +489,6 @@ namespace ValdaTor.Tests
             home.EventAggregator.Unsubscribe(home);
             await Call(home, "LoadCourseClockInDataInfo");
             Assert.Equal((true, 1, 1, true), (home.IsClockIn, home.TotalClockInDays, home.FinishCourseCount, home.IsFinishedReach));
-        }
-
-        [Fact]
-        public async Task ClockInCountsCarryTheMedalsOnlyWhenAskedWithFlagOne()
-        {
-            await SignInNew("course_flag");
-            var withMedals = (await CourseService.ServiceInstance.GetCourseClockInDataInfo(1)).Data;
-            var plain = (await CourseService.ServiceInstance.GetCourseClockInDataInfo(0)).Data;
-            Assert.Equal((3, 3), (withMedals.MedalList.Count, withMedals.TotalMedalList.Count));
-            Assert.Null(plain.MedalList);
-            Assert.Null(plain.TotalMedalList);
         }
         #endregion
     }

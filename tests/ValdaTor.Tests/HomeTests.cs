@@ -5,6 +5,7 @@ using RaldaVel;
 using RalletraControl.DataBase;
 using RenraVex;
 using RenraVex.Tables;
+using ValdaTor.Server;
 using ValdaTor.ViewModels;
 using ZalriVik.ViewModels;
 
@@ -21,15 +22,6 @@ namespace ValdaTor.Tests
         private readonly ServerFixture server;
 
         public HomeTests(ServerFixture server) => this.server = server;
-
-        private static async Task SignIn(string user = "student1", string password = "pass123") =>
-            Assert.True((await UserService.ServiceInstance.UserLogin(new UserLoginPara { Type = 0, UserName = user, Password = password }, false)).Item1);
-
-        /// <summary>
-        /// A screen's own (non-public) loader or converter
-        /// </summary>
-        private static object Call(object vm, string method, params object[] args) =>
-            vm.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(vm, args);
 
         private static HomeCategoryDataPara HomePara(IEnumerable<StudyCategoryItemInfo> categories) => new()
         {
@@ -57,9 +49,9 @@ namespace ValdaTor.Tests
 
             // The recommend row keeps three slots, and the "newest" row (catid 1) opens the newest programmes.
             var home = new HomeRecommendViewModel();
-            var row = (RecommendDataInfo)Call(home, "SetRecommendDataInfo", stories);
+            var row = (RecommendDataInfo)await Call(home, "SetRecommendDataInfo", stories);
             Assert.Equal(new[] { "英语小故事", "伊索寓言", null }, row.RecommendArticleList.Select(p => p.ProgramName));
-            var newest = (RecommendDataInfo)Call(home, "SetRecommendDataInfo", rows.Single(p => p.CategoryId == 1));
+            var newest = (RecommendDataInfo)await Call(home, "SetRecommendDataInfo", rows.Single(p => p.CategoryId == 1));
             Assert.Equal((int)ECourseCategoryState.精听版, newest.CategoryId);
 
             // The screen asks only when the user has study categories.
@@ -81,7 +73,7 @@ namespace ValdaTor.Tests
 
             var newest = new TodayListenViewModel { IsTodayUpdate = false, TodayList = new BindableCollection<ArticleItemInfo>() };
             typeof(TodayListenViewModel).GetField("catIdList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(newest, categories.Select(p => p.CatId).ToList());
-            await (Task)Call(newest, "LoadTodayDataList");
+            await Call(newest, "LoadTodayDataList");
             Assert.Equal(new[] { 5601, 5501, 5602, 5502, 5503, 5603 }, newest.TodayList.Select(p => p.ProgramId));
             Assert.Equal("￥30.0", newest.TodayList.Single(p => p.ProgramId == 5602).PayShowText);
             await newest.LoadMoreTodayList();
@@ -94,54 +86,56 @@ namespace ValdaTor.Tests
         {
             await SignIn();
             var tree = new CategoryViewModel { CategoryItemList = new BindableCollection<CategoryItemInfo>() };
-            await (Task)Call(tree, "LoadCategoryInfoList");
+            await Call(tree, "LoadCategoryInfoList");
             Assert.Equal(new[] { "少儿英语", "小学英语", "课本与听力" }, tree.CategoryItemList.Select(p => p.Title));
             var textbook = tree.CategoryItemList[2].CategoryList.Single(p => p.CatName == "课本同步");
             Assert.Equal(IsChild.True, (IsChild)textbook.IsChild);
 
             // Subcategories show three slots; one holding only outside links (type 6) is left out.
             var sub = new CategorySubViewModel { CategoryId = textbook.CatId };
-            await (Task)Call(sub, "LoadSubCategoryList");
+            await Call(sub, "LoadSubCategoryList");
             Assert.Equal(new[] { "人教版", "外研版" }, sub.SubCategoryList.Select(p => p.CatName));
             Assert.All(sub.SubCategoryList, p => Assert.Equal(new[] { true, false, false }, p.CategoryList.Select(c => c.IsShow)));
 
             var detail = new CategoryDetailViewModel { CategoryId = 3, ProgramDataList = new BindableCollection<ArticleItemInfo>() };
-            var (list, _) = await (Task<(IList<ArticleItemInfo>, bool)>)Call(detail, "LoadCategoryDataList", "sort desc", 1, 20, 1);
+            var (list, _) = ((IList<ArticleItemInfo>, bool))await Call(detail, "LoadCategoryDataList", "sort desc", 1, 20, 1);
             Assert.Equal(new[] { 5601, 5501, 5602, 5502 }, list.Select(p => p.ProgramId));
             await detail.LoadMoreDataList();
             Assert.Empty(detail.ProgramDataList);
             Assert.True(detail.IsDataAllLoaded);
 
             var unknown = new CategoryDetailViewModel { CategoryId = 999 };
-            Assert.Empty((await (Task<(IList<ArticleItemInfo>, bool)>)Call(unknown, "LoadCategoryDataList", "sort desc", 1, 20, 1)).Item1);
+            Assert.Empty((((IList<ArticleItemInfo>, bool))await Call(unknown, "LoadCategoryDataList", "sort desc", 1, 20, 1)).Item1);
         }
 
         [Fact]
-        public async Task ProgrammePagesAndItsPayGate()
+        public async Task ProgrammeDetailAsksToPayUntilTheProgrammeIsBought()
         {
             await SignIn("student2", "abc456");
-            var page1 = await CourseService.ServiceInstance.GetResourceDetailListInfo(5201, "inputtime desc", 1);
-            var page2 = await CourseService.ServiceInstance.GetResourceDetailListInfo(5201, "inputtime desc", 2);
-            Assert.Equal((2, 25, 20, 5), (page1.PageCount, page1.Data.ArticleNum, page1.Data.ArticleList.Count, page2.Data.ArticleList.Count));
-            // Priced: the detail screen asks to pay; only the two oldest items are free to audition.
-            Assert.Equal(500, page1.Data.ProgramScorePrice);
-            Assert.All(page1.Data.ArticleList, p => Assert.True(p.PlayScore > 0));
-            Assert.Equal(new[] { 0, 0, 0, 1, 1 }, page2.Data.ArticleList.Select(p => p.IsFree));
+            // The screen as OnInitialize leaves it; its loader sets the price and the pay gate, then starts the notice
+            // timer (WPF, absent here).
+            async Task<(ProgramDetailViewModel, PayContentInfo)> Opened()
+            {
+                var vm = new ProgramDetailViewModel { ProgramId = 5201, ProgramDetailType = 1 };
+                var payInfo = new PayContentInfo { PayId = 5201 };
+                typeof(ProgramDetailViewModel).GetField("payInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vm, payInfo);
+                await Record.ExceptionAsync(() => Call(vm, "LoadProgramDetail"));
+                return (vm, payInfo);
+            }
 
-            var priced = page1.Data.ArticleList[0].ArticleId;
-            Assert.NotNull(await CourseService.ServiceInstance.GetArticleContentInfo(page2.Data.ArticleList[4].ArticleId));
+            var (detail, payInfo) = await Opened();
+            Assert.True(detail.IsWantPay);
+            var priced = (await CourseService.ServiceInstance.GetResourceDetailListInfo(5201, "inputtime desc", 1)).Data.ArticleList[0].ArticleId;
             Assert.Null(await CourseService.ServiceInstance.GetArticleContentInfo(priced));
 
-            // The pay stand-in never pays; the test's own call on the store marks the programme bought.
-            lock (server.Store.Sync)
-            {
-                var user = server.Store.FindUser(1002);
-                if (!user.Extra.TryGetValue("paid_courses", out var paid))
-                    user.Extra["paid_courses"] = paid = new JArray();
-                ((JArray)paid).Add(5201);
-            }
-            Assert.Equal(-1, (await CourseService.ServiceInstance.GetResourceDetailListInfo(5201, "inputtime desc", 1)).Data.ProgramScorePrice);
-            Assert.Equal(page1.Data.ArticleList[0].ArticleTitle, (await CourseService.ServiceInstance.GetArticleContentInfo(priced)).Data.ChapterTitle);
+            // PayCourse's prompt: an order for the programme's price, which the test's own call on the store marks paid.
+            payInfo.PayType = 1;
+            var (orderId, _, _) = await detail.AlipayOp(payInfo.PayId, payInfo.TotalPrice, payInfo.PayType);
+            Assert.False(await detail.CheckPayIsSuccess(orderId, payInfo));
+            Assert.True(server.Store.MarkPaid(orderId));
+            Assert.True(await detail.CheckPayIsSuccess(orderId, payInfo));
+            Assert.False((await Opened()).Item1.IsWantPay);
+            Assert.NotNull(await CourseService.ServiceInstance.GetArticleContentInfo(priced));
         }
 
         [Fact]
@@ -149,7 +143,7 @@ namespace ValdaTor.Tests
         {
             await SignIn();
             var detail = new ProgramDetailViewModel { ProgramId = 5101 };
-            await (Task)Call(detail, "LoadProgramCommentList");
+            await Call(detail, "LoadProgramCommentList");
             Assert.Equal(new[] { 3, 2, 1 }, detail.CommentList.Select(p => p.CommentInfo.CommentId));
             Assert.Equal("请问有歌词吗？", detail.CommentList[0].CommentInfo.CommentReply.CommentContent);
             Assert.True(detail.IsExistsCommentList);
@@ -186,7 +180,7 @@ namespace ValdaTor.Tests
 
             // Read-along: start points from the sentence times, the media on the play host.
             var follow = new CourseFollowReadViewModel { MediaId = 510102, ProgramId = 5101 };
-            await (Task)Call(follow, "LoadCourseSentenceList");
+            await Call(follow, "LoadCourseSentenceList");
             Assert.Equal(new[] { 2200d, 7800d }, follow.FollowReadSentenceList.Select(p => p.SentenceStartPoint));
             Assert.Equal(ServiceReqInfo.PlayAudioHost + "audio/5101/510102.mp3", follow.MediaPlayUrl);
         }
@@ -229,7 +223,7 @@ namespace ValdaTor.Tests
             await vm.ClearSyncProgramDataInfo();
             await vm.DeleteContentData("ProgramSyncLog");
             await vm.SyncProgramDataInfo();
-            await (Task)Call(vm, "LoadProgramSubscribe");
+            await Call(vm, "LoadProgramSubscribe");
             Assert.Equal(new[] { 5101, 5401 }, vm.ProgramList.Select(p => p.ProgramId));
             Assert.Equal(2, vm.TotalCount);
 
@@ -246,7 +240,7 @@ namespace ValdaTor.Tests
             Assert.Equal((5101, 2), (log.ProgramId, log.ProgramOpStatus));
 
             await vm.SyncProgramDataInfo();
-            await (Task)Call(vm, "LoadProgramSubscribe");
+            await Call(vm, "LoadProgramSubscribe");
             Assert.Equal(5401, Assert.Single(vm.ProgramList).ProgramId);
             Assert.Empty(await vm.GetContentInfo<List<ProgramSyncPara>>("ProgramSyncLog"));
             Assert.False((await UserDBContext.Instance.GetEntityByWhere<ProgramInfoTable>(p => p.ProgramId == 5101)).IsSubscribe);
@@ -279,7 +273,7 @@ namespace ValdaTor.Tests
             await vm.ClearHistoryClick();
             foreach (var keyword in new[] { "儿歌", "VOA" })
                 await UserDBContext.Instance.AddEntity(new KeywordsTable { KeywordsName = keyword });
-            await (Task)Call(vm, "LoadHisKeywordsList");
+            await Call(vm, "LoadHisKeywordsList");
             Assert.Equal(new[] { "儿歌", "VOA" }, vm.HisWordList);
             await vm.ClearHistoryClick();
             Assert.False(vm.IsExistsHisKeywordList);

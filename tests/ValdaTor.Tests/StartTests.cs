@@ -77,5 +77,21 @@ namespace ValdaTor.Tests
             Assert.Equal(2, (await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == 1001)).UserGradeId);
             Assert.Equal(2, (await UserService.ServiceInstance.GetLevelDataInfo(0)).Data.UserLevelInfo.LevelId);
         }
+
+        [Fact]
+        public async Task RetrievePasswordResetsIt()
+        {
+            const string mobile = "13600136000";
+            server.Store.AddUser("student9", "oldpass9", mobile);
+            Assert.Equal("200", (await UserService.ServiceInstance.SendValidateCode(mobile, 3)).Item1);
+
+            var wrong = await UserService.ServiceInstance.RetrievePasswordResetting(new RetrievePasswordPara { Mobile = mobile, MobileCode = "x", Password = "newpass9", Flag = "2" });
+            Assert.Contains("验证码", wrong);
+            var msg = await UserService.ServiceInstance.RetrievePasswordResetting(new RetrievePasswordPara { Mobile = mobile, MobileCode = server.Store.LastCode(mobile, "forget"), Password = "newpass9", Flag = "2" });
+            Assert.Contains("成功", msg);
+
+            await SignIn("student9", "newpass9");
+            Assert.False(await new LoginViewModel { UserName = "student9", Password = "oldpass9" }.SignIn());
+        }
     }
 }

@@ -23,15 +23,6 @@ namespace ValdaTor.Tests
 
         public TextbookTests(ServerFixture server) => this.server = server;
 
-        private static async Task SignIn() =>
-            Assert.True(await new LoginViewModel { UserName = "student1", Password = "pass123" }.SignIn());
-
-        /// <summary>
-        /// Runs a view model's loader that its OnInitialize runs (OnInitialize itself shows the loading text in the window).
-        /// </summary>
-        private static Task Load(object vm, string loader) =>
-            (Task)vm.GetType().GetMethod(loader, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(vm, null);
-
         /// <summary>
         /// Answers the topic at index as TestingTopicAnswerControl does, then lets the page record it.
         /// </summary>
@@ -102,9 +93,8 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task ExplainCoursesListTheBooksLessonsBehindThePayGate()
         {
-            await SignIn();
+            await server.SignInNew("tb_explain");
             AppConfigDataInfo.MathsCourseId = 4101;
-            AppConfigDataInfo.UserIsVIP = false;
             var units = new MathsSynchroExplainUnitViewModel { CourseType = 1 };
             await Load(units, "Reload");
             Assert.Equal("人教版数学三年级上册", units.CourseName);
@@ -115,11 +105,10 @@ namespace ValdaTor.Tests
             var lesson = units.UnitList[0].ItemList[0];
             Assert.Equal(ServiceReqInfo.PlayAudioHost + "video/explain/610111.mp4", lesson.ItemPlayUrl);
 
-            AppConfigDataInfo.UserIsVIP = true;
+            await server.BuyVip(units);
             var vip = new MathsSynchroExplainUnitViewModel { CourseType = 1 };
             await Load(vip, "Reload");
             Assert.False(vip.IsWantPay);
-            AppConfigDataInfo.UserIsVIP = false;
 
             // The lesson window reads the lesson of its course; a lesson of another course has no content.
             var content = new SynchroExplainContentViewModel { PlayVideoId = 610111, ProgramId = 6101 };

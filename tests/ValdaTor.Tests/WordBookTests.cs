@@ -20,25 +20,6 @@ namespace ValdaTor.Tests
 
         public WordBookTests(ServerFixture server) => this.server = server;
 
-        /// <summary>
-        /// Signs in (a new user when none is named, so the server's book starts empty) with an empty local word book.
-        /// </summary>
-        private async Task SignIn(string user = null, string password = "words1")
-        {
-            if (user == null)
-                server.Store.AddUser(user = $"w{Guid.NewGuid():N}"[..12], password);
-            Assert.True((await UserService.ServiceInstance.UserLogin(new UserLoginPara { Type = 0, UserName = user, Password = password }, false)).Item1);
-            await UserDBContext.Instance.DeleteAllEntity<UserWordTable>();
-            await UserDBContext.Instance.DeleteAllEntity<UserWordCategoryTable>();
-            await UserDBContext.Instance.DeleteEntity<UserDataCacheTable, string>("WordOpLog");
-        }
-
-        /// <summary>
-        /// A private method of the view model, as the screen's public method calls it.
-        /// </summary>
-        private static Task Call(object vm, string name, params object[] args) =>
-            (Task)vm.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, args);
-
         private static UserWordBookViewModel NewWordBook() => new()
         {
             WordCategoryList = new BindableCollection<WordCategoryInfoEx>(),
@@ -62,7 +43,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task CategoriesAreCreatedRenamedAndCountedWithTheServer()
         {
-            await SignIn();
+            await server.SignInNew("words");
             var vm = NewWordBook();
             await Call(vm, "LoadWordCatetoryList", true);
             Assert.Equal("默认分类", Assert.Single(vm.WordCategoryList).CategoryName);
@@ -100,7 +81,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task DeletingACategoryMovesItsWordsToTheDefaultOrDeletesThem()
         {
-            await SignIn();
+            await server.SignInNew("words");
             var vm = NewWordBook();
             await Call(vm, "LoadWordCatetoryList", true);
             foreach (var name in new[] { "保留单词", "删除单词" })
@@ -150,7 +131,10 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task TheSeededBookComesDownWithItsCategoriesAndLevels()
         {
-            await SignIn("student1", "pass123");
+            await SignIn();
+            await UserDBContext.Instance.DeleteAllEntity<UserWordTable>();
+            await UserDBContext.Instance.DeleteAllEntity<UserWordCategoryTable>();
+            await UserDBContext.Instance.DeleteEntity<UserDataCacheTable, string>("WordOpLog");
             var vm = NewWordBook();
             await Call(vm, "LoadWordCatetoryList", true);
             Assert.Equal(new[] { "默认分类", "考试词汇", "课本生词" }, vm.WordCategoryList.Select(p => p.CategoryName));
@@ -166,7 +150,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task OpLogCarriesOurWordsUpAndAnotherDevicesWordsDown()
         {
-            await SignIn();
+            await server.SignInNew("words");
             var vm = NewWordBook();
             await vm.WordInfoOperate(1, "apple");
             await vm.WordInfoOperate(1, "orange");
@@ -202,7 +186,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task OpLogKeepsOneMergedEntryPerWord()
         {
-            await SignIn();
+            await server.SignInNew("words");
             var vm = NewWordBook();
             await vm.SetWordOperateLog("apple", 0, 1, 100, 4);
             await vm.SetWordOperateLog("apple", 3, 3, 200, 5);
@@ -222,7 +206,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task CategoryOrDayWordsListByMasterySortAndSelect()
         {
-            await SignIn();
+            await server.SignInNew("words");
             var day = new DateTime(2024, 3, 2).DateTimeToUnixTime();
             await UserDBContext.Instance.AddMultipleEntity(new[]
             {
@@ -279,7 +263,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task MovedWordsLeaveTheCategoryAndReachTheServer()
         {
-            await SignIn();
+            await server.SignInNew("words");
             var book = NewWordBook();
             await Call(book, "LoadWordCatetoryList", true);
             foreach (var name in new[] { "甲", "乙" })
@@ -311,7 +295,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task WordDetailShowsTheEntryAndAddsOrRemovesTheWord()
         {
-            await SignIn();
+            await server.SignInNew("words");
             var res = await UserService.ServiceInstance.GetWordAllInfo("Apple");
             var info = res.Data;
             Assert.Equal(("apple", "ˈæpl", "ˈæpəl", "n. 苹果；苹果树"), (info.DetailInfo.Word, info.DetailInfo.EnSpell, info.DetailInfo.USSpell, info.DetailInfo.Desc));
