@@ -38,6 +38,7 @@ namespace ValdaTor.Tests
         {
             file ??= Path.Combine(AppConfigDataInfo.GetSpokenTestRecordPath(), "Speaking", Guid.NewGuid().ToString("N"));
             var recorder = MediaOperate.OperateInstance;
+            var device = recorder.AudioSource;
             recorder.AudioSource = new SampleSource(samples);
             try
             {
@@ -48,7 +49,7 @@ namespace ValdaTor.Tests
             }
             finally
             {
-                recorder.AudioSource = new SilenceRecordAudioSource();
+                recorder.AudioSource = device;
             }
             return file + ".wav";
         }

@@ -60,9 +60,9 @@ namespace QuaroDor
 
         #region 属性
         /// <summary>
-        /// 录音源. 默认为静音源(此机器上没有录音设备); 有设备时换成读取设备的实现
+        /// 录音源. 默认从默认输入设备录音
         /// </summary>
-        public IRecordAudioSource AudioSource { get; set; } = new SilenceRecordAudioSource();
+        public IRecordAudioSource AudioSource { get; set; } = new DeviceRecordAudioSource();
 
         /// <summary>
         /// 是否正在录音
