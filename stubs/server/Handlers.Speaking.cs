@@ -8,6 +8,8 @@
 //   {id, uid, username, user_ico, catid (book), news_id (chapter), title (chapter), name (book), catname (unit), thumb,
 //    point, accuracy, fluency, integrity, used_time (s), audio_url, sentences [{en, start, end} ms], play_num,
 //    praise_num, dateline (unix s)}
+// A seeded work's audio_url is a path under this server's /media/ route (the detail answers its full address); a
+// submitted work keeps the address its log carries (the uploaded recording).
 // Likes given are kept at run time in "speaking_praises" {uid, id, day}: one like per user, work and day.
 //
 // POST /eval/mp3 (multipart: text, mode "C" English / "E" Chinese, file part "voice" = PCM WAV; headers appkey,
@@ -73,7 +75,10 @@ namespace ValdaTor.Server
             if (work == null)
                 return ApiReply.Fail(SpeakingWorkMissing, "作品不存在");
             work["play_num"] = (int)work["play_num"] + 1;
-            return ApiReply.Ok(SpeakingFields(work, "news_id", "title", "user_ico", "play_num", "praise_num", "point", "accuracy", "fluency", "integrity", "audio_url", "sentences"));
+            var detail = SpeakingFields(work, "news_id", "title", "user_ico", "play_num", "praise_num", "point", "accuracy", "fluency", "integrity", "audio_url", "sentences");
+            if ((string)work["audio_url"] is { Length: > 0 } audio && !Uri.IsWellFormedUriString(audio, UriKind.Absolute))
+                detail["audio_url"] = PayStore.BaseAddressOf(r.Store) + "/media/" + audio;
+            return ApiReply.Ok(detail);
         }
 
         /// <summary>

@@ -313,7 +313,7 @@ namespace ValdaTor.Tests
                 new[] { work.SynthesisForeground, work.AccuracyForeground, work.FluencyForeground, work.IntegrityForeground });
             Assert.Equal("Unit 2 Colours", work.ChapterName);
             Assert.Equal(new[] { (0.0, 3100.0), (3100.0, 6000.0) }, work.SentenceList.Select(p => (p.SentenceStartPoint, p.SentenceEndPoint)));
-            Assert.All(work.SentenceList, p => Assert.Equal("http://127.0.0.1:5080/media/speaking/10006.mp3", p.SentencePlayUrl));
+            Assert.All(work.SentenceList, p => Assert.Equal(server.BaseAddress + "/media/speaking/10006.mp3", p.SentencePlayUrl));
             var plays = work.PlayCount;
 
             var low = new SpeakingWorkResultViewModel { CategoryId = 3101, RecordId = "10007" };
@@ -327,6 +327,32 @@ namespace ValdaTor.Tests
             var wrong = new SpeakingWorkResultViewModel { CategoryId = 3201, RecordId = "10006" };
             await Load(wrong, "LoadDetailInfo");
             Assert.Null(wrong.SentenceList);
+        }
+
+        [Fact]
+        public async Task FollowReadWorkPlaysItsOwnRecordingSentenceBySentence()
+        {
+            await SignIn();
+            var read = new CourseFollowReadViewModel { MediaId = 550101, ProgramId = 3601, MediaName = "Unit 1 Hello!" };
+            await Load(read, "LoadCourseSentenceList");
+            var (clear, silent) = (read.FollowReadSentenceList[0], read.FollowReadSentenceList[1]);
+            var files = new[] { Record(Tone(2.8), clear.RecordFileName), Record(new short[16000], silent.RecordFileName) };
+            await read.SentenceRecordCompleted(clear);
+            await read.SentenceRecordCompleted(silent);
+            Assert.Equal(("100", "0"), (clear.ScoreText, silent.ScoreText));
+            // The engine stand-in hears the same.
+            var engine = QuaroDor.Common.CreateEngine();
+            async Task<double> EngineScore(SentenceInfo p, string file) => (await QuaroDor.Common.StartReview(engine,
+                JsonConvert.SerializeObject(new ReviewParameter { RequestInfo = new ReviewRequestInfo { RefText = p.SentenceEnglish } }), new byte[64], file)).ResultInfo.TotalScore;
+            Assert.Equal((100.0, 0.0), (await EngineScore(clear, files[0]), await EngineScore(silent, files[1])));
+
+            // The work plays one uploaded recording, the two reads back to back, each sentence its own span.
+            var result = await read.SubmitFollowReadLog();
+            var work = new SpeakingWorkResultViewModel { CategoryId = 3601, RecordId = result.Data[0].LogId };
+            await Load(work, "LoadDetailInfo");
+            Assert.Equal(new[] { (0.0, 2800.0), (2800.0, 3800.0) }, work.SentenceList.Select(p => (p.SentenceStartPoint, p.SentenceEndPoint)));
+            Assert.Equal(File.ReadAllBytes(Record(Tone(2.8).Concat(new short[16000]).ToArray())),
+                await new HttpClient().GetByteArrayAsync(work.SentenceList[0].SentencePlayUrl));
         }
 
         [Fact]

@@ -155,6 +155,19 @@ namespace ValdaTor.ViewModels
             {
                 return null;
             }
+            // 各句录音(16 kHz 16 位单声道, 每毫秒 32 字节)接成一个 WAV 上传(类型 3: 录音), 记下各句在其中的起止毫秒
+            var sentences = new List<CourseFollowReadLogSentenceInfo>();
+            using var record = new MemoryStream();
+            MediaOperate.WriteWaveHeader(record, 16000, 1, 16, 0);
+            foreach (var p in readList)
+            {
+                var pcm = File.ReadAllBytes(p.RecordFileName + ".wav").Skip(44).ToArray();
+                sentences.Add(new CourseFollowReadLogSentenceInfo { SentenceEnglish = p.SentenceEnglish, SentenceStart = (int)(record.Length - 44) / 32, SentenceEnd = (int)(record.Length - 44 + pcm.Length) / 32 });
+                record.Write(pcm);
+            }
+            MediaOperate.WriteWaveHeader(record, 16000, 1, 16, record.Length - 44);
+            record.Position = 0;
+            var audioUrl = await FileService.ServiceInstance.FileUpload(3, $"speaking/{ServiceReqInfo.RequestUID}/{MediaId}_{DateTime.Now:yyyyMMddHHmmssfff}.wav", record);
             // 准确度、流利度、完整度为评测的 [0,7] 分, 换算成百分制
             var lines = readList.SelectMany(p => sentenceScores[p].SentenceList).ToList();
             var log = new CourseFollowReadLogUpInfo
@@ -167,7 +180,8 @@ namespace ValdaTor.ViewModels
                 Accuracy = (int)(lines.Average(p => p.Pronunciation) * 100 / 7).ChinaRound(0),
                 Fluency = (int)(lines.Average(p => p.Fluency) * 100 / 7).ChinaRound(0),
                 Integrity = (int)(lines.Average(p => p.Integrity) * 100 / 7).ChinaRound(0),
-                SentenceList = readList.Select(p => new CourseFollowReadLogSentenceInfo { SentenceEnglish = p.SentenceEnglish, SentenceStart = (int)p.SentenceStartPoint, SentenceEnd = (int)p.SentenceEndPoint }).ToList()
+                AudioUrl = audioUrl,
+                SentenceList = sentences
             };
             return await DataHandle(() => CourseService.ServiceInstance.SetCourseFollowReadLogInfo(new List<CourseFollowReadLogUpInfo> { log }));
         }
