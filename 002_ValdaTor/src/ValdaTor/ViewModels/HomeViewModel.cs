@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Shell;
 
 using RalletraControl;
@@ -173,22 +174,14 @@ namespace ValdaTor.ViewModels
 
         public void EnterCurrentPlayAudio()
         {
-            // Only finds a playing item when this screen is hosted by MainViewModel; any other
-            // parent falls through to the notice below.
-            var mainVM = Parent as MainViewModel;
+            // Media plays in its own window, named CourseMediaView (see NavigationToMediaView).
+            var win = Application.Current.Windows.OfType<Window>().SingleOrDefault(p => p.Name.EndsWith("View") && p.Name == "CourseMediaView");
 
-            if (mainVM is not null)
+            if (win is not null)
             {
-                // SingleOrDefault throws if the parent holds more than one CourseMediaViewModel,
-                // so at most one may exist at a time.
-                var audioVM = mainVM.Items.SingleOrDefault(p => p is CourseMediaViewModel)
-                    as CourseMediaViewModel;
-
-                if (audioVM is not null)
-                {
-                    mainVM.NavigationToView(audioVM);
-                    return;
-                }
+                win.Show();
+                Window.GetWindow(CurrentView)?.Hide();
+                return;
             }
 
             NotifyInfo("当前没有播放文章哦！~");
