@@ -170,6 +170,26 @@ namespace ValdaTor.Tests
         }
 
         [Fact]
+        public async Task FirstCommentOnAProgrammeWithoutCommentsThenASecondGoOnTop()
+        {
+            await SignIn();
+            var detail = new ProgramDetailViewModel { ProgramId = 5102 };
+            await (Task)Call(detail, "LoadProgramCommentList");
+            Assert.Null(detail.CommentList);
+
+            // What PublishComment does once the server took the post (its loading text and notice need WPF).
+            foreach (var text in new[] { "第一条评论", "第二条评论" })
+            {
+                var written = await CourseService.ServiceInstance.WriteCommentContent(new ProgramCommentContentPara
+                {
+                    ProgramId = 5102, CommentContent = text, ReplyId = "", CommentType = 0, UserName = AppConfigDataInfo.UserName
+                });
+                Call(detail, "InsertCommentInfo", written.Data);
+            }
+            Assert.Equal(new[] { "第二条评论", "第一条评论" }, detail.CommentList.Select(p => p.CommentInfo.CommentContent));
+        }
+
+        [Fact]
         public async Task MediaContentSentencesWordsAndFollowRead()
         {
             await SignIn();

@@ -576,18 +576,7 @@ namespace ValdaTor.ViewModels
             {
                 if (req.Data is not null)
                 {
-                    // The new comment is shown at the top without reloading the list. CommentList
-                    // may still be null when no comments loaded, and Insert would then throw.
-                    this.CommentList.Insert(0, new ProgramCommentInfoEx()
-                    {
-                        CommentInfo = req.Data,
-                        CommentDate = req.Data.CommentTime.ToCalculateTime(),
-                        CommentReplyDate = req.Data.CommentReply?.CommentTime.ToCalculateTime(),
-                        IsPraiseImgUrl = "/Images/" + (req.Data.IsPraise == 1 ? "" : "un") + "praise.png",
-                        IsExistsReply = req.Data.CommentReply is not null,
-                        PraiseNum = req.Data.PraiseCount,
-                        IsShowPraiseNum = req.Data.PraiseCount > 0
-                    });
+                    InsertCommentInfo(req.Data);
                 }
                 this.NotifyInfo(string.IsNullOrEmpty(req.Msg) ? req.Error : req.Msg);
                 // The input box is closed and cleared only once a response object came back; on a
@@ -1310,6 +1299,24 @@ namespace ValdaTor.ViewModels
                     SearchPage = num
                 });
             }
+        }
+
+        /// <summary>
+        /// The new comment is shown at the top without reloading the list; a programme that had
+        /// no comments gets its list here.
+        /// </summary>
+        private void InsertCommentInfo(ProgramCommentInfo info)
+        {
+            (this.CommentList ??= new BindableCollection<ProgramCommentInfoEx>()).Insert(0, new ProgramCommentInfoEx()
+            {
+                CommentInfo = info,
+                CommentDate = info.CommentTime.ToCalculateTime(),
+                CommentReplyDate = info.CommentReply?.CommentTime.ToCalculateTime(),
+                IsPraiseImgUrl = "/Images/" + (info.IsPraise == 1 ? "" : "un") + "praise.png",
+                IsExistsReply = info.CommentReply is not null,
+                PraiseNum = info.PraiseCount,
+                IsShowPraiseNum = info.PraiseCount > 0
+            });
         }
 
         /// <summary>
