@@ -168,7 +168,7 @@ namespace ValdaTor.Tests
         {
             await SignIn();
             var detail = new ProgramDetailViewModel { ProgramId = 5102 };
-            await (Task)Call(detail, "LoadProgramCommentList");
+            await Call(detail, "LoadProgramCommentList");
             Assert.Null(detail.CommentList);
 
             // What PublishComment does once the server took the post (its loading text and notice need WPF).
@@ -178,9 +178,10 @@ namespace ValdaTor.Tests
                 {
                     ProgramId = 5102, CommentContent = text, ReplyId = "", CommentType = 0, UserName = AppConfigDataInfo.UserName
                 });
-                Call(detail, "InsertCommentInfo", written.Data);
+                await Call(detail, "InsertCommentInfo", written.Data);
             }
             Assert.Equal(new[] { "第二条评论", "第一条评论" }, detail.CommentList.Select(p => p.CommentInfo.CommentContent));
+            Assert.True(detail.IsExistsCommentList);
         }
 
         [Fact]

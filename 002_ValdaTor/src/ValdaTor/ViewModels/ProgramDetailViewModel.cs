@@ -1307,6 +1307,7 @@ namespace ValdaTor.ViewModels
         /// </summary>
         private void InsertCommentInfo(ProgramCommentInfo info)
         {
+            IsExistsCommentList = true;
             (this.CommentList ??= new BindableCollection<ProgramCommentInfoEx>()).Insert(0, new ProgramCommentInfoEx()
             {
                 CommentInfo = info,
