@@ -795,18 +795,16 @@ namespace ValdaTor.Server
         static int Subscribers(ApiRequest r, JObject program) =>
             (int)program["guanzhu"] + r.Store.Kind("program_subscriptions").Count(p => (int)p["catid"] == (int)program["catid"]);
 
-        static bool Paid(ApiRequest r, int catId) => r.User.Extra.TryGetValue("paid_courses", out var list) && list.Any(p => (int)p == catId);
-
         /// <summary>
         /// 本用户看节目的价格: 买过为 -1
         /// </summary>
-        static int UserPlayCost(ApiRequest r, JToken course) => Paid(r, (int)course["catid"]) ? -1 : (int?)course["playcost"] ?? 0;
+        static int UserPlayCost(ApiRequest r, JToken course) => Handlers.HasBought(r.Store, r.User.Uid, (int)course["catid"]) ? -1 : (int?)course["playcost"] ?? 0;
 
         /// <summary>
         /// 本用户看文章的价格: 免费文章或买过的节目为 0
         /// </summary>
         static int UserArticleCost(ApiRequest r, JObject article) =>
-            (int)article["is_free"] == 1 || Paid(r, (int)article["catid"]) ? 0 : (int)article["playcost"];
+            (int)article["is_free"] == 1 || Handlers.HasBought(r.Store, r.User.Uid, (int)article["catid"]) ? 0 : (int)article["playcost"];
 
         /// <summary>
         /// 节目(或精品课)的订阅信息; 都不是时为 null
@@ -894,7 +892,7 @@ namespace ValdaTor.Server
                 ["lmpic"] = program["lmpic"],
                 ["timestamp"] = last?["inputtime"] ?? 0,
                 ["updatetime"] = last == null ? "" : Date((long)last["inputtime"]),
-                ["close"] = Paid(r, (int)program["catid"]) ? 1 : 0,
+                ["close"] = Handlers.HasBought(r.Store, r.User.Uid, (int)program["catid"]) ? 1 : 0,
                 ["ting"] = program["ting"],
                 ["type"] = program["type"],
                 ["topid"] = top?["catid"] ?? 0,

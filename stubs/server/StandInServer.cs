@@ -117,7 +117,6 @@ namespace ValdaTor.Server
                     {
                         Name = name,
                         Body = para,
-                        Encoded = encoded,
                         Uid = int.TryParse(uid, out var u) ? u : 0,
                         Key = key ?? "",
                         Token = token ?? "",
@@ -149,11 +148,6 @@ namespace ValdaTor.Server
         /// 参数(已解码的 JSON)
         /// </summary>
         public JObject Body { get; set; }
-
-        /// <summary>
-        /// 参数是否以编码发来
-        /// </summary>
-        public bool Encoded { get; set; }
 
         public int Uid { get; set; }
 

@@ -18,11 +18,8 @@ namespace Unosquare.FFME.Common
     {
         public PositionChangedEventArgs(TimeSpan oldPosition, TimeSpan position)
         {
-            OldPosition = oldPosition;
             Position = position;
         }
-
-        public TimeSpan OldPosition { get; }
 
         public TimeSpan Position { get; }
     }
@@ -32,11 +29,8 @@ namespace Unosquare.FFME.Common
     {
         public MediaStateChangedEventArgs(MediaPlaybackState oldMediaState, MediaPlaybackState mediaState)
         {
-            OldMediaState = oldMediaState;
             MediaState = mediaState;
         }
-
-        public MediaPlaybackState OldMediaState { get; }
 
         public MediaPlaybackState MediaState { get; }
     }
