@@ -1,6 +1,6 @@
 // Stand-in for the program's backend: the account, VIP, beans and pay API names, the WeChat order route, and file
 // upload, written from the client's callers (004_RaldaVel/src/UserService.cs: GetUserStudyDifficultyList,
-// SetStudyDifficultLevel, SolnoRoBeansPayInfo, SolnoRoBeansPayVIPInfo; UserService.2.cs: GetUserVIPDetailInfo,
+// SolnoRoBeansPayInfo, SolnoRoBeansPayVIPInfo; UserService.2.cs: GetUserVIPDetailInfo,
 // GetUserSolnoRoBeans, GetVIPInfo, CheckIsVIP; UserService.3.cs: GetVIPPayConditionList, GetOrderPayIsSuccess,
 // GetUserAlipayInfo, GetUserWeixinPayQrCode; UserService.4.cs: GetImageServerToken, ModifyUserPassword,
 // BindUserInfo, IsBindUserMobile, ModifyUserName; FileService.cs: FileUpload).
@@ -121,27 +121,13 @@ namespace ValdaTor.Server
 
         #region 学习难度
         /// <summary>
-        /// 用户的学习难度(个人中心的学习阶段); 没有设置过时 level 为 -1
+        /// 用户的学习难度(个人中心的学习阶段, 即 Handlers.Level.cs 的用户等级, 以 v9_news_setuserstudylevel 设置); 没有设置过时 level 为 -1
         /// </summary>
         [Api("v9_news_getuserstudylevel")]
-        static ApiReply GetUserStudyDifficulty(ApiRequest r) => ApiReply.Ok(new JObject
+        static ApiReply GetUserStudyDifficulty(ApiRequest r)
         {
-            ["level"] = r.User.Extra.TryGetValue("studylevel", out var level) ? level : -1,
-            ["name"] = r.User.Extra.TryGetValue("studylevelname", out var name) ? name : ""
-        });
-
-        /// <summary>
-        /// 设置学习难度: level 不小于 0
-        /// </summary>
-        [Api("v9_news_setuserstudylevel")]
-        static ApiReply SetUserStudyDifficulty(ApiRequest r)
-        {
-            var level = r.Int("level", -1);
-            if (level < 0)
-                return ApiReply.Fail(EmptyOrMalformed, "学习阶段不正确");
-            r.User.Extra["studylevel"] = level;
-            r.User.Extra["studylevelname"] = r.Str("name") ?? "";
-            return ApiReply.Ok(msg: "设置成功");
+            var level = r.User.Extra.TryGetValue("level", out var id) ? r.Store.Kind("levels").FirstOrDefault(p => (int)p["level"] == (int)id) : null;
+            return ApiReply.Ok(new JObject { ["level"] = level?["level"] ?? -1, ["name"] = level?["name"] ?? "" });
         }
         #endregion
 

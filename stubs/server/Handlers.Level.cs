@@ -1,5 +1,8 @@
 // Stand-in for the program's backend: the study level (grade) API names, written from the client's callers
-// (004_RaldaVel/src/UserService.2.cs: GetLevelDataInfo, SetUserLevelInfo; UserService.cs: GetStudyCategoryByLevel).
+// (004_RaldaVel/src/UserService.2.cs: GetLevelDataInfo, SetUserLevelInfo; UserService.cs: GetStudyCategoryByLevel,
+// SetStudyDifficultLevel). The levels ("levels" in data.json) are the program's nine study stages (0 启蒙英语 … 8 职场英语,
+// as PersonalCenterViewModel.LoadStudyLevelList names them), each with its study categories; the grade screen and the
+// personal centre read and write the one user level (GetUserStudyDifficulty in Handlers.Account2.cs reads it too).
 
 using Newtonsoft.Json.Linq;
 
@@ -16,7 +19,7 @@ namespace ValdaTor.Server
         {
             var data = new JObject();
             if (r.Int("list_flag") == 1)
-                data["list"] = new JArray(r.Store.Kind("levels").Select(p => new JObject { ["level"] = p["level"] }));
+                data["list"] = new JArray(r.Store.Kind("levels").Select(p => new JObject { ["level"] = p["level"], ["name"] = p["name"] }));
             if (r.User.Extra.TryGetValue("level", out var level))
                 data["user_level"] = new JObject { ["level"] = level };
             return ApiReply.Ok(data);
@@ -26,6 +29,7 @@ namespace ValdaTor.Server
         /// 设置用户等级: 只接受列表中的等级
         /// </summary>
         [Api("customer_setuserstudylevel")]
+        [Api("v9_news_setuserstudylevel")]
         static ApiReply SetUserStudyLevel(ApiRequest r)
         {
             var level = r.Int("level", -1);

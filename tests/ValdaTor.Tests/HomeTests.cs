@@ -72,7 +72,7 @@ namespace ValdaTor.Tests
         public async Task StudyLevelChoosesTheCategoriesOfTheNewestProgrammesPage()
         {
             await SignIn();
-            await UserService.ServiceInstance.SetStudyDifficultLevel(3, "三年级");
+            await UserService.ServiceInstance.SetStudyDifficultLevel(3, "高中英语");
             Assert.Equal(3, (await UserService.ServiceInstance.GetUserStudyDifficultyList()).Data.LevelId);
             var categories = (await UserService.ServiceInstance.GetStudyCategoryByLevel(3)).Data.CategoryList;
             Assert.Equal(new[] { 301, 302 }, categories.Select(p => p.CatId));

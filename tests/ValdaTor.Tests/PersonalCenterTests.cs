@@ -1,4 +1,5 @@
 using System.Net.Http;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using QuaroDor;
 using RaldaVel;
@@ -66,6 +67,20 @@ namespace ValdaTor.Tests
             await UserService.ServiceInstance.SetStudyDifficultLevel(3, "高中英语");
             await UserService.ServiceInstance.SetStudyDifficultLevel(-1, "");
             Assert.Equal(3, (await UserService.ServiceInstance.GetUserStudyDifficultyList()).Data.LevelId);
+        }
+
+        [Fact]
+        public async Task StageChosenInThePersonalCentreIsTheGradeScreensChoice()
+        {
+            await SignInNew("pc_stage");
+            // What SelectedGrade saves for a stage of the centre's list (it first asks wininet, Windows only, whether the network is up).
+            var centre = new PersonalCenterViewModel();
+            centre.LoadStudyLevelList();
+            await UserService.ServiceInstance.SetStudyDifficultLevel(centre.GradeList[0].GradeId, centre.GradeList[0].GradeName);
+
+            var grade = new GradeViewModel();
+            await (Task)typeof(GradeViewModel).GetMethod("LoadGradeList", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(grade, null);
+            Assert.Equal(0, grade.GradeList[grade.CurrentGradeIndex].GradeId);
         }
 
         [Fact]

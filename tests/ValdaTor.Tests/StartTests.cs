@@ -71,7 +71,7 @@ namespace ValdaTor.Tests
             };
             Assert.False(await grade.SaveGradeChoice());
 
-            grade.CurrentGradeIndex = 1;
+            grade.CurrentGradeIndex = 2;
             Assert.True(await grade.SaveGradeChoice());
             Assert.Equal(2, AppConfigDataInfo.UserGradeId);
             Assert.Equal(2, (await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == 1001)).UserGradeId);
