@@ -6,7 +6,8 @@
 // boutique courses: units → lessons; a lesson's exam lists its question ids; a book's courses carry its book_id),
 // test_questions (subject 1 English, 2 Chinese, 3 maths, as the error book counts them), maths_practice_units
 // (levels → question ids), chinese_test_units, reading_tests. A course's price and beans are those of its entry in
-// "paycourses" (Handlers.Account2.cs); a course not on sale is free.
+// "paycourses" (Handlers.Account2.cs); a course not on sale is free. Once bought (HasBought) the course shows playcost -1
+// and its lessons are free; until then a priced lesson's content is refused.
 // Per-user kinds, each item keyed by uid: explain_test_logs, maths_practice_logs, chinese_test_logs,
 // reading_test_logs and error_topics (a wrong answer in any uploaded test enters the error book of its subject).
 
@@ -24,6 +25,7 @@ namespace ValdaTor.Server
         const string TestUnitMissing = "50105";
         const string ErrorTopicMissing = "50106";
         const string ErrorSearchTypeInvalid = "50107";
+        const string ExplainNotBought = "50108";
         #endregion
 
         /// <summary>
@@ -122,7 +124,7 @@ namespace ValdaTor.Server
                 ["videothumb"] = course["videothumb"],
                 ["intro"] = course["intro"],
                 ["price"] = CourseSale(r.Store, (int)course["catid"])?["price"] ?? 0,
-                ["playcost"] = CourseSale(r.Store, (int)course["catid"])?["beans"] ?? 0,
+                ["playcost"] = CoursePlayCost(r, (int)course["catid"]),
                 ["num"] = units.Sum(u => u["child_arr"].Count()),
                 ["total"] = course["total"],
                 ["is_finish"] = course["is_finish"],
@@ -143,6 +145,8 @@ namespace ValdaTor.Server
             var (course, lesson) = FindLesson(r, r.Int("news_id"));
             if (lesson == null || (r.Int("catid") > 0 && (int)course["catid"] != r.Int("catid")))
                 return ApiReply.Fail(ExplainCourseMissing, "课程中没有这节课");
+            if (LessonPlayCost(r, course, lesson) > 0)
+                return ApiReply.Fail(ExplainNotBought, "购买课程后才能学习");
             var isVideo = (int)lesson["type"] > 4;
             return ApiReply.Ok(new JObject
             {
@@ -171,9 +175,20 @@ namespace ValdaTor.Server
                 return ApiReply.Fail(ExplainCourseMissing, "课程不存在");
             return ApiReply.Ok(new JObject
             {
-                ["playcost"] = HasBought(r.Store, r.User.Uid, (int)course["catid"]) ? -1 : CourseSale(r.Store, (int)course["catid"])?["beans"] ?? 0
+                ["playcost"] = CoursePlayCost(r, (int)course["catid"])
             });
         }
+
+        /// <summary>
+        /// 本用户看课程的可可豆价格: 买过的为 -1, 不卖的为 0
+        /// </summary>
+        static int CoursePlayCost(ApiRequest r, int catId) => HasBought(r.Store, r.User.Uid, catId) ? -1 : (int?)CourseSale(r.Store, catId)?["beans"] ?? 0;
+
+        /// <summary>
+        /// 本用户看一节课的价格: 免费的课或买过的课程为 0
+        /// </summary>
+        static int LessonPlayCost(ApiRequest r, JToken course, JToken lesson) =>
+            (int)lesson["is_free"] == 1 ? 0 : Math.Max(0, CoursePlayCost(r, (int)course["catid"]));
 
         static IEnumerable<JObject> ExcellentCourses(ApiRequest r) => r.Store.Kind("excellent_courses").OfType<JObject>();
 
@@ -224,7 +239,7 @@ namespace ValdaTor.Server
                 ["mp3len"] = lesson["mp3len"],
                 ["is_free"] = lesson["is_free"],
                 ["type"] = lesson["type"],
-                ["playcost"] = (int)lesson["is_free"] == 1 ? 0 : CourseSale(r.Store, (int)course["catid"])?["beans"] ?? 0,
+                ["playcost"] = LessonPlayCost(r, course, lesson),
                 ["hits"] = lesson["hits"],
                 ["updatetime"] = DateTimeOffset.FromUnixTimeSeconds((long)lesson["inputtime"]).ToLocalTime().ToString("yyyy-MM-dd"),
                 ["catid"] = course["catid"],

@@ -8,6 +8,8 @@ using RalriRel;
 using RenraVex;
 using RenraVex.Media;
 using RenraVex.Tables;
+using ValdaTor.Server;
+using ValdaTor.ViewModels;
 using ZalriVik.ViewModels;
 
 namespace ValdaTor.Tests
@@ -541,6 +543,26 @@ namespace ValdaTor.Tests
             Assert.Equal((3, 3), (withMedals.MedalList.Count, withMedals.TotalMedalList.Count));
             Assert.Null(plain.MedalList);
             Assert.Null(plain.TotalMedalList);
+        }
+        #endregion
+
+        #region 精品课
+        [Fact]
+        public async Task BuyingAnExcellentCourseOpensItsPricedLesson()
+        {
+            await SignInNew("course_buy");
+            var lesson = new SynchroExplainContentViewModel { PlayVideoId = 610112, ProgramId = 6101 };
+            await Call(lesson, "LoadChapterInfo");
+            Assert.Null(lesson.ProgramName);
+
+            var vm = new VIPManagerViewModel();
+            var course = new PayContentInfo { PayType = 1, PayId = 6101, TotalPrice = 98, TotalBeans = 980 };
+            var (orderId, _, _) = await vm.AlipayOp(course.PayId, course.TotalPrice, 1);
+            Assert.True(server.Store.MarkPaid(orderId));
+            Assert.True(await vm.CheckPayIsSuccess(orderId, course));
+            await Call(lesson, "LoadChapterInfo");
+            Assert.Equal("人教版数学三年级上册·同步讲解", lesson.ProgramName);
+            Assert.Equal(-1, (await CourseService.ServiceInstance.GetSyncLessonDetailDataInfo(6101, false, true, 1)).Data.PlayCost);
         }
         #endregion
     }
