@@ -499,7 +499,7 @@ namespace ValdaTor.Server
         }
 
         /// <summary>
-        /// 提交听写记录: 得分以各句单词的对错重算; 课课豆为比此前最好成绩多出的整十分数(每十分一颗)
+        /// 提交听写记录: 得分以各句单词的对错重算; 课课豆为比此前最好成绩多出的整十分数(每十分一颗), 加入用户的可可豆
         /// </summary>
         [Api("course_setstudycourselog")]
         static ApiReply CourseSetStudyLog(ApiRequest r)
@@ -517,6 +517,8 @@ namespace ValdaTor.Server
             var type = (int?)log["type"] ?? 0;
             var best = CourseStudyLogs(r).Where(p => (int)p["newsid"] == (int)lesson["id"] && (int)p["type"] == type).Select(p => (int)p["point"]).DefaultIfEmpty(0).Max();
             var credit = Math.Max(0, point / 10 - best / 10);
+            var wallet = Handlers.Wallet(r.Store, r.User.Uid);
+            wallet["beans"] = (int)wallet["beans"] + credit;
             r.Store.Kind("course_study_logs").Add(new JObject
             {
                 ["uid"] = r.User.Uid,

@@ -487,6 +487,7 @@ namespace ValdaTor.Tests
             await Call(finished, "LoadFinishCoursesInfoList");
             Assert.Equal((1, 9), (finished.FinishedCourseInfo.CourseNum, finished.FinishedCourseInfo.SolnoRoBeansNum));
             Assert.True(finished.FinishCourseList.Single().IsDownloadArticle);
+            Assert.Equal(9, await UserService.ServiceInstance.GetUserSolnoRoBeans());
 
             // A harmless mistake: a log for a lesson of another course is refused (-1).
             log.CourseId = 502;
