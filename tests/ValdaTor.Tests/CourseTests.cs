@@ -8,6 +8,8 @@ using RalriRel;
 using RenraVex;
 using RenraVex.Media;
 using RenraVex.Tables;
+using ValdaTor.Server;
+using ValdaTor.ViewModels;
 using ZalriVik.ViewModels;
 
 namespace ValdaTor.Tests
@@ -444,6 +446,7 @@ namespace ValdaTor.Tests
             await Call(finished, "LoadFinishCoursesInfoList");
             Assert.Equal((1, 9), (finished.FinishedCourseInfo.CourseNum, finished.FinishedCourseInfo.SolnoRoBeansNum));
             Assert.True(finished.FinishCourseList.Single().IsDownloadArticle);
+            Assert.Equal(9, await UserService.ServiceInstance.GetUserSolnoRoBeans());
 
             // A harmless mistake: a log for a lesson of another course is refused (-1).
             log.CourseId = 502;
@@ -489,6 +492,26 @@ namespace ValdaTor.Tests
             home.EventAggregator.Unsubscribe(home);
             await Call(home, "LoadCourseClockInDataInfo");
             Assert.Equal((true, 1, 1, true), (home.IsClockIn, home.TotalClockInDays, home.FinishCourseCount, home.IsFinishedReach));
+        }
+        #endregion
+
+        #region 精品课
+        [Fact]
+        public async Task BuyingAnExcellentCourseOpensItsPricedLesson()
+        {
+            await SignInNew("course_buy");
+            var lesson = new SynchroExplainContentViewModel { PlayVideoId = 610112, ProgramId = 6101 };
+            await Call(lesson, "LoadChapterInfo");
+            Assert.Null(lesson.ProgramName);
+
+            var vm = new VIPManagerViewModel();
+            var course = new PayContentInfo { PayType = 1, PayId = 6101, TotalPrice = 98, TotalBeans = 980 };
+            var (orderId, _, _) = await vm.AlipayOp(course.PayId, course.TotalPrice, 1);
+            Assert.True(server.Store.MarkPaid(orderId));
+            Assert.True(await vm.CheckPayIsSuccess(orderId, course));
+            await Call(lesson, "LoadChapterInfo");
+            Assert.Equal("人教版数学三年级上册·同步讲解", lesson.ProgramName);
+            Assert.Equal(-1, (await CourseService.ServiceInstance.GetSyncLessonDetailDataInfo(6101, false, true, 1)).Data.PlayCost);
         }
         #endregion
     }
