@@ -7,7 +7,7 @@
 // test_questions (subject 1 English, 2 Chinese, 3 maths, as the error book counts them), maths_practice_units
 // (levels → question ids), chinese_test_units, reading_tests. A course's price and beans are those of its entry in
 // "paycourses" (Handlers.Account2.cs); a course not on sale is free. Once bought (HasBought) the course shows playcost -1
-// and its lessons are free; until then a priced lesson's content is refused.
+// and its lessons are free; until then a priced lesson's content is refused except to a VIP.
 // Per-user kinds, each item keyed by uid: explain_test_logs, maths_practice_logs, chinese_test_logs,
 // reading_test_logs and error_topics (a wrong answer in any uploaded test enters the error book of its subject).
 
@@ -185,10 +185,10 @@ namespace ValdaTor.Server
         static int CoursePlayCost(ApiRequest r, int catId) => HasBought(r.Store, r.User.Uid, catId) ? -1 : (int?)CourseSale(r.Store, catId)?["beans"] ?? 0;
 
         /// <summary>
-        /// 本用户看一节课的价格: 免费的课或买过的课程为 0
+        /// 本用户看一节课的价格: 免费的课、买过的课程或会员为 0
         /// </summary>
         static int LessonPlayCost(ApiRequest r, JToken course, JToken lesson) =>
-            (int)lesson["is_free"] == 1 ? 0 : Math.Max(0, CoursePlayCost(r, (int)course["catid"]));
+            (int)lesson["is_free"] == 1 || IsVip((long)Wallet(r.Store, r.User.Uid)["vip_end"]) ? 0 : Math.Max(0, CoursePlayCost(r, (int)course["catid"]));
 
         static IEnumerable<JObject> ExcellentCourses(ApiRequest r) => r.Store.Kind("excellent_courses").OfType<JObject>();
 

@@ -499,7 +499,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task BuyingAnExcellentCourseOpensItsPricedLesson()
         {
-            await SignInNew("course_buy");
+            await server.SignInNew("course_buy");
             var lesson = new SynchroExplainContentViewModel { PlayVideoId = 610112, ProgramId = 6101 };
             await Call(lesson, "LoadChapterInfo");
             Assert.Null(lesson.ProgramName);

@@ -1,5 +1,4 @@
 using System.Net.Http;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using QuaroDor;
 using RaldaVel;
@@ -56,14 +55,14 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task StageChosenInThePersonalCentreIsTheGradeScreensChoice()
         {
-            await SignInNew("pc_stage");
+            await server.SignInNew("pc_stage");
             // What SelectedGrade saves for a stage of the centre's list (it first asks wininet, Windows only, whether the network is up).
             var centre = new PersonalCenterViewModel();
             centre.LoadStudyLevelList();
             await UserService.ServiceInstance.SetStudyDifficultLevel(centre.GradeList[0].GradeId, centre.GradeList[0].GradeName);
 
             var grade = new GradeViewModel();
-            await (Task)typeof(GradeViewModel).GetMethod("LoadGradeList", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(grade, null);
+            await Load(grade, "LoadGradeList");
             Assert.Equal(0, grade.GradeList[grade.CurrentGradeIndex].GradeId);
         }
 

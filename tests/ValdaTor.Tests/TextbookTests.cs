@@ -110,10 +110,10 @@ namespace ValdaTor.Tests
             await Load(vip, "Reload");
             Assert.False(vip.IsWantPay);
 
-            // The lesson window reads the lesson of its course; a lesson of another course has no content.
-            var content = new SynchroExplainContentViewModel { PlayVideoId = 610111, ProgramId = 6101 };
+            // The lesson window reads the lesson of its course (a priced one for a VIP); a lesson of another course has no content.
+            var content = new SynchroExplainContentViewModel { PlayVideoId = 610112, ProgramId = 6101 };
             await Load(content, "LoadChapterInfo");
-            Assert.Equal(("人教版数学三年级上册·同步讲解", "秒的认识"), (content.ProgramName, content.PlayVideoName));
+            Assert.Equal(("人教版数学三年级上册·同步讲解", "时间的计算"), (content.ProgramName, content.PlayVideoName));
             var other = new SynchroExplainContentViewModel { PlayVideoId = 610111, ProgramId = 6102 };
             await Load(other, "LoadChapterInfo");
             Assert.Null(other.ProgramName);
