@@ -82,6 +82,21 @@ namespace ValdaTor.Tests
         };
         #endregion
 
+        #region 课程栏目
+        [Fact]
+        public async Task HomesExcellentCourseEntryOpensTheCourseSection()
+        {
+            await SignInNew("course_section");
+            var home = new ValdaTor.ViewModels.HomeViewModel();
+            home.EventAggregator.Unsubscribe(home);
+            // The entry marks itself and hands a new CourseViewModel to NavigationToView, which first asks the view for
+            // its window (WPF). The section's own navigation (excellent courses by default, the practice entry's video
+            // home) and both pages' loaders ask the view first too, so nothing of them runs here.
+            await Assert.ThrowsAsync<FileNotFoundException>(home.ExcellentCourseClick);
+            Assert.True(home.IsSelectedExcellentCourse);
+        }
+        #endregion
+
         #region 视频课程首页
         [Fact]
         public async Task CourseHomeListsVideosAlbumsAndListeningCoursesAndTheirMoreLists()

@@ -233,7 +233,7 @@ namespace ValdaTor.ViewModels
             ClearMenuSelected();
             IsSelectedExcellentCourse = true;
 
-            await NavigationToView(new ExcellentCourseViewModel());
+            await NavigationToView(new CourseViewModel());
         }
 
         /// <summary>
