@@ -1,15 +1,17 @@
 // Part of the stand-in for Unosquare.FFME's MediaElement, written from the program's callers
-// (MediaOpening handlers size their progress slider from MediaInfo.Duration, and the player reads
-// NaturalDuration). Reads only the headers that give a length; decodes nothing.
+// (MediaOpening handlers size their progress slider from MediaInfo.Duration and look for the key
+// tag "kei" in MediaInfo.Metadata, and the player reads NaturalDuration). Reads only the headers
+// that give a length and the MP4 metadata tags; decodes nothing.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
 namespace Unosquare.FFME
 {
     /// <summary>
-    /// The length of WAV, MP3 and MP4/MOV media, from their headers; null for anything else or
-    /// when the headers do not say.
+    /// The length of WAV, MP3 and MP4/MOV media, from their headers (null for anything else or
+    /// when the headers do not say), and the metadata tags of MP4 media.
     /// </summary>
     internal static class MediaDurationReader
     {
@@ -113,19 +115,30 @@ namespace Unosquare.FFME
         /// <summary>The body (start, end) of the first box of the type between start and end.</summary>
         static (long start, long end)? FindBox(Stream stream, long start, long end, string type)
         {
+            foreach (var box in Boxes(stream, start, end))
+            {
+                if (box.type == type)
+                    return (box.start, box.end);
+            }
+            return null;
+        }
+
+        /// <summary>The type and body (start, end) of each box between start and end.</summary>
+        static IEnumerable<(string type, long start, long end)> Boxes(Stream stream, long start, long end)
+        {
             var header = new byte[16];
             var offset = start;
             while (offset + 8 <= end)
             {
                 stream.Seek(offset, SeekOrigin.Begin);
                 if (ReadFully(stream, header, 0, 8) < 8)
-                    return null;
+                    yield break;
                 long size = BigEndian32(header, 0);
                 var headerSize = 8L;
                 if (size == 1)
                 {
                     if (ReadFully(stream, header, 8, 8) < 8)
-                        return null;
+                        yield break;
                     size = (long)(((ulong)BigEndian32(header, 8) << 32) | BigEndian32(header, 12));
                     headerSize = 16;
                 }
@@ -134,13 +147,58 @@ namespace Unosquare.FFME
                     size = end - offset;
                 }
                 if (size < headerSize)
-                    return null;
+                    yield break;
 
-                if (Ascii(header, 4, 4) == type)
-                    return (offset + headerSize, Math.Min(offset + size, end));
+                yield return (Ascii(header, 4, 4), offset + headerSize, Math.Min(offset + size, end));
                 offset += size;
             }
-            return null;
+        }
+
+        /// <summary>
+        /// The iTunes-style tags of MP4 media (moov/udta/meta/ilst), as FFmpeg reports them: a
+        /// freeform item ("----") under its name, any other under its type, each with the text of
+        /// its data. Empty for anything else.
+        /// </summary>
+        public static IReadOnlyDictionary<string, string> ReadTags(Stream stream)
+        {
+            var tags = new Dictionary<string, string>();
+            try
+            {
+                var head = new byte[8];
+                stream.Seek(0, SeekOrigin.Begin);
+                if (ReadFully(stream, head, 0, 8) < 8 || !IsMp4Box(Ascii(head, 4, 4)))
+                    return tags;
+                var moov = FindBox(stream, 0, stream.Length, "moov");
+                var udta = moov == null ? null : FindBox(stream, moov.Value.start, moov.Value.end, "udta");
+                var meta = udta == null ? null : FindBox(stream, udta.Value.start, udta.Value.end, "meta");
+                // meta is a full box: its items follow four bytes of version and flags.
+                var ilst = meta == null ? null : FindBox(stream, meta.Value.start + 4, meta.Value.end, "ilst");
+                if (ilst == null)
+                    return tags;
+                foreach (var item in Boxes(stream, ilst.Value.start, ilst.Value.end))
+                {
+                    var name = item.type == "----" ? BoxText(stream, item.start, item.end, "name", 4) : item.type;
+                    // data: four bytes of type and four of locale before the value
+                    var value = BoxText(stream, item.start, item.end, "data", 8);
+                    if (name != null && value != null)
+                        tags[name] = value;
+                }
+            }
+            catch (Exception ex) when (ex is IOException || ex is NotSupportedException || ex is ArgumentException || ex is OverflowException)
+            {
+            }
+            return tags;
+        }
+
+        /// <summary>The UTF-8 text of the first box of the type between start and end, after skip bytes of its body.</summary>
+        static string BoxText(Stream stream, long start, long end, string type, int skip)
+        {
+            var box = FindBox(stream, start, end, type);
+            if (box == null || box.Value.end - box.Value.start < skip)
+                return null;
+            var text = new byte[box.Value.end - box.Value.start - skip];
+            stream.Seek(box.Value.start + skip, SeekOrigin.Begin);
+            return Encoding.UTF8.GetString(text, 0, ReadFully(stream, text, 0, text.Length));
         }
         #endregion
 

@@ -19,7 +19,10 @@
 // The listening lessons' content (ChapterDataInfo) is CourseHandlers.LessonChapter, for v9_news_getcontent to answer.
 //
 // GET /media/{*path}: a generated file for a path ending .mp3 (an MPEG audio stream) or .mp4 (an MP4 with a movie
-// header), its bytes and length computed from the path alone; 404 for anything else.
+// header), its bytes and length computed from the path alone; 404 for anything else. A lesson's detail gives its video's
+// protected address instead, the path ending .m3u8: an MP4 whose metadata carries a key (an iTunes-style "kei" tag), which
+// the course player (RalriRel/CourseVideoPlayer) takes as the sign to load the whole file through HttpLoadStream and play
+// it from that stream (the stream the word clips are saved from). HttpLoadStream decodes nothing: the bytes are the MP4.
 
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
@@ -162,7 +165,7 @@ namespace ValdaTor.Server
             if (video == null)
                 return ApiReply.Fail(CourseNotFound, "视频不存在");
             var detail = (JObject)video.DeepClone();
-            detail["mp4url"] = CourseMediaUrl(r, (string)video["mp4url"]);
+            detail["mp4url"] = CourseMediaUrl(r, Path.ChangeExtension((string)video["mp4url"], ".m3u8"));
             return ApiReply.Ok(detail);
         }
 
@@ -552,18 +555,20 @@ namespace ValdaTor.Server
             app.MapGet("/media/{*path}", (string path) =>
             {
                 var bytes = CourseMediaBytes(path ?? "");
-                return bytes == null ? Results.NotFound() : Results.Bytes(bytes, path.EndsWith(".mp4", StringComparison.OrdinalIgnoreCase) ? "video/mp4" : "audio/mpeg");
+                return bytes == null ? Results.NotFound() : Results.Bytes(bytes, path.EndsWith(".mp3", StringComparison.OrdinalIgnoreCase) ? "audio/mpeg" : "video/mp4");
             });
         }
 
         /// <summary>
         /// 由路径算出的媒体文件: .mp3 为 32 kbps 单声道 MPEG-1 Layer III 帧(前有空的 ID3v2 标签), .mp4 为 ftyp、moov(mvhd 记时长)
-        /// 与 mdat; 时长 40–59 秒, 帧内容与时长都由路径的 SHA-256 决定. 其他路径为 null
+        /// 与 mdat, .m3u8(受保护的课程视频)为 moov 中另有 udta/meta/ilst 的 "kei" 标签(密钥)的 mp4; 时长 40–59 秒, 帧内容、时长与密钥
+        /// 都由路径的 SHA-256 决定. 其他路径为 null
         /// </summary>
         static byte[] CourseMediaBytes(string path)
         {
             var isAudio = path.EndsWith(".mp3", StringComparison.OrdinalIgnoreCase);
-            if (!isAudio && !path.EndsWith(".mp4", StringComparison.OrdinalIgnoreCase))
+            var isKeyed = path.EndsWith(".m3u8", StringComparison.OrdinalIgnoreCase);
+            if (!isAudio && !isKeyed && !path.EndsWith(".mp4", StringComparison.OrdinalIgnoreCase))
                 return null;
             var seed = SHA256.HashData(Encoding.UTF8.GetBytes(path));
             var seconds = 40 + seed[0] % 20;
@@ -586,14 +591,28 @@ namespace ValdaTor.Server
             }
             else
             {
+                // udta/meta(hdlr mdir)/ilst/----(mean, name "kei", data: UTF-8 text)
+                byte[] Box(string type, params byte[][] parts)
+                {
+                    var size = 8 + parts.Sum(p => p.Length);
+                    return new[] { (byte)(size >> 24), (byte)(size >> 16), (byte)(size >> 8), (byte)size }
+                        .Concat(Encoding.ASCII.GetBytes(type)).Concat(parts.SelectMany(p => p)).ToArray();
+                }
+                var key = isKeyed ? Box("udta", Box("meta", new byte[4],
+                    Box("hdlr", new byte[8], Encoding.ASCII.GetBytes("mdir"), new byte[13]),
+                    Box("ilst", Box("----",
+                        Box("mean", new byte[4], Encoding.ASCII.GetBytes("com.apple.iTunes")),
+                        Box("name", new byte[4], Encoding.ASCII.GetBytes("kei")),
+                        Box("data", new byte[] { 0, 0, 0, 1, 0, 0, 0, 0 }, Encoding.ASCII.GetBytes(Convert.ToHexString(seed, 8, 16))))))) : Array.Empty<byte>();
                 Big32(20); Write(Encoding.ASCII.GetBytes("ftypisom")); Big32(0x200); Write(Encoding.ASCII.GetBytes("isom"));
-                Big32(8 + 108); Write(Encoding.ASCII.GetBytes("moov"));
+                Big32((uint)(8 + 108 + key.Length)); Write(Encoding.ASCII.GetBytes("moov"));
                 Big32(108); Write(Encoding.ASCII.GetBytes("mvhd"));
                 Big32(0); Big32(0); Big32(0); Big32(1000); Big32((uint)seconds * 1000);
                 Big32(0x00010000); Write(0x01, 0x00); Write(new byte[10]);
                 foreach (var m in new uint[] { 0x00010000, 0, 0, 0, 0x00010000, 0, 0, 0, 0x40000000 })
                     Big32(m);
                 Write(new byte[24]); Big32(2);
+                Write(key);
                 var body = seconds * 1024;
                 Big32((uint)(8 + body)); Write(Encoding.ASCII.GetBytes("mdat"));
                 for (var i = 0; i < body; i++)

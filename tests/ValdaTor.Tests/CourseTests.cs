@@ -2,6 +2,7 @@ using System.Reflection;
 using Caliburn.Micro;
 using RaldaVel;
 using RaldaVel.Background;
+using RaldaVel.Media;
 using RalletraControl.Common;
 using RalletraControl.DataBase;
 using RalriRel;
@@ -180,6 +181,33 @@ namespace ValdaTor.Tests
             // A harmless mistake: an unknown video has no detail.
             var none = await CourseService.ServiceInstance.GetCourseVideoDetailInfo(999);
             Assert.Equal(("50060", null), (none.Code, none.Data));
+        }
+
+        [Fact]
+        public async Task WrongWordClipOpensTheVideoSavedFromTheProtectedStream()
+        {
+            await SignInNew("course_clip");
+            // CourseVideoPlayer and FFME's element are WPF controls: their steps, one by one. The lesson plays from a
+            // .m3u8 address whose media reports the key tag at MediaOpening, so SetMediaPlay loads it through
+            // HttpLoadStream and opens the rewound stream.
+            var url = (await CourseService.ServiceInstance.GetCourseVideoDetailInfo(401)).Data.Mp4Url;
+            Assert.EndsWith(".m3u8", url);
+            var hv = await HttpLoadStream.CreateHttpVideo(url);
+            var playStream = await hv.GetMediaStream();
+            playStream.Seek(0, SeekOrigin.Begin);
+            using var input = new MediaInputStream(playStream, url);
+
+            // ViewScore pulses IsTempSaveVideo: OnIsTempSaveChanged writes Temp/tcv<file> from that stream (never over
+            // an existing file, so a copy left by an earlier run goes first).
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp", "tcv" + Path.GetFileNameWithoutExtension(url));
+            if (File.Exists(file))
+                File.Delete(file);
+            Assert.True(await CommonHelper.SaveStreamToFile(playStream, file));
+
+            // The clip (VideoFileName as SelectedResultWordInfo names it) opens that file in LoadPlayUrl: the served video.
+            using var clip = new MediaInputStream(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp", $"tcv{Path.GetFileNameWithoutExtension(url)}"));
+            Assert.Equal(await new HttpClient().GetByteArrayAsync(url), await File.ReadAllBytesAsync(file));
+            hv.CloseStream();
         }
 
         [Fact]

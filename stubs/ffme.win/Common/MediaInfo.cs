@@ -18,7 +18,7 @@ namespace Unosquare.FFME.Common
             Duration = duration;
         }
 
-        /// <summary>The container's metadata tags (none are read by this stand-in).</summary>
+        /// <summary>The container's metadata tags (this stand-in reads those of MP4 media).</summary>
         public IReadOnlyDictionary<string, string> Metadata { get; }
 
         /// <summary>The length of the media, or zero when it is not known.</summary>
