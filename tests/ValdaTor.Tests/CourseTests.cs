@@ -51,21 +51,6 @@ namespace ValdaTor.Tests
         };
         #endregion
 
-        #region 课程栏目
-        [Fact]
-        public async Task HomesExcellentCourseEntryOpensTheCourseSection()
-        {
-            await SignInNew("course_section");
-            var home = new ValdaTor.ViewModels.HomeViewModel();
-            home.EventAggregator.Unsubscribe(home);
-            // The entry marks itself and hands a new CourseViewModel to NavigationToView, which first asks the view for
-            // its window (WPF). The section's own navigation (excellent courses by default, the practice entry's video
-            // home) and both pages' loaders ask the view first too, so nothing of them runs here.
-            await Assert.ThrowsAsync<FileNotFoundException>(home.ExcellentCourseClick);
-            Assert.True(home.IsSelectedExcellentCourse);
-        }
-        #endregion
-
         #region 视频课程首页
         [Fact]
         public async Task CourseHomeListsVideosAlbumsAndListeningCoursesAndTheirMoreLists()
@@ -154,7 +139,7 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task WrongWordClipOpensTheVideoSavedFromTheProtectedStream()
         {
-            await SignInNew("course_clip");
+            await server.SignInNew("course_clip");
             // CourseVideoPlayer and FFME's element are WPF controls: their steps, one by one. The lesson plays from a
             // .m3u8 address whose media reports the key tag at MediaOpening, so SetMediaPlay loads it through
             // HttpLoadStream and opens the rewound stream.

@@ -16,10 +16,7 @@ namespace Unosquare.FFME.Common
     /// <summary>Raised when the position changes.</summary>
     public class PositionChangedEventArgs : EventArgs
     {
-        public PositionChangedEventArgs(TimeSpan oldPosition, TimeSpan position)
-        {
-            Position = position;
-        }
+        public PositionChangedEventArgs(TimeSpan position) => Position = position;
 
         public TimeSpan Position { get; }
     }
@@ -27,10 +24,7 @@ namespace Unosquare.FFME.Common
     /// <summary>Raised when the playback state changes.</summary>
     public class MediaStateChangedEventArgs : EventArgs
     {
-        public MediaStateChangedEventArgs(MediaPlaybackState oldMediaState, MediaPlaybackState mediaState)
-        {
-            MediaState = mediaState;
-        }
+        public MediaStateChangedEventArgs(MediaPlaybackState mediaState) => MediaState = mediaState;
 
         public MediaPlaybackState MediaState { get; }
     }
