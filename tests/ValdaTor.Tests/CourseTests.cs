@@ -158,7 +158,7 @@ namespace ValdaTor.Tests
             Assert.True(await CommonHelper.SaveStreamToFile(playStream, file));
 
             // The clip (VideoFileName as SelectedResultWordInfo names it) opens that file in LoadPlayUrl: the served video.
-            using var clip = new MediaInputStream(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp", $"tcv{Path.GetFileNameWithoutExtension(url)}"));
+            using var clip = new MediaInputStream(file);
             Assert.Equal(await new HttpClient().GetByteArrayAsync(url), await File.ReadAllBytesAsync(file));
             hv.CloseStream();
         }
