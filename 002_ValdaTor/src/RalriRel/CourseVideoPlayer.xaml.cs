@@ -693,13 +693,13 @@ namespace RalriRel
                     }
                     else if (!IsTest && (SentenceTimeCodeList?.Count() > 0) && senIndex < SentenceTimeCodeList.Count() - 1 && ts.TotalMilliseconds > SentenceTimeCodeList.ElementAtOrDefault(senIndex +1))
                     {
-                        // With sentence pause on, playback stops at the boundary and senIndex is
-                        // left unchanged; the next sentence is reached through Next or Play.
+                        // With sentence pause on, playback stops at the boundary; senIndex moves
+                        // to the next sentence either way, so Play continues from there.
                         if (IsSentencePause)
                         {
                             PauseMouseLeftButtonUp(this, null);
-                        }else
-                            senIndex++;
+                        }
+                        senIndex++;
                     }
                     PlaySentencePosition?.Invoke(this, new SolnoroBaseEventArgs { DoubleValue = ts.TotalMilliseconds });
                 }
@@ -737,7 +737,7 @@ namespace RalriRel
                 // When opening for the first time, metadata carrying the "kei" marker means the
                 // media needs the stream path; once isCheckDecrypt is set, a reopen never
                 // re-triggers this, so the stream-based open does not loop back into itself.
-                isMediaDecry =!isCheckDecrypt&& (info.Metadata.ContainsKey("kei") || (info.Metadata.Values.SingleOrDefault((string p) => p.Contains("kei"))) != null);
+                isMediaDecry =!isCheckDecrypt&& (info.Metadata.ContainsKey("kei") || (info.Metadata.Values.FirstOrDefault((string p) => p.Contains("kei"))) != null);
                 if (isMediaDecry)
                 {
                     // SetMediaPlay reopens via HttpLoadStream only while isMediaDecry is true, so
