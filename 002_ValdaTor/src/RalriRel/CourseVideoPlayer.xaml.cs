@@ -56,6 +56,7 @@ namespace RalriRel
         Point mousePosition;
         int checkCount;
         private bool isStartMove;
+        private bool handlersHooked;
         int senIndex;
         bool isReady;//视频是否准备就绪了
         bool isPlayFinished;//视频已经播放完成了
@@ -571,6 +572,10 @@ namespace RalriRel
             MediaPlayerManager.ManagerInstance.Ended = MediaEnded;
             MediaPlayerManager.ManagerInstance.Failed = MediaFailed;
             MediaPlayerManager.ManagerInstance.StateChanged = MediaStateChanged;
+            // The control's own handlers are hooked on the first load only.
+            if (handlersHooked)
+                return;
+            handlersHooked = true;
             this.btnBack.Click += ViewBackClick;
             this.gdMediaPlayer.MouseLeftButtonDown += MediaPlayerMouseLeftButtonDown;
             this.sliderValue.SCPreviewMouseLeftButtonDown += SliderValuePreviewMouseLeftButtonDown;

@@ -26,6 +26,8 @@ namespace RalriRel
         /// </summary>
         public event EventHandler<MathsEquationEventArgs> LateXValueChanged;
 
+        private bool buttonsHooked;
+
         public MathsEquationInputControl()
         {
             InitializeComponent();
@@ -260,33 +262,37 @@ namespace RalriRel
 
         private async void MathsEquationInputControlLoaded(object sender, RoutedEventArgs e)
         {
-            // Buttons are picked by Tag. Untagged keys such as bdBackDelete and bdConvertUpLow are
-            // wired one by one below, so a key with both a Tag and an explicit hookup would act
-            // twice per tap.
-            this.gdEquation.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "Eq").ToList().ForEach(b =>
+            if (!buttonsHooked)
             {
-                b.MouseLeftButtonUp += EquationButtonMouseLeftButtonUp;
-            });
+                buttonsHooked = true;
+                // Buttons are picked by Tag. Untagged keys such as bdBackDelete and bdConvertUpLow are
+                // wired one by one below, so a key with both a Tag and an explicit hookup would act
+                // twice per tap.
+                this.gdEquation.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "Eq").ToList().ForEach(b =>
+                {
+                    b.MouseLeftButtonUp += EquationButtonMouseLeftButtonUp;
+                });
 
-            this.gdNum.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "num").ToList().ForEach(b =>
-            {
-                b.MouseLeftButtonUp += LetterNumButtonMouseLeftButtonUp;
-            });
-            this.gdLetterInput.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "Letter").ToList().ForEach(b =>
-            {
-                b.MouseLeftButtonUp += LetterNumButtonMouseLeftButtonUp;
-            });
+                this.gdNum.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "num").ToList().ForEach(b =>
+                {
+                    b.MouseLeftButtonUp += LetterNumButtonMouseLeftButtonUp;
+                });
+                this.gdLetterInput.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "Letter").ToList().ForEach(b =>
+                {
+                    b.MouseLeftButtonUp += LetterNumButtonMouseLeftButtonUp;
+                });
 
-            bdConvertUpLow.MouseLeftButtonUp += ConvertUpLowMouseLeftButtonUp;
-            bdHiddenKeyboard.MouseLeftButtonUp += HiddenKeyboardMouseLeftButtonUp;
-            bdLT.MouseLeftButtonUp += CompareMouseLeftButtonUp;
-            bdRT.MouseLeftButtonUp += CompareMouseLeftButtonUp;
-            bdLTEqual.MouseLeftButtonUp += CompareMouseLeftButtonUp;
-            bdRTEqual.MouseLeftButtonUp += CompareMouseLeftButtonUp;
-            bdBackDelete.MouseLeftButtonUp += BackDeleteMouseLeftButtonUp;
-            bdPrev.MouseLeftButtonUp += PrevMouseLeftButtonUp;
-            bdNext.MouseLeftButtonUp += NextMouseLeftButtonUp;
-            bdOk.MouseLeftButtonUp += OkMouseLeftButtonUp;
+                bdConvertUpLow.MouseLeftButtonUp += ConvertUpLowMouseLeftButtonUp;
+                bdHiddenKeyboard.MouseLeftButtonUp += HiddenKeyboardMouseLeftButtonUp;
+                bdLT.MouseLeftButtonUp += CompareMouseLeftButtonUp;
+                bdRT.MouseLeftButtonUp += CompareMouseLeftButtonUp;
+                bdLTEqual.MouseLeftButtonUp += CompareMouseLeftButtonUp;
+                bdRTEqual.MouseLeftButtonUp += CompareMouseLeftButtonUp;
+                bdBackDelete.MouseLeftButtonUp += BackDeleteMouseLeftButtonUp;
+                bdPrev.MouseLeftButtonUp += PrevMouseLeftButtonUp;
+                bdNext.MouseLeftButtonUp += NextMouseLeftButtonUp;
+                bdOk.MouseLeftButtonUp += OkMouseLeftButtonUp;
+            }
 
             // Focus is set on a later dispatcher turn, after this Loaded handler has returned; the
             // continuation resumes on the UI thread.

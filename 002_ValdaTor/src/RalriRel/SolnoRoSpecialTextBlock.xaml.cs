@@ -228,6 +228,7 @@ namespace RalriRel
                 rtbText.SetBinding(ForegroundProperty, new Binding() { Source = this, Path = new PropertyPath("Foreground") });
                 pagr.SetBinding(Paragraph.TextAlignmentProperty, new Binding() { Source = this, Path = new PropertyPath("TextAlignment") });
                 pagr.SetBinding(Paragraph.LineHeightProperty, new Binding() { Source = this, Path = new PropertyPath("LineHeight") });
+                rtbText.PreviewMouseLeftButtonUp -= SelectableTextPreviewMouseLeftButtonUp;
                 rtbText.PreviewMouseLeftButtonUp += SelectableTextPreviewMouseLeftButtonUp;
             }
             else
@@ -242,6 +243,8 @@ namespace RalriRel
 
             // Only one source is rendered on load, in this priority: TextOperate, then FocusWord,
             // then plain Text. A null TextOperate makes the comparison false.
+            pagr.Inlines.Clear();
+            tbText.Inlines.Clear();
             if (TextOperate?.Count() > 0)
             {
                 this.SetOperateList();

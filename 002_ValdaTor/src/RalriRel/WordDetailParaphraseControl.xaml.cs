@@ -309,6 +309,7 @@ namespace RalriRel
         /// </summary>
         private void WordDetailParaphraseControlLoaded(object sender, RoutedEventArgs e)
         {
+            Loaded -= WordDetailParaphraseControlLoaded;
             this.bdAddDel.MouseLeftButtonUp += WordAddDelMouseLeftButtonUp;
             this.imgEn.MouseLeftButtonUp += EnglishVoiceMouseLeftButtonUp;
             this.imgUs.MouseLeftButtonUp += USEnglishVoiceMouseLeftButtonUp;
