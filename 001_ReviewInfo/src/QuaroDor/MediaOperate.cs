@@ -118,7 +118,15 @@ namespace QuaroDor
                 isStartRecord = true;
             }
             source.DataAvailable += SourceDataAvailable;
-            source.Start();
+            try
+            {
+                source.Start();
+            }
+            catch (Exception)
+            {
+                StopRecordAudio();
+                throw;
+            }
         }
 
         /// <summary>

@@ -494,8 +494,8 @@ namespace RalriRel
             {
                 e.Handled = true;
             }
-            // rCount counts every started attempt, including ones that fail to start recording,
-            // and is only reset when the control is rebuilt; RecordCount is compared only while
+            // rCount counts every attempt that does not fail to start recording, and is only
+            // reset when the control is rebuilt; RecordCount is compared only while
             // IsRecordCount is true. With RecordCount 3, the fourth click raises RecordLimited and
             // changes nothing.
             if (IsRecordCount && rCount >= RecordCount)
@@ -505,6 +505,7 @@ namespace RalriRel
             }
 
             rCount++;
+            var shown = (btnVoicePlay.Visibility, gdMyRecord.Visibility, btnRecord.Visibility);
             media.Source = new Uri("./Audio/start_listen.mp3", UriKind.RelativeOrAbsolute);
             voicePlay.IsStart = false;
             myRecord.IsStart = false;
@@ -533,9 +534,17 @@ namespace RalriRel
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Log.Error(ex, "Failed to start recording");
+                autoTime?.Stop();
+                autoTime = null;
+                StartStopStoaryboard(true);
+                rCount--;
+                gdFinished.Visibility = Visibility.Hidden;
+                (btnVoicePlay.Visibility, gdMyRecord.Visibility, btnRecord.Visibility) = shown;
+                IsAutoStartRecord = false;
+                return;
             }
             Recording?.Invoke(this, EventArgs.Empty);
         }
