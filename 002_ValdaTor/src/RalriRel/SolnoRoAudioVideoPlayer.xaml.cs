@@ -1654,12 +1654,11 @@ namespace RalriRel
         {
             if (info != null)
             {
-                // A media stream counts as encrypted when its metadata has a "kei" key, or exactly
-                // one metadata value contains that text. The check is skipped once isCheckDecrypt
+                // A media stream counts as encrypted when its metadata has a "kei" key, or any
+                // metadata value contains that text. The check is skipped once isCheckDecrypt
                 // is set, so a stream this control has just opened through its own decrypt path is
-                // never flagged again, which would reopen it forever. SingleOrDefault throws if
-                // two values contain the text; the caller's handling of that is not visible here.
-                isMediaDecry = !isCheckDecrypt && (info.Metadata.ContainsKey("kei") || (info.Metadata.Values.SingleOrDefault(p => p.Contains("kei")) != null));
+                // never flagged again, which would reopen it forever.
+                isMediaDecry = !isCheckDecrypt && (info.Metadata.ContainsKey("kei") || (info.Metadata.Values.FirstOrDefault(p => p.Contains("kei")) != null));
                 if (isMediaDecry)
                 {
                     // The encrypted stream cannot be played as it is. It is closed, and
@@ -2042,6 +2041,12 @@ namespace RalriRel
                             // URL branch below.
                             if (new[] { MediaPlaybackState.Close, MediaPlaybackState.Stop }.Contains(MediaPlayerManager.ManagerInstance.MediaPlayer.MediaState) && isMediaDecry)
                             {
+                                playStream?.Close();
+                                if (hv != null)
+                                {
+                                    hv.CloseStream();
+                                    hv.DownloadProgressChanged -= DownloadProgressChanged;
+                                }
                                 hv = await HttpLoadStream.CreateHttpVideo(MediaPlayUrl);
                                 hv.DownloadProgressChanged += DownloadProgressChanged;
                                 playStream = await hv.GetMediaStream();
@@ -2061,7 +2066,7 @@ namespace RalriRel
                         }
                         Uri url = new Uri(MediaPlayUrl, UriKind.RelativeOrAbsolute);
                         //二进制文件播放
-                        if (!new[] { ".mp3", ".mp4", ".m3u8", ".m3u" }.Contains(Path.GetExtension(MediaPlayUrl.ToLower())))
+                        if (!string.IsNullOrEmpty(Path.GetExtension(MediaPlayUrl)) && !new[] { ".mp3", ".mp4", ".m3u8", ".m3u" }.Contains(Path.GetExtension(MediaPlayUrl.ToLower())))
                             url = new Uri(MediaPlayUrl.Replace(Path.GetExtension(MediaPlayUrl), ".mp3"), UriKind.RelativeOrAbsolute);
                         await MediaPlayerManager.ManagerInstance.MediaPlayer.Open(url);
                     }
