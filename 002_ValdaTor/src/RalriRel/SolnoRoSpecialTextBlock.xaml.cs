@@ -264,6 +264,8 @@ namespace RalriRel
         {
             if (!string.IsNullOrEmpty(FocusWord))
             {
+                pagr.Inlines.Clear();
+                tbText.Inlines.Clear();
                 // The word is matched as given, in title case and in upper case, e.g. "apple",
                 // "Apple", "APPLE"; other casings such as "aPPle" are not emphasised.
                 var focusWords = new string[] { FocusWord ?? "", FocusWord.ToTitleCase() ?? "", FocusWord.ToUpper() ?? "" };
@@ -356,12 +358,12 @@ namespace RalriRel
 
                         var length = pos + p.OperateLength - start;
 
-                        // If the span passes the end of Text, the whole Text is added as one
+                        // If the span passes the end of Text, the rest of Text is added as one
                         // unstyled run.
                         if (length > Text.Length)
                         {
                             //超出文字
-                            var run = new Run { Text = Text };
+                            var run = new Run { Text = Text.Substring(start) };
                             if (IsCanRowingWord)
                             {
                                 pagr.Inlines.Add(run);
@@ -370,6 +372,7 @@ namespace RalriRel
                             {
                                 tbText.Inlines.Add(run);
                             }
+                            start = Text.Length;
 
                         }
                         else
