@@ -150,7 +150,7 @@ namespace RalriRel
             // foreground and alignment.
             tbContent.SetBinding(TextBlock.FontSizeProperty, new Binding() { Source = this, Path = new PropertyPath("FontSize") });
             tbContent.SetBinding(TextBlock.ForegroundProperty, new Binding() { Source = this, Path = new PropertyPath("Foreground") });
-            tbContent.SetBinding(TextAlignmentProperty, new Binding() { Source = this, Path = new PropertyPath("TextAlignment") });
+            tbContent.SetBinding(TextBlock.TextAlignmentProperty, new Binding() { Source = this, Path = new PropertyPath("TextAlignment") });
         }
         /// <summary>
         /// Appends the text to tbContent without clearing it, putting a Run "\n" at each newline.
@@ -252,13 +252,14 @@ namespace RalriRel
         /// <summary>
         /// Rebuilds the display from TopicText. The 100 ms delay lets sibling properties such as
         /// TopicSubject, TopicType, PremiseDesc, QuestionText and TopicImageList be set before they
-        /// are read. Inlines are not cleared first except in the Clear and image branches.
+        /// are read. Inlines are cleared after the delay so only the latest content is shown.
         /// </summary>
         async void SetTopicTextShow()
         {
             if (!string.IsNullOrEmpty(TopicText))
             {
                 await Task.Delay(100);
+                tbContent.Inlines.Clear();
                 if (TopicSubject == (int)Subject.Prep)
                 {
                     if (!string.IsNullOrEmpty(PremiseDesc))
@@ -286,12 +287,12 @@ namespace RalriRel
                                 var stackPanel = new StackPanel();
                                 // The split keeps the letter run as a captured group, so index 0
                                 // is the leading text and index 1 the letters; the letters are
-                                // shown above it. A token must therefore contain a letter run, or
-                                // index 1 is out of range.
+                                // shown above it. A token without a letter run shows no
+                                // letters.
                                 string[] strKv = strPhons[i].SplitString("((?is)[a-zà-ǜ]+)").ToArray();
                                 stackPanel.Children.Add(new TextBlock()
                                 {
-                                    Text = strKv[1],
+                                    Text = strKv.ElementAtOrDefault(1) ?? "",
                                     FontSize = 16,
                                     Foreground = new SolidColorBrush("#FF26292C".StringToHexStringToColor()),
                                     TextAlignment = TextAlignment.Center
@@ -359,7 +360,8 @@ namespace RalriRel
                                 int index = 0;
                                 // Each "/" segment must hold two "|" parts. The answer index is i
                                 // + index, and both grow by one per segment, so segment n uses
-                                // answer 2n; TopicText needs at least 2n+1 "|"-separated answers.
+                                // answers 2n and 2n+1; TopicText needs at least 2n+2 "|"-separated
+                                // answers.
                                 QuestionText.Split('/', StringSplitOptions.RemoveEmptyEntries).ForEach((w, i) =>
                                 {
                                     string[] kv = w.Split('|', StringSplitOptions.RemoveEmptyEntries);
@@ -367,7 +369,7 @@ namespace RalriRel
                                     {
                                         Child = new TextBlock()
                                         {
-                                            Text = kv[0].Replace("(_____)", ansAnlList[i + index]) + " - " + kv[1].Replace("(_____)", ansAnlList[i + index]),
+                                            Text = kv[0].Replace("(_____)", ansAnlList[i + index]) + " - " + kv[1].Replace("(_____)", ansAnlList[i + index + 1]),
                                             FontSize = 16,
                                             TextWrapping = TextWrapping.Wrap,
                                         },
@@ -379,8 +381,7 @@ namespace RalriRel
                             }
                             break;
                         case (int)PrepType.Clear:
-                            // Only this case clears content that was already added, including any
-                            // PremiseDesc header.
+                            // This case also clears the PremiseDesc header added above.
                             tbContent.Inlines.Clear();
                             break;
                         case (int)PrepType.ComponentATwo:
@@ -404,11 +405,9 @@ namespace RalriRel
                             if (!string.IsNullOrEmpty(QuestionText))
                             {
                                 string[] strOpCTList = QuestionText.Split(new string[] { "_____", "\n", " ", "、" }, StringSplitOptions.RemoveEmptyEntries);
-                                // Parts are grouped by length and only the first of each length is
-                                // kept, so parts of equal length after the first are dropped. The
-                                // result of Select is never null, so the check below never breaks.
-                                var strParts = TopicText.Split('|', StringSplitOptions.RemoveEmptyEntries).GroupBy(p => p.Count())
-                                    .Select(p => p.FirstOrDefault());
+                                // Every part is kept in order. Split never returns null, so the
+                                // check below never breaks.
+                                var strParts = TopicText.Split('|', StringSplitOptions.RemoveEmptyEntries);
                                 if (strParts == null)
                                 {
                                     break;
@@ -438,7 +437,7 @@ namespace RalriRel
                                 string[] strKv = strSplitAnss[i].SplitString("((?is)[a-zà-ǜ]+)").ToArray();
                                 stackPanel.Children.Add(new TextBlock()
                                 {
-                                    Text = strKv[1],
+                                    Text = strKv.ElementAtOrDefault(1) ?? "",
                                     TextAlignment = TextAlignment.Center
                                 });
                                 stackPanel.Children.Add(new TextBlock()
