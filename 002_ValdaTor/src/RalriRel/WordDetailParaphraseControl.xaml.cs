@@ -629,6 +629,10 @@ namespace RalriRel
                 // The base info is awaited first because it sets playUrl and the add/remove button
                 // state from the database.
                 await SetWordBaseInfo(res.Data.DetailInfo);
+                foreach (var sec in new UIElement[] { spPhrase, spCollins, spCentury, spSentence, spSynonym, spAntonym, spWordAnalyse, spEnMeaning, spWebMeaning })
+                    sec.Visibility = Visibility.Visible;
+                foreach (var cont in new Panel[] { spPhraseContent, spCollinsContent, spCenturyContent, spSentenceContent, spSynonymContent, spAntonymContent, spWordAnalyseContent, spEnMeaningContent, spWebMeaningContent })
+                    cont.Children.Clear();
                 // Phrases and web meanings share one renderer and template; the flag picks which
                 // section receives the rows.
                 SetWordPhraseWebMeaningInfo(res.Data.WordPhrase, false);
