@@ -54,7 +54,7 @@ namespace RenraVex
                 var (playHost, downloadHost) = CourseService.ServiceInstance.GetRequestHost();
                 // Computed before the type is rewritten below, so an item turned from type 1 into
                 // type 6 still has its addresses joined as type 1 decides.
-                bool isContainHost = info.PlayUrl.StartsWith("http") || info.PlayUrl.StartsWith("https")
+                bool isContainHost = info.PlayUrl?.StartsWith("http") == true || info.PlayUrl?.StartsWith("https") == true
                                   || info.ArticleType == 6 || (info.ArticleType == 1 && info.ArticleSwitch == 0);
                 //添加类型处理
                 if (!string.IsNullOrEmpty(info.PlayUrl) && !Path.HasExtension(info.PlayUrl) && info.ArticleType == 1)
