@@ -203,8 +203,14 @@ namespace ValdaTor
             if (!isBack)
             {
                 isBack = true;
-                await BackPageOperate();
-                isBack = false;
+                try
+                {
+                    await BackPageOperate();
+                }
+                finally
+                {
+                    isBack = false;
+                }
             }
         }
 
@@ -1224,7 +1230,8 @@ namespace ValdaTor
                 // With isBack, the notice goes to the most recently opened view window other than
                 // the current one and the media window. This is the window the user is about to
                 // return to.
-                var vm = Application.Current.Windows.OfType<Window>().LastOrDefault(p => p.Name.EndsWith("View") && p.Name != Window.GetWindow(CurrentView).Name && p.Name != "CourseMediaView")?.DataContext as ViewModelBase;
+                var curName = (CurrentWindow ?? (CurrentView != null ? Window.GetWindow(CurrentView) : null))?.Name;
+                var vm = Application.Current.Windows.OfType<Window>().LastOrDefault(p => p.Name.EndsWith("View") && p.Name != curName && p.Name != "CourseMediaView")?.DataContext as ViewModelBase;
                 if (vm !=null)
                 {
                     // The text is cleared first so that posting the same message twice still
@@ -1606,7 +1613,7 @@ namespace ValdaTor
                 }
             }
             //直接退出当前窗口
-            var cwins = Application.Current.Windows.OfType<Window>().LastOrDefault(p => p.Name.EndsWith("View") && p.Name != CurrentWindow.Title);
+            var cwins = Application.Current.Windows.OfType<Window>().LastOrDefault(p => p.Name.EndsWith("View") && p.Name != CurrentWindow.Name);
             if (cwins != null)
             {
                 EventAggregator.Unsubscribe(CurrentWindow);
