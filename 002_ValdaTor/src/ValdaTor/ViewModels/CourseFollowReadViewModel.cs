@@ -69,7 +69,7 @@ namespace ValdaTor.ViewModels
                 // A relative path gets the host prefixed after its leading slashes are trimmed, so
                 // "/v/a.mp4" joins as host + "v/a.mp4"; the host is expected to end with a slash.
                 // The "http" test already covers "https".
-                if (!cDataInfo.VideoPlayUrl.StartsWith("http") && !cDataInfo.VideoPlayUrl.StartsWith("https"))
+                if (cDataInfo.VideoPlayUrl != null && !cDataInfo.VideoPlayUrl.StartsWith("http") && !cDataInfo.VideoPlayUrl.StartsWith("https"))
                     cDataInfo.VideoPlayUrl = host + cDataInfo.VideoPlayUrl?.TrimStart('/');
                 MediaPlayUrl = cDataInfo.VideoPlayUrl;
 

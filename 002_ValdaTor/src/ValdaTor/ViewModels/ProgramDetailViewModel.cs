@@ -1488,14 +1488,11 @@ namespace ValdaTor.ViewModels
                                         List<ProgramDetailItemInfo> list = new List<ProgramDetailItemInfo>();
                                         foreach (var subItem in item.CourseContentList)
                                         {
-                                            // Unlike the general-course branch, PlayUrl and
-                                            // Download are dereferenced without a null check here,
-                                            // so a null value throws.
-                                            if (!subItem.PlayUrl.StartsWith("http") && !subItem.PlayUrl.StartsWith("https"))
+                                            if (subItem.PlayUrl is not null && !subItem.PlayUrl.StartsWith("http") && !subItem.PlayUrl.StartsWith("https"))
                                             {
                                                 subItem.PlayUrl = PlayHost + subItem.PlayUrl?.TrimStart('/');
                                             }
-                                            if (!subItem.Download.StartsWith("http") && !subItem.Download.StartsWith("https"))
+                                            if (subItem.Download is not null && !subItem.Download.StartsWith("http") && !subItem.Download.StartsWith("https"))
                                             {
                                                 subItem.Download = PlayHost + subItem.Download?.TrimStart('/');
                                             }
@@ -1541,11 +1538,11 @@ namespace ValdaTor.ViewModels
                                         {
                                             item.PlayUrl = item.MiNiPlayUrl;
                                         }
-                                        else if (!item.PlayUrl.StartsWith("http") && !item.PlayUrl.StartsWith("https"))
+                                        else if (item.PlayUrl is not null && !item.PlayUrl.StartsWith("http") && !item.PlayUrl.StartsWith("https"))
                                         {
                                             item.PlayUrl = PlayHost + item.PlayUrl?.TrimStart('/');
                                         }
-                                        if (!item.Download.StartsWith("http") && !item.Download.StartsWith("https"))
+                                        if (item.Download is not null && !item.Download.StartsWith("http") && !item.Download.StartsWith("https"))
                                         {
                                             item.Download = PlayHost + item.Download?.TrimStart('/');
                                         }

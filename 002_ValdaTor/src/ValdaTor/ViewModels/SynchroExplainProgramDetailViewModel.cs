@@ -904,11 +904,11 @@ namespace ValdaTor.ViewModels
                             // Relative URLs get the request host prefixed after leading slashes
                             // are trimmed. For example, "/a/b.mp3" becomes host + "a/b.mp3". The
                             // "http" check already covers "https".
-                            if (!subItem.PlayUrl.StartsWith("http") && !subItem.PlayUrl.StartsWith("https"))
+                            if (subItem.PlayUrl is not null && !subItem.PlayUrl.StartsWith("http") && !subItem.PlayUrl.StartsWith("https"))
                             {
                                 subItem.PlayUrl = PlayHost + subItem.PlayUrl?.TrimStart('/');
                             }
-                            if (!subItem.Download.StartsWith("http") && !subItem.Download.StartsWith("https"))
+                            if (subItem.Download is not null && !subItem.Download.StartsWith("http") && !subItem.Download.StartsWith("https"))
                             {
                                 subItem.Download = PlayHost + subItem.Download?.TrimStart('/');
                             }
