@@ -778,6 +778,8 @@ namespace ValdaTor.ViewModels
                             var wordRes = await this.DataHandle(() => CourseService.ServiceInstance.GetArticleContentWordsList(this.MediaId));
                             if (wordRes != null && wordRes.Data?.Count > 0)
                                 this.WordList = wordRes.Data.ToBindableCollection();
+                            else
+                                this.WordList = null;
                             this.IsExistsWordList = this.WordList?.Count > 0;
                         }
 
@@ -877,6 +879,8 @@ namespace ValdaTor.ViewModels
                         var wordRes = await this.DataHandle(() => CourseService.ServiceInstance.GetArticleContentWordsList(this.MediaId));
                         if (wordRes != null && wordRes.Data?.Count > 0)
                             this.WordList = wordRes.Data.ToBindableCollection();
+                        else
+                            this.WordList = null;
                         this.IsExistsWordList = this.WordList?.Count > 0;
                     }
 
