@@ -183,9 +183,11 @@ namespace ValdaTor.ViewModels
                     // ClearDBInfo resets UserId to 0, so any code after this line that looks up
                     // the current user will no longer find them.
                     await ClearDBInfo();
-                    // Recursive delete throws if Temp does not exist; the catch below logs it, so
-                    // navigation back to login is skipped in that case.
-                    Directory.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp"), true);
+                    // Temp is deleted only when it exists, so a missing folder still lets
+                    // navigation back to login run.
+                    var tempDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp");
+                    if (Directory.Exists(tempDir))
+                        Directory.Delete(tempDir, true);
                     await NavigationToWindow(new PrepareViewModel(), false);
                 }
                 else
