@@ -308,6 +308,8 @@ namespace ValdaTor.ViewModels
         {
             // This throws if MediaLoaded has not yet provided the element.
             media.Pause();
+            pTimer?.Stop();
+            pTimer = null;
             MediaPlayUrl = "";
             if (CurrentPlaySentence != null)
             {
@@ -350,6 +352,12 @@ namespace ValdaTor.ViewModels
                 if (pTimer == null)
                     pTimer = CommonHelper.CreateTimeKeeping(() =>
                     {
+                        if (CurrentPlaySentence == null)
+                        {
+                            PlaySentenceKeepTimer(true);
+                            return;
+                        }
+                        if (CurrentPlaySentence.SentenceEndPoint <= 0 && !media.NaturalDuration.HasTimeSpan) { return; }
                         //设置了自动结束时间的以设置为准
                         var endTime = CurrentPlaySentence.SentenceEndPoint <= 0 ? media.NaturalDuration.TimeSpan.TotalMilliseconds : CurrentPlaySentence.SentenceEndPoint;
                         // The timer stops itself, and audio with it, once the position reaches the

@@ -389,8 +389,9 @@ namespace ValdaTor.ViewModels
 
         protected override Task BackPageOperate()
         {
-            // Stops playback before going back so the audio does not outlive the page.
+            // Stops playback and its timer before going back so neither outlives the page.
             media?.Stop();
+            PlaySentenceKeepTimer(true);
             return base.BackPageOperate();
         }
 

@@ -765,6 +765,8 @@ namespace ZalriVik.ViewModels
             }
             else
             {
+                mediaTiemr?.Stop();
+                mediaTiemr = null;
                 await base.BackPageOperate();
             }
         }
@@ -806,6 +808,7 @@ namespace ZalriVik.ViewModels
                 // sentence. An end of 0 or less means the file's natural duration.
                 mediaTiemr = CommonHelper.CreateTimeKeeping(() =>
                 {
+                    if (!media.NaturalDuration.HasTimeSpan && (IsShowScoreList ? scoreSenETime : CurrentDictateSentence.SenEndTime) <= 0) { return; }
                     var endMilSec = 0d;
                     if (IsShowScoreList)
                     {
