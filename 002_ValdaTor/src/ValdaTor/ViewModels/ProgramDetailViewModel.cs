@@ -547,6 +547,7 @@ namespace ValdaTor.ViewModels
         {
             IsShowCommentArea = false;
             CommentContent = "";
+            this.replyId = 0;
         }
 
         /// <summary>
@@ -555,11 +556,11 @@ namespace ValdaTor.ViewModels
         public async Task PublishComment()
         {
             if (string.IsNullOrEmpty(CommentContent)) { this.NotifyInfo("请输入评论信息"); return; }
-            // A reply is recognised by the "name:" prefix that SelectedCommentInfo writes. With
-            // more than one part, only the text after the first colon is sent, and it goes as a
-            // reply to replyId. Text that holds a colon but was never a reply is also sent as a
-            // reply, and anything after a second colon is dropped.
-            var strArr = CommentContent.Split(':');
+            // A reply is recognised by the "回复name:" prefix that SelectedCommentInfo writes: the
+            // text after the first colon goes as a reply to replyId. Other text goes out whole as
+            // a plain comment.
+            var strArr = CommentContent.Split(new[] { ':' }, 2);
+            var isReply = strArr.Length > 1 && this.replyId != 0 && strArr[0].StartsWith("回复");
             // Split always returns at least one element, so this return never happens.
             if (strArr.Length == 0) { return; }
 
@@ -567,9 +568,9 @@ namespace ValdaTor.ViewModels
             var req = await this.DataHandle(() => CourseService.ServiceInstance.WriteCommentContent(new ProgramCommentContentPara
             {
                 ProgramId = this.ProgramId,
-                CommentContent = strArr.Length > 1 ? strArr[1] : strArr[0],
-                ReplyId = strArr.Length > 1 ? this.replyId.ToString() : "",
-                CommentType = strArr.Length > 1 ? 1 : 0,
+                CommentContent = isReply ? strArr[1] : CommentContent,
+                ReplyId = isReply ? this.replyId.ToString() : "",
+                CommentType = isReply ? 1 : 0,
                 UserName = AppConfigDataInfo.UserName
             }), true).ConfigureAwait(true);
             if (req is not null)
@@ -1068,8 +1069,14 @@ namespace ValdaTor.ViewModels
         /// </summary>
         public override async void PaySuccessOperate()
         {
-            // After a successful payment the page is re-initialised so the price and lock state
-            // refresh. This reloads from the current pageIndex without clearing Selections.
+            // After a successful payment the page is re-initialised from the first page so the
+            // price and lock state refresh.
+            pageIndex = 1;
+            cmtPageIndex = 1;
+            IsAllDataLoaded = false;
+            IsAllCmtDataLoaded = false;
+            Selections?.Clear();
+            CommentList?.Clear();
             await OnInitialize();
         }
 

@@ -323,6 +323,7 @@ namespace ValdaTor.ViewModels
         {
             IsShowCommentArea = false;
             CommentContent = "";
+            replyId = 0;
         }
 
         /// <summary>
@@ -335,19 +336,20 @@ namespace ValdaTor.ViewModels
                 NotifyInfo("请输入评论信息", false);
                 return;
             }
-            // The text is split on ':' so a reply started by SelectedCommentInfo ("回复name:text")
-            // is sent as a reply with the text after the first colon. Text without a colon goes
-            // out as a plain comment with an empty ReplyId.
-            var strArr = CommentContent.Split(':');
+            // The text is split on the first ':' so a reply started by SelectedCommentInfo ("回复name:text")
+            // is sent as a reply with the text after the first colon. Other text goes out whole
+            // as a plain comment with an empty ReplyId.
+            var strArr = CommentContent.Split(new[] { ':' }, 2);
+            var isReply = strArr.Length > 1 && replyId != 0 && strArr[0].StartsWith("回复");
             if (strArr.Length > 0)
             {
                 LoadingOperate("正在发布...");
                 var result = await this.DataHandle(() => CourseService.ServiceInstance.WriteCommentContent(new ProgramCommentContentPara()
                 {
                     ProgramId = ProgramId,
-                    CommentContent = strArr.Length > 1 ? strArr[1] : strArr[0],
-                    ReplyId = strArr.Length > 1 ? replyId.ToString() : "",
-                    CommentType = strArr.Length > 1 ? 1 : 0,
+                    CommentContent = isReply ? strArr[1] : CommentContent,
+                    ReplyId = isReply ? replyId.ToString() : "",
+                    CommentType = isReply ? 1 : 0,
                     UserName = AppConfigDataInfo.UserName
                 }), true);
                 if (result != null)
@@ -356,6 +358,11 @@ namespace ValdaTor.ViewModels
                     {
                         // The new comment is inserted at the top of the list, while paged comments
                         // are appended at the end.
+                        if (CommentList == null)
+                        {
+                            CommentList = new BindableCollection<ProgramCommentInfoEx>();
+                        }
+                        IsExistsCommentList = true;
                         CommentList.Insert(0, new ProgramCommentInfoEx()
                         {
                             CommentInfo = result.Data,
@@ -391,8 +398,8 @@ namespace ValdaTor.ViewModels
         {
             if (info != null)
             {
-                // replyId is only read when the posted text contains a colon, so it may still hold
-                // an older comment's id if the prefix was deleted.
+                // replyId is only read when the posted text keeps the reply prefix, and it is
+                // cleared when the input is cancelled.
                 replyId = info.CommentInfo.CommentId;
                 CommentContent = $"回复{info.CommentInfo.UserName}:";
                 IsShowCommentArea = true;
@@ -789,6 +796,12 @@ namespace ValdaTor.ViewModels
         {
             // After payment the whole view reloads, so IsWantPay and the per-item pay flags are
             // read again from AppConfigDataInfo.UserIsVIP.
+            pageIndex = 1;
+            cmtPageIndex = 1;
+            IsAllDataLoaded = false;
+            IsAllCmtDataLoaded = false;
+            DoubleItemList?.Clear();
+            CommentList?.Clear();
             await OnInitialize();
         }
 
