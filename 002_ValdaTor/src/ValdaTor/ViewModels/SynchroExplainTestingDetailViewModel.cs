@@ -161,9 +161,8 @@ namespace ValdaTor.ViewModels
                 else if (testingExamCurrent.TestResultList.SingleOrDefault(p => p.QuestionId == TopicList[TopicCurrentIndex].TopicId) != null)
                 {
                     // The current topic is unanswered but already has a logged result. That entry
-                    // is removed with RemoveAt on the last index, which relies on results being
-                    // appended in topic order so the current topic's entry is the newest one.
-                    testingExamCurrent.TestResultList.RemoveAt(testingExamCurrent.TestResultList.Count - 1);
+                    // is looked up by the current topic's id and removed.
+                    testingExamCurrent.TestResultList.Remove(testingExamCurrent.TestResultList.SingleOrDefault(p => p.QuestionId == TopicList[TopicCurrentIndex].TopicId));
                 }
                 //保存日志
                 string logStr = $"LogSynchroExplainTesting{(CourseType == (int)CurriculumType.FocusClass ? "Raise" : "")}Exam_{ProgramId}{ChapterId}";
