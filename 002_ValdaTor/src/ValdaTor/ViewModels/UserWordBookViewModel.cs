@@ -547,6 +547,13 @@ namespace ValdaTor.ViewModels
                 }
                 else
                 {
+                    foreach (var dbItem in dbList)
+                    {
+                        if (!res.Data.Any(p => p.CategoryId == dbItem.CategoryId))
+                        {
+                            await LocalCatOp(dbItem);
+                        }
+                    }
                     foreach (var item in res.Data)
                     {
                         await WordCategoryOperate(item.CategoryId, item.CategoryName);
