@@ -379,6 +379,8 @@ namespace ZalriVik.ViewModels
             // The saved log is deleted before resetting, so the retest starts from the first
             // sentence with a fresh log.
             await DeleteContentData(fileName);
+            dictateLogs = null;
+            senDictateList.ForEach(s => s.IsFinish = false);
             IsFinishTest = false;
             TitleText = "听力训练测试";
             CurrentDictateIndex = 0;
@@ -428,7 +430,7 @@ namespace ZalriVik.ViewModels
                 {
                     // When no word result matches, the default pair has a null Key, and the word
                     // keeps the default colour.
-                    var matchResult = info.WordList.SingleOrDefault(w => w.Key == p);
+                    var matchResult = info.WordList.FirstOrDefault(w => w.Key == p);
                     var run = new Run { Text = p + " " };
                     if (!string.IsNullOrEmpty(matchResult.Key))
                     {
@@ -476,9 +478,9 @@ namespace ZalriVik.ViewModels
         /// <returns></returns>
         public async Task NextSentenceClick()
         {
-            // The index has run past the last sentence, which means every sentence was submitted;
-            // the report is built from the log.
-            if (CurrentDictateIndex >= senDictateList.Count)
+            // Past the last sentence and the one on screen (if any) was submitted, so the log is
+            // complete; the report is built from it.
+            if (CurrentDictateIndex >= senDictateList.Count && CurrentDictateSentence?.IsFinish != false)
             {
                 MediaPositionKeepTime(true);
                 TitleText = "测试报告";
@@ -548,7 +550,7 @@ namespace ZalriVik.ViewModels
             if (!string.IsNullOrEmpty(args.StringValue))
             {
                 // The prompt flag is later read by FillResultFinished to grade that word wrong.
-                var dictateWord = CurrentDictateSentence.WordList?.SingleOrDefault(p => p.Word == args.StringValue);
+                var dictateWord = CurrentDictateSentence.WordList?.FirstOrDefault(p => p.Word == args.StringValue);
                 if (dictateWord != null)
                 {
                     dictateWord.IsUseWordPrompt = true;
@@ -608,7 +610,7 @@ namespace ZalriVik.ViewModels
                 var tmpWordList = new List<(string word, string fillDesc, bool correct)>();
                 args.ResultList.ForEach(item =>
                 {
-                    var matchWord = CurrentDictateSentence.WordList.SingleOrDefault(p => p.Word == item.word);
+                    var matchWord = CurrentDictateSentence.WordList.FirstOrDefault(p => p.Word == item.word);
                     // A word for which the prompt was used is always graded wrong, whatever was
                     // typed.
                     tmpWordList.Add((item.word, item.fillDesc, matchWord?.IsUseWordPrompt == true ? false : item.correct));
