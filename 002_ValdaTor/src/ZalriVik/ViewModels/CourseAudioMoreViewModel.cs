@@ -223,7 +223,7 @@ namespace ZalriVik.ViewModels
             if (message?.CoursesDataInfo != null)
             {
                 // SingleOrDefault throws if the same course id appears twice in the list.
-                var modelInfo = FilterDataList.SingleOrDefault(p => p.CoursesDataInfo.CourseId == message.CoursesDataInfo.CourseId);
+                var modelInfo = FilterDataList?.SingleOrDefault(p => p.CoursesDataInfo.CourseId == message.CoursesDataInfo.CourseId);
 
                 if (modelInfo != null)
                     modelInfo.IsAttention = message.IsAttention;
