@@ -384,8 +384,8 @@ namespace ZalriVik.ViewModels
                 {
                     // The "https" test is already covered by "http". Absolute URLs are kept
                     // unchanged.
-                    item.PlayUrl = (item.PlayUrl.StartsWith("http") || item.PlayUrl.StartsWith("https") ? item.PlayUrl : PlayHost + item.PlayUrl?.TrimStart('/'));
-                    item.DownloadUrl = (item.DownloadUrl.StartsWith("http") || item.DownloadUrl.StartsWith("https") ? item.DownloadUrl : DownloadHost + item.DownloadUrl?.TrimStart('/'));
+                    item.PlayUrl = (item.PlayUrl == null || item.PlayUrl.StartsWith("http") || item.PlayUrl.StartsWith("https") ? item.PlayUrl : PlayHost + item.PlayUrl?.TrimStart('/'));
+                    item.DownloadUrl = (item.DownloadUrl == null || item.DownloadUrl.StartsWith("http") || item.DownloadUrl.StartsWith("https") ? item.DownloadUrl : DownloadHost + item.DownloadUrl?.TrimStart('/'));
 
                     // The display name drops everything up to the first colon. For example, "Unit
                     // 1:Greetings" shows as "Greetings".
