@@ -301,10 +301,12 @@ namespace ZalriVik.ViewModels
                     // The first argument 1 and the later ResourceType = 1 mark this chapter data
                     // as audio, matching DownloadType = 1 on the queued item.
                     var cDataInfo = await GetChapterDataInfo(1, info.StudyItemInfo.CourseId, info.StudyItemInfo.CatId);
-                    if (cDataInfo != null)
+                    if (cDataInfo == null)
                     {
-                        cDataInfo.ResourceType = 1;
+                        IsShowDownloadView = false;
+                        return;
                     }
+                    cDataInfo.ResourceType = 1;
                     int programId = info.StudyItemInfo.CatId;
                     // A program row for the CatId is created only when missing, so selecting
                     // several courses of one program stores it once.
