@@ -154,6 +154,7 @@ namespace ZalriVik.ViewModels
                 // Switching category restarts at page 1 and empties the current list before
                 // loading.
                 pageIndex = 1;
+                IsAllDataLoaded = false;
                 TopicList?.Clear();
                 cId = CategoryList[SelectedCatIndex].Id;
                 await LoadingDataOperateInfo(LoadCourseTopicList(), "加载中");
