@@ -965,6 +965,10 @@ namespace ZalriVik.ViewModels
             // Seeks back to the start after the reset to -1 has been seen by the player.
             this.SentenceSelectedPoint = 0;
             this.CancelTopicContent();
+            if (this.currentLogInfo is null)
+            {
+                return;
+            }
             // Adds the time spent since the test started or resumed. UsedTime is in milliseconds,
             // since ShowScoreInfo reads it with TimeSpan.FromMilliseconds.
             this.currentLogInfo.LogInfo.UsedTime += DateTime.Now.DateTimeToUnixTime(true) - this.currentLogInfo.LogInfo.Timestamp;
@@ -1043,10 +1047,9 @@ namespace ZalriVik.ViewModels
                             Id = info.SentenceInfo.Id,
                             DictateWordList = info.SentenceInfo.FillWordList.Select(p =>
                             {
-                                // Expects exactly one result per fill word. If a word appears
-                                // twice in the results, SingleOrDefault throws, and if it is
-                                // missing, sItem is the default tuple.
-                                var sItem = e.ResultList.SingleOrDefault(w => w.word == p.Word);
+                                // Takes the first result for the fill word; if it is missing,
+                                // sItem is the default tuple.
+                                var sItem = e.ResultList.FirstOrDefault(w => w.word == p.Word);
                                 return new CourseVideoTopicDictateWordInfo
                                 {
                                     Word = sItem.word,
@@ -1061,14 +1064,14 @@ namespace ZalriVik.ViewModels
                         int rCount = curData.DictateWordList.Count(p => p.Score >= 100);
                         // Sentence points use the same whole-number share per word, e.g. 3 fill
                         // words with 2 right give 33 * 2 = 66.
-                        curData.Point = rCount <= 0 ? 0 : (100.0 / curData.DictateWordList.Count).ChinaRound(0) * rCount;
+                        curData.Point = rCount <= 0 ? 0 : Math.Min(100, (100.0 / curData.DictateWordList.Count).ChinaRound(0) * rCount);
                         this.currentLogInfo.LogInfo.DictateResultList.Add(curData);
                     }
                     else
                     {
                         foreach ((string word, string userWord, bool isRight) item in e.ResultList)
                         {
-                            var curWData = curData.DictateWordList.SingleOrDefault(w => w.Word == item.word);
+                            var curWData = curData.DictateWordList.FirstOrDefault(w => w.Word == item.word);
                             if (curWData != null)
                             {
                                 // On a retry a word scores 100 only if it was missed at most once
@@ -1458,17 +1461,22 @@ namespace ZalriVik.ViewModels
                 switch (method)
                 {
                     case 1:
-                        this.CurrentSentenceSelectedIndex--;
+                        if (this.CurrentSentenceSelectedIndex > 0)
+                        {
+                            this.CurrentSentenceSelectedIndex--;
+                        }
                         break;
                     case 2:
-                        this.CurrentSentenceSelectedIndex++;
+                        if (this.CurrentSentenceSelectedIndex < this.SentenceList.Count - 1)
+                        {
+                            this.CurrentSentenceSelectedIndex++;
+                        }
                         break;
                     case 3:
                         this.CurrentSentenceSelectedIndex = index;
                         break;
                 }
-                // The index is not bounds-checked. Stepping before the first or past the last
-                // sentence throws here.
+                // Previous and next stop at the first and last sentence.
                 this.CurrentPlaySentence = this.SentenceList[this.CurrentSentenceSelectedIndex];
             }
         }
@@ -1582,13 +1590,13 @@ namespace ZalriVik.ViewModels
                         // Matches the word back to its sentence by id and fill word. Words whose
                         // sentence no longer has that fill word are left out of the list.
                         var sen = this.senList?.Where(s => s.FillWordList?.Count > 0)?
-                            .SingleOrDefault(s => s.Id == item.Id && s.FillWordList?.SingleOrDefault(w => w.Word == dItem.Word) != null);
+                            .SingleOrDefault(s => s.Id == item.Id && s.FillWordList?.FirstOrDefault(w => w.Word == dItem.Word) != null);
                         if (sen != null)
                         {
                             ddwList.Add(new CourseVideoWordResultInfo
                             {
                                 Word = dItem.Word,
-                                Meaning = sen.FillWordList?.SingleOrDefault(w => w.Word == dItem.Word)?.CNWord,
+                                Meaning = sen.FillWordList?.FirstOrDefault(w => w.Word == dItem.Word)?.CNWord,
                                 IsError = dItem.Score < 100,
                                 SentenceId = sen.Id,
                                 SentenceEn = sen.ENSentence,
@@ -1609,9 +1617,8 @@ namespace ZalriVik.ViewModels
         /// </summary>
         private async Task ShowScoreInfo()
         {
-            // This adds the elapsed time again, on top of the addition already made in
-            // CalculateScore. The addition is not saved here, only shown.
-            this.currentLogInfo.LogInfo.UsedTime += DateTime.Now.DateTimeToUnixTime(true) - this.currentLogInfo.LogInfo.Timestamp;
+            // UsedTime is already brought up to date by CalculateScore, which runs before every
+            // ViewScore, so the time shown is the time saved.
             this.ChoiceScore = this.currentLogInfo.LogInfo.ChoiceScore;
             this.DictateScore = this.currentLogInfo.LogInfo.DictateScore;
             var timeSpan = TimeSpan.FromMilliseconds(this.currentLogInfo.LogInfo.UsedTime);
@@ -1666,8 +1673,8 @@ namespace ZalriVik.ViewModels
             int cRSCount = this.currentLogInfo.LogInfo.ChoiceResultList.Count(p => p.Point >= 100);
             // Every correct choice is worth 100 divided by the number of answered choices, rounded
             // to a whole number, e.g. 3 answered with 2 right gives 33 * 2 = 66. So all right can
-            // give 99 or 102 instead of exactly 100.
-            this.currentLogInfo.LogInfo.ChoiceScore = cRSCount > 0 ? (100.0 / this.currentLogInfo.LogInfo.ChoiceResultList.Count).ChinaRound(0) * cRSCount : 0;
+            // give 99 instead of exactly 100; the score is capped at 100.
+            this.currentLogInfo.LogInfo.ChoiceScore = cRSCount > 0 ? Math.Min(100, (100.0 / this.currentLogInfo.LogInfo.ChoiceResultList.Count).ChinaRound(0) * cRSCount) : 0;
             // Each dictation sentence carries an equal share of 100 rounded to one decimal place,
             // e.g. 3 sentences give 33.3 each. With no dictation results the share is 0 and the
             // sum stays 0.
@@ -1745,9 +1752,8 @@ namespace ZalriVik.ViewModels
                     sen.Replace("\t", "").ForEach(p => strSen += !p.ToString().ValidateEnglishLetter() && p != ' ' && p != '\'' ? $" {p} " : p.ToString());
                     return strSen.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries)?.Select((p, i) =>
                     {
-                        // Fill words are matched without regard to case. Two fill words that
-                        // differ only in case make SingleOrDefault throw.
-                        var f = wList.SingleOrDefault(q => q.Word.ToLower() == p.ToLower());
+                        // Fill words are matched without regard to case; the first match is used.
+                        var f = wList.FirstOrDefault(q => q.Word.ToLower() == p.ToLower());
                         return new SentenceDictateWordInfo
                         {
                             WordNo = i,
