@@ -253,9 +253,9 @@ namespace ZalriVik.ViewModels
                     // spacing.
                     Run run = new Run() { Text = $"{strList.ElementAt(i)}{(i == strList.Count() - 1 ? "" : " ")}" };
                     // A segment equal to a fill word is underlined and coloured blue when the
-                    // user's word matches, red otherwise. SingleOrDefault throws if the same word
-                    // appears twice in FillWordList.
-                    var ele = info.SentenceInfo.FillWordList.SingleOrDefault(q => q.Word == strList.ElementAt(i));
+                    // user's word matches, red otherwise. The first matching entry in
+                    // FillWordList is used.
+                    var ele = info.SentenceInfo.FillWordList.FirstOrDefault(q => q.Word == strList.ElementAt(i));
                     if (ele != null)
                     {
                         // 设置下划线
@@ -501,7 +501,7 @@ namespace ZalriVik.ViewModels
             if (e?.Info != null)
             {
                 // 判断是否需要切换为解密播放
-                isMediaDecry = !isCheckDecrypt && (e.Info.Metadata.ContainsKey("kei") || e.Info.Metadata.Values.SingleOrDefault(p => p.Contains("kei")) != null);
+                isMediaDecry = !isCheckDecrypt && (e.Info.Metadata.ContainsKey("kei") || e.Info.Metadata.Values.FirstOrDefault(p => p.Contains("kei")) != null);
                 // When switching, the duration and totals are left untouched here; they are filled
                 // in by the second MediaOpening raised when the stream is opened.
                 if (isMediaDecry)
