@@ -93,6 +93,7 @@ namespace ZalriVik.ViewModels
             if (SelectedCatIndex > -1)
             {
                 pageIndex = 1;
+                IsAllDataLoaded = false;
                 // The list is cleared at once so the old category's items are not shown while the
                 // new page 1 loads.
                 VideoList?.Clear();
