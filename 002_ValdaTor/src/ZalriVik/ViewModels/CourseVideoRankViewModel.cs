@@ -48,11 +48,12 @@ namespace ZalriVik.ViewModels
                         // The pinned row is always added, even when MyRank is null.
                         RankInfo=res.Data.MyRank,
                         IsOnRank= myRankId>-1 && res.Data.MyRank!=null,
-                        IsShowSortBg= myRankId<=-1 || res.Data.MyRank==null,
+                        IsShowSortBg= myRankId>=0 && myRankId<=2 && res.Data.MyRank!=null,
                         SortBgUrl=myRankId==2?"/Images/rank3.png":myRankId==1?"/Images/rank2.png": myRankId == 0 ?"/Images/rank1.png" : null,
                         SortNo=myRankId+1,
                         MyInfoBackground="#FFF8F2D5",
                         IsMyInfo=true,
+                        UseTimeText=res.Data.MyRank!=null?CalculateTime(res.Data.MyRank.UseTime):null,
                     }
                 };
                 if (res.Data.RankList != null)
