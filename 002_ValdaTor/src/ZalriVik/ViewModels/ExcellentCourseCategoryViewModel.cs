@@ -225,17 +225,17 @@ namespace ZalriVik.ViewModels
             // The page index is advanced before the load, so the first call after the initial load
             // asks for page 2. The page size of 20 is fixed in both loaders.
             pageIndex += 1;
-            // IsWantFilter picks the loader. It is set only from a page-1 category response, so it
-            // is decided by the first load.
+            // IsWantFilter picks the loader. A category response never clears it, so it stays as
+            // the first load chose.
             if (IsWantFilter) await LoadCourseCategoryList();
             else await LoadTopicCourseList();
             IsDataLoaded = true;
             // Setting true then false in a row pulses a change notification, so a binding can
             // react to each finished page; the resting value stays false.
             IsDataLoaded = false;
-            // pageCount is only set from a category response on page 1. On the topic path it stays
-            // 0, so this is true after the first extra page.
-            if (pageIndex >= pageCount) this.IsAllDataLoaded = true;
+            // pageCount is only set from a category response on page 1, so it is checked only on
+            // the category path. The topic loader marks the end itself.
+            if (IsWantFilter && pageIndex >= pageCount) this.IsAllDataLoaded = true;
         }
 
         /// <summary>
@@ -258,6 +258,7 @@ namespace ZalriVik.ViewModels
                     //更新栏目分类状态
                     FilterList.ForEach(p => p.IsSelected = false);
                     info.IsSelected = true;
+                    FilterCategorySelectedIndex = FilterList.IndexOf(info);
 
                     //更新分类Id
                     this.CategoryId = info.FilterInfo.KindId;
@@ -331,8 +332,9 @@ namespace ZalriVik.ViewModels
         private async Task LoadTopicCourseList()
         { 
             var topicList = await this.DataHandle(() => CourseService.ServiceInstance.GetBoutiqueTopicCourseList(this.CategoryId, pageIndex, 20), true);
-            // The topic path never sets pageCount or the filter list. An empty or null page adds
-            // nothing.
+            // The topic path never sets pageCount or the filter list. A page shorter than 20 marks
+            // the end; an empty or null page adds nothing.
+            if (topicList?.Data?.Count < 20) this.IsAllDataLoaded = true;
             if (topicList?.Data?.Count > 0) this.CourseList.AddRange(topicList.Data.Select(p => new BoutiqueCourseItemInfoEx()
             {
                 CourseInfo = p,
@@ -358,12 +360,12 @@ namespace ZalriVik.ViewModels
                     pageCount = dataResponse.PageCount;
                     if (dataResponse.Data.FilterList?.Count > 0)
                     {
-                        FilterList = dataResponse.Data.FilterList?.Select((p, i) => new BoutiqueCourseCategoryFilterInfoEx() { FilterInfo = p, IsSelected = i == 0 }).ToBindableCollection();
+                        FilterList = dataResponse.Data.FilterList?.Select((p, i) => new BoutiqueCourseCategoryFilterInfoEx() { FilterInfo = p, IsSelected = i == FilterCategorySelectedIndex }).ToBindableCollection();
                         if (FilterList?.Count > 0)
                         {
                             // FilterCategorySelectedIndex is not range-checked here. It must be
                             // below the FilterList count or the indexer throws. The IsSelected
-                            // flags always mark item 0, whatever this index is.
+                            // flags mark the item at this index.
                             CurrentFilter = FilterList[FilterCategorySelectedIndex].FilterInfo.KindName;
                             // This overwrites CategoryId with the selected filter's KindId. Later
                             // pages then request that kind, not the id the screen was opened with.
@@ -371,8 +373,8 @@ namespace ZalriVik.ViewModels
                         }
                     }
                     // With an empty filter list on a fresh first page, FilterList keeps any
-                    // earlier value. IsWantFilter then follows that older list.
-                    IsWantFilter = FilterList?.Count > 0;
+                    // earlier value. IsWantFilter stays set, so later pages keep this loader.
+                    IsWantFilter = IsWantFilter || FilterList?.Count > 0;
                 }
                 // A response with Data but no CourseList passes null to AddRange.
                 CourseList.AddRange(dataResponse?.Data?.CourseList?.Select(p => new BoutiqueCourseItemInfoEx()
