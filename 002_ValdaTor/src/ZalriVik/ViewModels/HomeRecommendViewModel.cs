@@ -157,8 +157,8 @@ namespace ZalriVik.ViewModels
             if (res is not null)
             {
                 BindableCollection<ArticleItemInfo> items = null;
-                // Only types 0 and 1 fill items; any other HomeArticleType leaves items null and
-                // the padding step below throws.
+                // Only types 0 and 1 fill items; any other HomeArticleType gets an empty list
+                // before the padding step below.
                 switch (res.HomeArticleType)
                 {
                     // Type 0 rows carry no usable category, so one is chosen from the flags in the
@@ -196,6 +196,7 @@ namespace ZalriVik.ViewModels
 
                 // Pads to exactly three items so every category row shows three slots; for
                 // example, one article gets two empty ArticleItemInfo entries.
+                items ??= new();
                 if (items.Count < 3)
                     for (int i = items.Count; i < 3; i++)
                         items.Add(new ArticleItemInfo());
