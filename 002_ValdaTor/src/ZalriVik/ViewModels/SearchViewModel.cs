@@ -84,7 +84,7 @@ namespace ZalriVik.ViewModels
             // The cache is keyed by word, so at most one entry matches and SingleOrDefault cannot
             // throw for duplicates; a missing cache gives null and nothing is removed.
             KeyValuePair<string, string>? dicInfo = wordDic?.SingleOrDefault(p => p.Key == info.Key);
-            if (dicInfo.HasValue)
+            if (dicInfo.HasValue && dicInfo.Value.Key != null)
             {
                 wordDic.Remove(dicInfo.Value.Key);
                 // The dictionary is saved before reloading, because the displayed list is always
