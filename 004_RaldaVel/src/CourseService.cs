@@ -583,10 +583,10 @@ namespace RaldaVel
             var info = await GetDataResult<object, JObject>(paRequest, "v9_news_commentpraise");
             // On failure, this returns the server's Msg, or Error when Msg is empty. On success it
             // returns Data's text when Msg is empty. A null info passes the first test and then
-            // throws on info.Msg. A 200 with null Data and empty Msg throws on Data.ToString().
+            // gives null. A 200 with null Data and empty Msg throws on Data.ToString().
             return info?.Code == "200" ?
                 string.IsNullOrEmpty(info.Msg) ? info.Data.ToString() : info.Msg
-                : string.IsNullOrEmpty(info.Msg) ? info.Error : info.Msg;
+                : string.IsNullOrEmpty(info?.Msg) ? info?.Error : info?.Msg;
 
         }
 

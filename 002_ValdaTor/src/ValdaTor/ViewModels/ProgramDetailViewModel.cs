@@ -526,9 +526,8 @@ namespace ValdaTor.ViewModels
                     // success.
                     var res = await CourseService.ServiceInstance.PointPraiseInfo(1, info.CommentInfo.CommentId).ConfigureAwait(true);
                     this.NotifyInfo(string.IsNullOrEmpty(res) ? "点赞失败" : res);
-                    // When res is null, IsNullOrEmpty above catches it for the message, but
-                    // Contains would throw here. Success is detected by the message text.
-                    if (res.Contains("成功"))
+                    // Success is detected by the message text; a null res counts as a failure.
+                    if (res?.Contains("成功") == true)
                     {
                         info.CommentInfo.IsPraise = 1;
                         info.IsShowPraiseNum = true;
