@@ -74,9 +74,9 @@ namespace RaldaVel
             {
                 return "删除分类成功";
             }
-            // data is not null-checked on this path. If the server sends no message, its error
-            // text is returned instead.
-            return string.IsNullOrEmpty(data.Msg)? data.Error :data.Msg;
+            // data may be null on this path. If the server sends no message, its error text is
+            // returned instead.
+            return string.IsNullOrEmpty(data?.Msg)? data?.Error :data.Msg;
         }
         #endregion
 

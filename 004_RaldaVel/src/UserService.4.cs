@@ -70,8 +70,8 @@ namespace RaldaVel
                 // Data is null.
                 return  string.IsNullOrEmpty(data.Msg)? data.Data.ToString():data.Msg ;
             }
-            // data is not null-checked here.
-            return string.IsNullOrEmpty(data.Msg)?data.Error : data.Msg; 
+            // data may be null here.
+            return string.IsNullOrEmpty(data?.Msg)?data?.Error : data.Msg; 
         }
         #endregion
 
@@ -107,7 +107,7 @@ namespace RaldaVel
             // Rebinding uses a different endpoint and passes true as the last argument; a
             // first-time bind passes false.
             var data = await this.GetDataResult<JObject, JObject>(para, isReBind ? "customer_reuserbind" : "customer_userbind", isReBind);
-            return string.IsNullOrEmpty(data.Msg)?data.Error:data.Msg;
+            return string.IsNullOrEmpty(data?.Msg)?data?.Error:data.Msg;
         }
 
         /// <summary>
@@ -137,9 +137,8 @@ namespace RaldaVel
                 ["newsusername"]= uName
             };
             var data = await this.GetDataResult<JObject,JObject>(para, "customer_setprofile", false);
-            // data is used without a null check. The error text is returned when the server sends
-            // no message.
-            return  string.IsNullOrEmpty(data.Msg)?data.Error:data.Msg;
+            // data may be null. The error text is returned when the server sends no message.
+            return  string.IsNullOrEmpty(data?.Msg)?data?.Error:data.Msg;
         }
         #endregion
     }

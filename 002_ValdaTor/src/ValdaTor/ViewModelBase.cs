@@ -561,7 +561,7 @@ namespace ValdaTor
         {
             var res = await UserService.ServiceInstance.BindUserInfo(mobile, pwd, code, 2, false);
             // Success is decided by the reply text containing 成功.
-            var isSuccess = res.Contains("成功");
+            var isSuccess = res?.Contains("成功") == true;
             if (isSuccess)
             {
                 var udt = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
