@@ -274,9 +274,8 @@ namespace RaldaVel
             };
 
             var data = await this.GetDataResult<UserLoginInfo, JObject>(para, "customer_fastregister", true);
-            // data is read here without a null check, so a null reply throws before the later
-            // null-safe checks.
-            if (data.Code == "200")
+            // data is read null-safely here, so a null reply falls through to the failure message.
+            if (data?.Code == "200")
             {
                 if (data?.Data != null)
                 {
