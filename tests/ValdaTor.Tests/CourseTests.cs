@@ -130,10 +130,36 @@ namespace ValdaTor.Tests
             Assert.True(seeded < mine.SortNo - 1);
             Assert.Equal("00:01:35", board[seeded].UseTimeText);      // 95000 ms
             Assert.Equal(new[] { "/Images/rank1.png", "/Images/rank2.png" }, board.Take(2).Select(p => p.SortBgUrl));
+            Assert.Equal(board[mine.SortNo - 1].UseTimeText, mine.UseTimeText);
 
             // A harmless mistake: an unknown video has no detail.
             var none = await CourseService.ServiceInstance.GetCourseVideoDetailInfo(999);
             Assert.Equal(("50060", null), (none.Code, none.Data));
+        }
+
+        [Fact]
+        public async Task VideoTestTakesARepeatedFillWordAndScoresSixRightChoicesAHundred()
+        {
+            await server.SignInNew("course_video_rules");
+            var detail = (await CourseService.ServiceInstance.GetCourseVideoDetailInfo(401)).Data;
+            var vm = new CourseVideoDetailViewModel { VideoId = 401 };
+            SetField(vm, "dictCourseFirst", new Dictionary<string, bool> { ["IsFirstCourse"] = false, ["IsFirstChoice"] = false, ["IsFirstDictate"] = false });
+            // A sentence that holds its fill word twice.
+            var sentence = detail.SentenceList.First(p => p.FillWordList?.Count > 0);
+            sentence.FillWordList.Add(new CourseVideoSentenceFillWordInfo { Word = sentence.FillWordList[0].Word });
+            SetField(vm, "senList", detail.SentenceList);
+            await Call(vm, "SetExamListInfo", detail);
+
+            // Six right choices make 17 * 6; the score is 100, and the score screen shows the time saved.
+            SetField(vm, "currentLogInfo", new CourseVideoLogDataInfoEx { LogInfo = VideoLog(401, 1, 0) });
+            var log = Field<CourseVideoLogDataInfoEx>(vm, "currentLogInfo").LogInfo;
+            log.ChoiceResultList.AddRange(Enumerable.Range(1, 6).Select(i => new CourseVideoTopicChoiceResultInfo { Id = i, Point = 100 }));
+            await Record.ExceptionAsync(() => Call(vm, "CalculateScore"));   // the upload after saving is WPF
+            var saved = (await vm.GetContentInfo<CourseVideoLogDataInfoEx>("VideoTopicLog_401")).LogInfo;
+            Assert.Equal(100d, saved.ChoiceScore);
+            await Task.Delay(50);
+            await Call(vm, "ShowScoreInfo");
+            Assert.Equal(saved.UsedTime, log.UsedTime);
         }
 
         [Fact]

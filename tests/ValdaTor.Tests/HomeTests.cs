@@ -328,6 +328,13 @@ namespace ValdaTor.Tests
             Assert.All(maths.Data.CourseList, p => Assert.Equal(2, p.DirType));
             Assert.Equal(3, (await CourseService.ServiceInstance.GetBoutiqueTopicCourseList(1, 1)).Data.Count);
             Assert.Null((await CourseService.ServiceInstance.GetBoutiqueCategoryCourseList(99, 1)).Data);
+
+            // On the kind's screen a chosen filter stays chosen through the reload of the first page.
+            var screen = new ExcellentCourseCategoryViewModel { CategoryId = 10, IsWantFilter = true, CourseList = new BindableCollection<BoutiqueCourseItemInfoEx>() };
+            await Record.ExceptionAsync(() => Load(screen, "LoadCourseCategoryList"));   // the course items' width is WPF
+            await Record.ExceptionAsync(() => screen.SelectedCategoryInfo(screen.FilterList[1]));
+            await Record.ExceptionAsync(() => Load(screen, "LoadCourseCategoryList"));
+            Assert.Equal((11, "数学", true), (screen.CategoryId, screen.CurrentFilter, screen.FilterList[1].IsSelected));
         }
 
         [Fact]

@@ -205,6 +205,10 @@ namespace ValdaTor.Tests
             Assert.Equal("oral.zh_CH", chinese.EvalType);
             Assert.Equal(new[] { "你", "好", "世", "界" }, chinese.SentenceList[0].WordList.Select(p => p.Text));
             Assert.Equal(100, chinese.Score);
+
+            // A device that fails to start leaves the recorder stopped, so the record button starts it again.
+            Assert.Throws<NullReferenceException>(() => Record(null));
+            Assert.False(MediaOperate.OperateInstance.IsStartRecord);
         }
 
         [Fact]

@@ -166,6 +166,25 @@ namespace ValdaTor.Tests
         }
 
         [Fact]
+        public async Task QuittingOnAnUnansweredTopicDropsOnlyItsOwnAnswer()
+        {
+            await SignIn();
+            var test = new SynchroExplainTestingDetailViewModel { ProgramId = 6101, ChapterId = 610111, ChapterName = "秒的认识", SubjectType = (int)KnowledgeType.MATHS, CourseType = 1 };
+            await test.DeleteContentData("LogSynchroExplainTestingExam_6101610111");
+            await Load(test, "LoadTestTopicDetailInfo");
+            Answer(test, test.TopicList, 0, "A", false);
+            Answer(test, test.TopicList, 1, "180 2 60", true);
+            // Back on the first topic, which is no longer answered, then quit.
+            test.TopicCurrentIndex = 0;
+            test.TopicList[0].IsAnswerTopic = false;
+            await test.QuitSave();
+
+            var saved = await test.GetContentInfo<SynchroExplainTestingExamLogItemInfo>("LogSynchroExplainTestingExam_6101610111");
+            Assert.Equal(new[] { test.TopicList[1].TopicId }, saved.TestResultList.Select(p => p.QuestionId));
+            await test.DeleteContentData("LogSynchroExplainTestingExam_6101610111");
+        }
+
+        [Fact]
         public async Task UnitPracticeScoresTheLevelAndCountsThePupil()
         {
             await SignIn();

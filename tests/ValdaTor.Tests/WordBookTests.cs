@@ -67,8 +67,11 @@ namespace ValdaTor.Tests
             await Call(vm, "AddOrModifyWordCategoryInfo");
             Assert.Equal(new[] { "第一单元", "单元二" }, await ServerCategories());
 
+            // On the reload a category added on another device comes down, and one the server no longer has goes.
+            await UserService.ServiceInstance.WordCategoryOperate(-1, "单元三");
+            await UserDBContext.Instance.AddEntity(new UserWordCategoryTable { CategoryId = 99999, CategoryName = "旧分类" });
             await Reload(vm);
-            Assert.Equal(new[] { ("默认分类", 1), ("第一单元", 2), ("单元二", 1) }, vm.WordCategoryList.Select(p => (p.CategoryName, p.CategoryWordNum)));
+            Assert.Equal(new[] { ("默认分类", 1), ("第一单元", 2), ("单元二", 1), ("单元三", 0) }, vm.WordCategoryList.Select(p => (p.CategoryName, p.CategoryWordNum)));
             var day = Assert.Single(vm.WordDateCategoryList);
             Assert.Equal((DateTime.Now.ToString("yyyy-MM-dd"), 4), (day.WordDate, day.WordCount));
 
