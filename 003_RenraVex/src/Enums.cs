@@ -1,5 +1,5 @@
 namespace RenraVex.Enums
 {
-    // UserService.cs, UserService.3.cs and UserService.4.cs import this namespace but use none of
+    // UserService.cs, UserService.Pay.cs and UserService.Account.cs import this namespace but use none of
     // its types, so it is declared empty to keep those using directives valid.
 }

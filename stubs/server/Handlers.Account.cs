@@ -1,6 +1,6 @@
 // Stand-in for the program's backend: the sign-in API names, written from the client's callers
 // (004_RaldaVel/src/UserService.cs: UserLogin, UserRegister, SendValidateCode, RetrievePasswordResetting;
-// UserService.4.cs: QuitLogoutLogin).
+// UserService.Account.cs: QuitLogoutLogin).
 
 using System.Text.RegularExpressions;
 

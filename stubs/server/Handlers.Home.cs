@@ -25,7 +25,7 @@
 //                       {id, scope "course", type_flag, cid, vid, uid, username, message, image, dateline, praises,
 //                       replies [{id, uid, username, tousername, message, dateline}]}.
 //   search_keywords     {name, count}: every search counts its keyword; /hotkeywords lists them by count.
-// A priced programme or course is bought when its catid is in the user's "paid_courses" (as Handlers.Account2.cs
+// A priced programme or course is bought when its catid is in the user's "paid_courses" (as Handlers.AccountVipPay.cs
 // records a paid order): its playcost reads -1 and its priced articles open.
 //
 // Routes: GET /voice/en/{word}, /voice/us/{word}: a WAV computed from the word (a tone a letter, the US voice a

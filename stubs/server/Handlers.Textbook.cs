@@ -1,12 +1,12 @@
 // Stand-in for the program's backend: the textbook API names, written from the client's callers
 // (004_RaldaVel/src/CourseService.cs: textbooks, explain courses and their chapter tests, maths unit practice,
-// Chinese sync tests, the error book, reading tests; UserService.3.cs GetCourseBookIsPay).
+// Chinese sync tests, the error book, reading tests; UserService.Pay.cs GetCourseBookIsPay).
 //
 // Seed kinds (data.json): textbooks (subject 1 English, 2 Chinese, 3 maths), excellent_courses (the explain and
 // boutique courses: units → lessons; a lesson's exam lists its question ids; a book's courses carry its book_id),
 // test_questions (subject 1 English, 2 Chinese, 3 maths, as the error book counts them), maths_practice_units
 // (levels → question ids), chinese_test_units, reading_tests. A course's price and beans are those of its entry in
-// "paycourses" (Handlers.Account2.cs); a course not on sale is free. Once bought (HasBought) the course shows playcost -1
+// "paycourses" (Handlers.AccountVipPay.cs); a course not on sale is free. Once bought (HasBought) the course shows playcost -1
 // and its lessons are free; until then a priced lesson's content is refused except to a VIP.
 // Per-user kinds, each item keyed by uid: explain_test_logs, maths_practice_logs, chinese_test_logs,
 // reading_test_logs and error_topics (a wrong answer in any uploaded test enters the error book of its subject).

@@ -1,5 +1,5 @@
 // Stand-in for the program's backend: the word book API names, written from the client's callers
-// (004_RaldaVel/src/UserService.2.cs: GetWordAllInfo, WordSyncInfo, DeleteWordCategory, WordCategoryOperate,
+// (004_RaldaVel/src/UserService.WordsVipAndLevel.cs: GetWordAllInfo, WordSyncInfo, DeleteWordCategory, WordCategoryOperate,
 // GetWordCategoryList; 002_ValdaTor/src/ValdaTor/ViewModelBase.cs: WordSyncDataOperate, SetWordOperateLog).
 //
 // Kinds in data.json: "word_dictionary" (a word's full entry, in the shape of the client's WordAllInfo),

@@ -1,8 +1,8 @@
 // Stand-in for the program's backend: the account, VIP, beans and pay API names, the WeChat order route, and file
 // upload, written from the client's callers (004_RaldaVel/src/UserService.cs: GetUserStudyDifficultyList,
-// SolnoRoBeansPayInfo, SolnoRoBeansPayVIPInfo; UserService.2.cs: GetUserVIPDetailInfo,
-// GetUserSolnoRoBeans, GetVIPInfo, CheckIsVIP; UserService.3.cs: GetVIPPayConditionList, GetOrderPayIsSuccess,
-// GetUserAlipayInfo, GetUserWeixinPayQrCode; UserService.4.cs: GetImageServerToken, ModifyUserPassword,
+// SolnoRoBeansPayInfo, SolnoRoBeansPayVIPInfo; UserService.WordsVipAndLevel.cs: GetUserVIPDetailInfo,
+// GetUserSolnoRoBeans, GetVIPInfo, CheckIsVIP; UserService.Pay.cs: GetVIPPayConditionList, GetOrderPayIsSuccess,
+// GetUserAlipayInfo, GetUserWeixinPayQrCode; UserService.Account.cs: GetImageServerToken, ModifyUserPassword,
 // BindUserInfo, IsBindUserMobile, ModifyUserName; FileService.cs: FileUpload).
 //
 // Kinds in data.json: "wallets" (per user: beans, vip_end as Unix seconds, 0 none, -1 lifetime), "vipprices" (the
