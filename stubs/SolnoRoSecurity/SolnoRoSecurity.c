@@ -1,6 +1,6 @@
 /*
  * SolnoRoSecurity.c -- a stand-in for the native library SolnoRoSecurity.dll,
- * written from its callers (QuaroDor.Common in 001_ReviewInfo/src/QuaroDor/QuaroDor.cs).
+ * written from its callers (QuaroDor.Common in QuaroDor/QuaroDor.cs).
  * It is not the original library and does not reproduce its algorithms: it gives
  * the program string and file encoding pairs in which each decode is the exact
  * inverse of its encode, and a real MD5 (RFC 1321).

@@ -1,5 +1,5 @@
 // Stand-in for the program's backend: the sign-in API names, written from the client's callers
-// (004_RaldaVel/src/UserService.cs: UserLogin, UserRegister, SendValidateCode, RetrievePasswordResetting;
+// (RaldaVel/UserService.cs: UserLogin, UserRegister, SendValidateCode, RetrievePasswordResetting;
 // UserService.Account.cs: QuitLogoutLogin).
 
 using System.Text.RegularExpressions;

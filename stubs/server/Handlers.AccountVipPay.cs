@@ -1,5 +1,5 @@
 // Stand-in for the program's backend: the account, VIP, beans and pay API names, the WeChat order route, and file
-// upload, written from the client's callers (004_RaldaVel/src/UserService.cs: GetUserStudyDifficultyList,
+// upload, written from the client's callers (RaldaVel/UserService.cs: GetUserStudyDifficultyList,
 // SolnoRoBeansPayInfo, SolnoRoBeansPayVIPInfo; UserService.WordsVipAndLevel.cs: GetUserVIPDetailInfo,
 // GetUserSolnoRoBeans, GetVIPInfo, CheckIsVIP; UserService.Pay.cs: GetVIPPayConditionList, GetOrderPayIsSuccess,
 // GetUserAlipayInfo, GetUserWeixinPayQrCode; UserService.Account.cs: GetImageServerToken, ModifyUserPassword,

@@ -1,6 +1,6 @@
 // Stand-in for the program's backend: the video and listening course API names and the media files, written from the
-// client's callers (004_RaldaVel/src/CourseService.cs: the listen_video_* and course_* methods; the view models in
-// 002_ValdaTor/src/ZalriVik/ViewModels/Course*.cs; ServiceReqInfo.PlayAudioHost/DownAudioHost for the media route).
+// client's callers (RaldaVel/CourseService.cs: the listen_video_* and course_* methods; the view models in
+// ValdaTor/src/ZalriVik/ViewModels/Course*.cs; ServiceReqInfo.PlayAudioHost/DownAudioHost for the media route).
 //
 // Kinds in data.json:
 //   "course_video_categories" {id, catname, icon}; "course_video_topics" (albums) {id, catid, title, thumb, is_book,

@@ -1,5 +1,5 @@
 // Stand-in for the program's backend: the home, category, programme, media, word look-up, subscription, search,
-// excellent-course and comment API names, written from the client's callers (004_RaldaVel/src/CourseService.cs:
+// excellent-course and comment API names, written from the client's callers (RaldaVel/CourseService.cs:
 // GetHomeCategoryArticleList, GetTodayVideoDataItemList, GetTodayDataItemList, GetCategoryInfoList,
 // GetCategorySubDataItemList, GetCategoryDataItemList, GetResourceDetailListInfo, ProgramSyncDataOperate,
 // GetArticleContentInfo, GetArticleContentWordsList, GetArticleContentRowingWordsInfo, GetSearchDataList,

@@ -1,5 +1,5 @@
 // Stand-in for the program's backend: the study level (grade) API names, written from the client's callers
-// (004_RaldaVel/src/UserService.WordsVipAndLevel.cs: GetLevelDataInfo, SetUserLevelInfo; UserService.cs: GetStudyCategoryByLevel,
+// (RaldaVel/UserService.WordsVipAndLevel.cs: GetLevelDataInfo, SetUserLevelInfo; UserService.cs: GetStudyCategoryByLevel,
 // SetStudyDifficultLevel). The levels ("levels" in data.json) are the program's nine study stages (0 启蒙英语 … 8 职场英语,
 // as PersonalCenterViewModel.LoadStudyLevelList names them), each with its study categories; the grade screen and the
 // personal centre read and write the one user level (GetUserStudyDifficulty in Handlers.AccountVipPay.cs reads it too).

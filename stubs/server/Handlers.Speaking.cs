@@ -1,8 +1,8 @@
 // Stand-in for the program's backend: the speaking-test (follow-read work) API names and the speech-scoring service,
-// written from the client's callers (004_RaldaVel/src/CourseService.cs: GetCourseDynamicInfoList,
+// written from the client's callers (RaldaVel/CourseService.cs: GetCourseDynamicInfoList,
 // GetCourseFollowReadRankInfo, PraiseRecordRequestSubmit, GetRecordScoreDetailInfo, SetCourseFollowReadLogInfo,
-// GetMyCourseWorkInfoList, GetAudioScoreInfo) and the reply classes in 003_RenraVex/src and
-// 001_ReviewInfo/src/ReviewInfo/HivoiceVoiceReviewInfo.cs.
+// GetMyCourseWorkInfoList, GetAudioScoreInfo) and the reply classes in RenraVex and
+// ReviewInfo/HivoiceVoiceReviewInfo.cs.
 //
 // Data: "speaking_works" in data.json, one work (a scored recording of a chapter) per item:
 //   {id, uid, username, user_ico, catid (book), news_id (chapter), title (chapter), name (book), catname (unit), thumb,

@@ -1,5 +1,5 @@
 // Stand-in for the program's backend: the textbook API names, written from the client's callers
-// (004_RaldaVel/src/CourseService.cs: textbooks, explain courses and their chapter tests, maths unit practice,
+// (RaldaVel/CourseService.cs: textbooks, explain courses and their chapter tests, maths unit practice,
 // Chinese sync tests, the error book, reading tests; UserService.Pay.cs GetCourseBookIsPay).
 //
 // Seed kinds (data.json): textbooks (subject 1 English, 2 Chinese, 3 maths), excellent_courses (the explain and

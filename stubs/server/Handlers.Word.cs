@@ -1,6 +1,6 @@
 // Stand-in for the program's backend: the word book API names, written from the client's callers
-// (004_RaldaVel/src/UserService.WordsVipAndLevel.cs: GetWordAllInfo, WordSyncInfo, DeleteWordCategory, WordCategoryOperate,
-// GetWordCategoryList; 002_ValdaTor/src/ValdaTor/ViewModelBase.cs: WordSyncDataOperate, SetWordOperateLog).
+// (RaldaVel/UserService.WordsVipAndLevel.cs: GetWordAllInfo, WordSyncInfo, DeleteWordCategory, WordCategoryOperate,
+// GetWordCategoryList; ValdaTor/src/ValdaTor/ViewModelBase.cs: WordSyncDataOperate, SetWordOperateLog).
 //
 // Kinds in data.json: "word_dictionary" (a word's full entry, in the shape of the client's WordAllInfo),
 // "word_categories" ({uid, id, catname}: a user's own categories; category 0, "默认分类", is the client's and is

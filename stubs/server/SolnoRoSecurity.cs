@@ -1,5 +1,5 @@
 // Stand-in for the program's backend: the server side of the client's string encoding. It calls the same native
-// SolnoRoSecurity.dll as the client (declared as in 001_ReviewInfo/src/QuaroDor/QuaroDor.cs), so what the client
+// SolnoRoSecurity.dll as the client (declared as in QuaroDor/QuaroDor.cs), so what the client
 // encodes with EncryptStr(0, …, false) decodes here, and what this encodes the client decodes with DecryptStr.
 
 using System.Runtime.InteropServices;

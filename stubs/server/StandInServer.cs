@@ -1,4 +1,4 @@
-// Stand-in for the program's backend, written from the client's callers (004_RaldaVel/src/ServiceBase.cs and the services).
+// Stand-in for the program's backend, written from the client's callers (RaldaVel/ServiceBase.cs and the services).
 //
 // README
 // An ASP.NET Core minimal API bound to 127.0.0.1. Its state is an in-memory Store seeded from one data file

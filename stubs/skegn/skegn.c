@@ -1,7 +1,7 @@
 /*
  * skegn.c -- a stand-in for the native speech-evaluation engine skegn.dll,
  * written from its callers (QuaroDor.Common.CreateSkegn/StartSkegn/FeedSkegn/StopSkegn
- * and StartReview in 001_ReviewInfo/src/QuaroDor/QuaroDor.cs).
+ * and StartReview in QuaroDor/QuaroDor.cs).
  * It does no speech recognition: it measures the 16 kHz 16-bit mono PCM fed
  * between skegn_start and skegn_stop in 20 ms frames and, on stop, calls the
  * callback once with type 1 and a small UTF-8 JSON result computed from those
