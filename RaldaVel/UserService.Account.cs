@@ -10,7 +10,6 @@ using System.Windows;
 using QuaroDor;
 using RenraVex;
 using Newtonsoft.Json.Linq;
-using RenraVex.Enums;
 
 namespace RaldaVel
 {

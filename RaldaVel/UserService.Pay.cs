@@ -9,7 +9,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 
 using Newtonsoft.Json.Linq;
-using RenraVex.Enums;
 
 namespace RaldaVel
 {

@@ -19,7 +19,6 @@ using QuaroDor;
 
 using RenraVex;
 using RenraVex.Tables;
-using RenraVex.Enums;
 
 namespace RaldaVel
 {

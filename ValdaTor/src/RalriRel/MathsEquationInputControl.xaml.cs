@@ -1,4 +1,3 @@
-using QuaroDor.Util;
 using RalletraControl.Common;
 using System;
 using System.Linq;

@@ -1,6 +1,5 @@
 using QuaroDor;
 using RenraVex;
-using RenraVexEnglish;
 using RaldaVel;
 using RalletraControl.Common;
 using System;

@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Windows;
 using Windows.UI.Xaml.Media;
-using static SolnoRoCommon.SolnoRoUI;
 
 namespace ValdaTor.ViewModels
 {

@@ -9,7 +9,6 @@ using System.Windows;
 using Caliburn.Micro;
 using System.Diagnostics;
 using RalletraControl.DataBase;
-using static SolnoRoCommon.SolnoRoUI;
 using RenraVex.Tables;
 using QuaroDor;
 

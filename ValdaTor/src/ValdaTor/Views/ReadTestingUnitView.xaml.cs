@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using SolnoRo.ZalriVikService.ViewModels;
-using SolnoRo.ZalriVikService.Services;
 
 namespace ValdaTor.Views
 {

@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using QuaroDor.Manager;
-using QuaroDor.Message.MessageModel;
 
 namespace ValdaTor.Views
 {

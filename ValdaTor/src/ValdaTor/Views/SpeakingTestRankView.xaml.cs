@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Media.Animation;
-using SolnoRo.ZalriVikService.ViewModels;
-using QuaroDor.Message;
-using QuaroDor.Message.MessageModel;
 
 namespace ValdaTor.Views
 {

@@ -1,12 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using SolnoRo.ZalriVikService.ViewModels;
-using QuaroDor.Message.MessageModel;
-using QuaroDor.Manager;
-using QuaroDor.Logger;
-using QuaroDor.Message;
-using SolnoRo.ZalriVikService.ViewModels.SpeakingTestUnitObjects;
-using SolnoRo.ZalriVikService.Services;
 
 namespace ValdaTor.Views
 {

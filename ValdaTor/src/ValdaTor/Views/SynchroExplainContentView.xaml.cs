@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using SolnoRo.ZalriVikService.ViewModels;
 
 namespace ValdaTor.Views
 {

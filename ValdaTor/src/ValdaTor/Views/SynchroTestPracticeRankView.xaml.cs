@@ -1,7 +1,4 @@
 using System.Windows.Controls;
-using SolnoRo.ZalriVikService.ViewModels;
-using QuaroDor.Message;
-using QuaroDor.Message.MessageModel;
 
 namespace ValdaTor.Views
 {

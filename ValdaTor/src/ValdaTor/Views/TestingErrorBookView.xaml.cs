@@ -1,8 +1,4 @@
 using System.Windows.Controls;
-using QuaroDor.Manager;
-using SolnoRo.ZalriVikService.ViewModels;
-using QuaroDor.Message;
-using QuaroDor.Message.MessageModel;
 
 namespace ValdaTor.Views
 {

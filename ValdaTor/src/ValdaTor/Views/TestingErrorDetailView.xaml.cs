@@ -1,7 +1,3 @@
-using RenraVexEnglish.Common;
-using RaldaVelEnglish.HelpFunc;
-using RaldaVelEnglish.Json;
-using RaldaVelEnglish.Service;
 using System.Windows;
 using System.Windows.Controls;
 

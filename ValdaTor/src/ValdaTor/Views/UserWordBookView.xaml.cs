@@ -1,7 +1,4 @@
 using System.Windows.Controls;
-using SolnoRo.ZalriVikService.ViewModels;
-using QuaroDor.Manager;
-using QuaroDor.Message;
 
 namespace ValdaTor.Views
 {

@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using SolnoRo.ZalriVikService.ViewModels;
-using QuaroDor.Message;
 
 namespace ValdaTor.Views
 {
