@@ -10,7 +10,7 @@ using ValdaTor.ViewModels;
 namespace ValdaTor.Tests
 {
     /// <summary>
-    /// The word book (issue 9): categories, the op-log sync, a category's words, the word detail.
+    /// The word book: categories, the op-log sync, a category's words, the word detail.
     /// Screen methods that show a notice or the loading mask need WPF; the methods beneath them are called instead.
     /// </summary>
     [Collection("server")]
