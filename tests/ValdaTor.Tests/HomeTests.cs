@@ -332,8 +332,11 @@ namespace ValdaTor.Tests
             // On the kind's screen a chosen filter stays chosen through the reload of the first page.
             var screen = new ExcellentCourseCategoryViewModel { CategoryId = 10, IsWantFilter = true, CourseList = new BindableCollection<BoutiqueCourseItemInfoEx>() };
             await Record.ExceptionAsync(() => Load(screen, "LoadCourseCategoryList"));   // the course items' width is WPF
+            var shown = screen.FilterList;
+            // The loading notice is WPF; the reload it wraps goes on and replaces the filter list.
             await Record.ExceptionAsync(() => screen.SelectedCategoryInfo(screen.FilterList[1]));
-            await Record.ExceptionAsync(() => Load(screen, "LoadCourseCategoryList"));
+            for (var i = 0; i < 250 && screen.FilterList == shown; i++)
+                await Task.Delay(20);
             Assert.Equal((11, "数学", true), (screen.CategoryId, screen.CurrentFilter, screen.FilterList[1].IsSelected));
         }
 
