@@ -185,9 +185,7 @@ namespace ValdaTor.ViewModels
                     await ClearDBInfo();
                     // Temp is deleted only when it exists, so a missing folder still lets
                     // navigation back to login run.
-                    var tempDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp");
-                    if (Directory.Exists(tempDir))
-                        Directory.Delete(tempDir, true);
+                    Common.DirectoryDelete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp"));
                     await NavigationToWindow(new PrepareViewModel(), false);
                 }
                 else
