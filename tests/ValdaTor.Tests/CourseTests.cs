@@ -151,9 +151,9 @@ namespace ValdaTor.Tests
             await Call(vm, "SetExamListInfo", detail);
 
             // Six right choices make 17 * 6; the score is 100, and the score screen shows the time saved.
-            SetField(vm, "currentLogInfo", new CourseVideoLogDataInfoEx { LogInfo = VideoLog(401, 1, 0) });
-            var log = Field<CourseVideoLogDataInfoEx>(vm, "currentLogInfo").LogInfo;
+            var log = VideoLog(401, 1, 0);
             log.ChoiceResultList.AddRange(Enumerable.Range(1, 6).Select(i => new CourseVideoTopicChoiceResultInfo { Id = i, Point = 100 }));
+            SetField(vm, "currentLogInfo", new CourseVideoLogDataInfoEx { LogInfo = log });
             await Record.ExceptionAsync(() => Call(vm, "CalculateScore"));   // the upload after saving is WPF
             var saved = (await vm.GetContentInfo<CourseVideoLogDataInfoEx>("VideoTopicLog_401")).LogInfo;
             Assert.Equal(100d, saved.ChoiceScore);
