@@ -98,7 +98,7 @@ namespace QuaroDor
             }
             StopSkegn(engine);
 
-            await Task.Run(() => { while (!isTest) { }; });//等到测评结束
+            while (!isTest) { await Task.Delay(10); }//等到测评结束
             isTest = false;
 
             return string.IsNullOrEmpty(resStr) ? new ReviewResultDataInfo() : JsonConvert.DeserializeObject<ReviewResultDataInfo>(resStr);
@@ -134,7 +134,8 @@ namespace QuaroDor
 
         public static string EncryptString(string key, string iv, string text, bool isHex)
         {
-            StringBuilder encStr = new StringBuilder((text?.Length ?? 0) * 2);
+            // AES pads to whole 16-byte blocks, and hex takes two characters a byte.
+            StringBuilder encStr = new StringBuilder(((text?.Length ?? 0) / 16 + 1) * 32);
             EncryptString(key,iv,text??"",isHex,encStr);
             return encStr.ToString().Trim();
         }
@@ -167,7 +168,7 @@ namespace QuaroDor
 
         public static string MD5EncryptString(string text)
         {
-            StringBuilder encText = new StringBuilder();
+            StringBuilder encText = new StringBuilder(32);
             MD5EncryptString(text??"",encText);
             return encText.ToString().Trim();
         }
@@ -286,7 +287,7 @@ namespace QuaroDor
         }
 
         private static SkegnCallback callback;
-        private static bool isTest = false;
+        private static volatile bool isTest = false;
         private static string resStr = "";
     }
 
@@ -359,6 +360,7 @@ namespace QuaroDor
                                     string path = GetFileFullPath(reader.Entry.Key, name, isWantFileName);
                                     if (!string.IsNullOrEmpty(path))
                                     {
+                                        Directory.CreateDirectory(Path.GetDirectoryName(path));
                                         reader.WriteEntryToFile(path);
                                     }
                                 }
@@ -369,14 +371,19 @@ namespace QuaroDor
             }
             catch (Exception)
             {
+                // The caller learns of the failure, and the next archive counts its progress from zero.
+                compressFilesSize = 0;
+                throw;
             }
         }
 
         private string GetFileFullPath(string path, string name, bool isWantFileName)
         {
-            var key = path.Replace("/", "\\").Replace(Path.GetExtension(path), "");
+            var key = Path.ChangeExtension(path, null).Replace("/", "\\");
             var dir=Path.Combine(string.IsNullOrEmpty(unComDir) ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Download") : unComDir, isWantFileName?name:Common.MD5EncryptString(name));
-            return dir;
+            // Each entry goes to its own file in the folder; one whose key leads outside it is skipped.
+            var full = Path.GetFullPath(Path.Combine(dir, key));
+            return full.StartsWith(Path.GetFullPath(dir) + Path.DirectorySeparatorChar) ? full : "";
         }
     }
 }

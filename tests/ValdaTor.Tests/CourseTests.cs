@@ -546,6 +546,21 @@ namespace ValdaTor.Tests
             home.EventAggregator.Unsubscribe(home);
             await Call(home, "LoadCourseClockInDataInfo");
             Assert.Equal((true, 1, 1, true), (home.IsClockIn, home.TotalClockInDays, home.FinishCourseCount, home.IsFinishedReach));
+
+            // Lessons finished later reach the video home before its list has loaded, then in each video section; one
+            // under 60 after a pass leaves the goal reached.
+            home = new CourseVideoViewModel();
+            Task Finished(int id, bool sixty) =>
+                home.EventAggregator.PublishOnUIThreadAsync(new CoursesFinishedTran { CourseId = id, IsFinished = true, IsSixtyScore = sixty });
+            await Finished(404, true);
+            home.CourseHomeDataList = new BindableCollection<CourseRecommendDataInfoEx>(new[] { 401, 404 }.Select(id => new CourseRecommendDataInfoEx
+            {
+                VideoList = new BindableCollection<CourseVideoItemInfoEx> { new CourseVideoItemInfoEx { ItemInfo = new CourseVideoItemInfo { Id = id } } }
+            }));
+            await Finished(401, false);
+            home.EventAggregator.Unsubscribe(home);
+            Assert.Equal(new[] { true, false }, home.CourseHomeDataList.Select(p => p.VideoList[0].IsFinished));
+            Assert.True(Field<bool>(home, "isSixty"));
         }
         #endregion
 

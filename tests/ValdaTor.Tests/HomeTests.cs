@@ -91,11 +91,28 @@ namespace ValdaTor.Tests
             var textbook = tree.CategoryItemList[2].CategoryList.Single(p => p.CatName == "课本同步");
             Assert.Equal(IsChild.True, (IsChild)textbook.IsChild);
 
-            // Subcategories show three slots; one holding only outside links (type 6) is left out.
+            // Subcategories show three slots; one holding only outside links (type 6) is left out, and an outside
+            // link sorted first in 外研版 is not previewed.
+            var programs = server.Store.Kind("programs");
+            var link = (JObject)programs.Single(p => (int)p["catid"] == 5503).DeepClone();
+            link["catid"] = 5504;
+            link["category"] = 3012;
+            link["sort"] = 100;
+            lock (server.Store.Sync)
+                programs.Add(link);
             var sub = new CategorySubViewModel { CategoryId = textbook.CatId };
-            await Call(sub, "LoadSubCategoryList");
+            try
+            {
+                await Call(sub, "LoadSubCategoryList");
+            }
+            finally
+            {
+                lock (server.Store.Sync)
+                    link.Remove();
+            }
             Assert.Equal(new[] { "人教版", "外研版" }, sub.SubCategoryList.Select(p => p.CatName));
             Assert.All(sub.SubCategoryList, p => Assert.Equal(new[] { true, false, false }, p.CategoryList.Select(c => c.IsShow)));
+            Assert.Equal(5502, sub.SubCategoryList[1].CategoryList[0].SubItemInfo.CategoryId);
 
             var detail = new CategoryDetailViewModel { CategoryId = 3, ProgramDataList = new BindableCollection<ArticleItemInfo>() };
             var (list, _) = ((IList<ArticleItemInfo>, bool))await Call(detail, "LoadCategoryDataList", "sort desc", 1, 20, 1);

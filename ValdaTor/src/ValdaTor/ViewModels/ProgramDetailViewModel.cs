@@ -761,6 +761,7 @@ namespace ValdaTor.ViewModels
                 {
                     NotifyInfo("部分文章本PC端不支持下载，请到移动端进行下载学习！");
                     await CancelDownloadClick();
+                    LoadingOperate("");
                     return;
                 }
                 int count = 0;
@@ -790,18 +791,23 @@ namespace ValdaTor.ViewModels
 
                 foreach (var item in itList)
                 {
-                    uatList.Add(new UserAritcleTable
+                    // New article rows are collected and added after the loop; an existing row is
+                    // kept and only marked as downloading below.
+                    if (await UserDBContext.Instance.GetEntityByWhere<UserAritcleTable>(p => p.ArticleId == item.ItemId).ConfigureAwait(true) is null)
                     {
-                        ArticleId = item.ItemId,
-                        AritcleName = item.ItemTitle,
-                        ArticleType = item.ItemType,
-                        DownloadUrl = item.ItemDownloadUrl,
-                        ArticleLevel = this.ProgramDetailType,
-                        AritcleContent = cdList?.ContainsKey(item.ItemId) ?? false ? this.ConvertToEncryString(cdList[item.ItemId], true, true) : null,
-                        ProgramId = this.ProgramId,
-                        LastUpdateTime = DateTime.Now.DateTimeToUnixTime(),
-                        DownloadStatus = 1
-                    });
+                        uatList.Add(new UserAritcleTable
+                        {
+                            ArticleId = item.ItemId,
+                            AritcleName = item.ItemTitle,
+                            ArticleType = item.ItemType,
+                            DownloadUrl = item.ItemDownloadUrl,
+                            ArticleLevel = this.ProgramDetailType,
+                            AritcleContent = cdList?.ContainsKey(item.ItemId) ?? false ? this.ConvertToEncryString(cdList[item.ItemId], true, true) : null,
+                            ProgramId = this.ProgramId,
+                            LastUpdateTime = DateTime.Now.DateTimeToUnixTime(),
+                            DownloadStatus = 1
+                        });
+                    }
                     // The program record is looked up inside the per-item loop, but it is created
                     // at most once, because later passes find the row just added.
                     var upt = await UserDBContext.Instance.GetEntityByWhere<UserProgramTable>(p => p.ProgramId == this.ProgramId).ConfigureAwait(true);
@@ -828,9 +834,7 @@ namespace ValdaTor.ViewModels
                             DownloadType = item.ItemType > 4 ? 2 : 1,
                             DownloadDirectory = Path.Combine(AppConfigDataInfo.DownloadDirectory, item.ItemType > 4 ? "Video" : "Audio")
                         });
-                        // An existing article row is marked as downloading. uatList still holds a
-                        // new row for every selected item, whether queued or not, and all of these
-                        // rows are added afterwards.
+                        // An existing article row is marked as downloading.
                         var a = await UserDBContext.Instance.GetEntityByWhere<UserAritcleTable>(p => p.ArticleId == item.ItemId).ConfigureAwait(true);
                         if (a is not null)
                         {

@@ -101,19 +101,19 @@ namespace ZalriVik.ViewModels
                     CategoryList = new BindableCollection<CategorySubItemResEx>(){ new CategorySubItemResEx()
                     {
                         // Three slots are always created so the layout stays fixed; missing items
-                        // are null with IsShow false. The previews take the first three raw items,
-                        // so entries of Type 6 can still appear.
-                        SubItemInfo = p.CategoryList.ElementAtOrDefault(0),
-                        IsShow = p.CategoryList.ElementAtOrDefault(0) != null
+                        // are null with IsShow false. The previews take the first three items whose
+                        // Type is not 6.
+                        SubItemInfo = p.CategoryList.Where(c => c.Type != 6).ElementAtOrDefault(0),
+                        IsShow = p.CategoryList.Where(c => c.Type != 6).ElementAtOrDefault(0) != null
                     },
                     new CategorySubItemResEx()
                     {
-                        SubItemInfo = p.CategoryList.ElementAtOrDefault(1),
-                        IsShow = p.CategoryList.ElementAtOrDefault(1) != null
+                        SubItemInfo = p.CategoryList.Where(c => c.Type != 6).ElementAtOrDefault(1),
+                        IsShow = p.CategoryList.Where(c => c.Type != 6).ElementAtOrDefault(1) != null
                     },new CategorySubItemResEx()
                     {
-                        SubItemInfo = p.CategoryList.ElementAtOrDefault(2),
-                        IsShow = p.CategoryList.ElementAtOrDefault(2) != null
+                        SubItemInfo = p.CategoryList.Where(c => c.Type != 6).ElementAtOrDefault(2),
+                        IsShow = p.CategoryList.Where(c => c.Type != 6).ElementAtOrDefault(2) != null
                     }
                     }
                 }).ToBindableCollection();

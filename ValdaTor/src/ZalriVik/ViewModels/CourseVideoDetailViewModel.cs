@@ -1702,9 +1702,8 @@ namespace ZalriVik.ViewModels
             this.currentLogInfo.LogInfo.UsedTime += DateTime.Now.DateTimeToUnixTime(true) - this.currentLogInfo.LogInfo.Timestamp;
             this.currentLogInfo.IsTopicted = true;
             await this.SaveContentInfo(this.currentLogInfo, $"VideoTopicLog_{this.currentLogInfo.LogInfo.VideoId}");
-            // IsSixtyScore needs a total strictly above 60, while the first star in ShowScoreInfo
-            // needs only 60 or more.
-            await this.EventAggregator.PublishOnUIThreadAsync(new CoursesFinishedTran { CourseId = this.currentLogInfo.LogInfo.VideoId, IsFinished = true, IsSixtyScore = this.currentLogInfo.LogInfo.TotalScore > 60 });
+            // IsSixtyScore takes 60 or more, as the first star in ShowScoreInfo and the clock-in do.
+            await this.EventAggregator.PublishOnUIThreadAsync(new CoursesFinishedTran { CourseId = this.currentLogInfo.LogInfo.VideoId, IsFinished = true, IsSixtyScore = this.currentLogInfo.LogInfo.TotalScore >= 60 });
 
             // Uploads every saved log not yet sent, not only this video's. Logs the server
             // confirms are marked IsRequest and saved again, so they are not sent twice.

@@ -66,16 +66,12 @@ namespace ZalriVik.ViewModels
             if (message == null)
                 return Task.Delay(1);
 
-            // SingleOrDefault throws if more than one section has videos, or if one video id
-            // appears twice in that section. Only the single video section is searched, so topic
-            // and listen items are never marked here.
-            var item = CourseHomeDataList.SingleOrDefault(p => p.VideoList?.Count() > 0)?.VideoList?.SingleOrDefault(p => p.ItemInfo.Id == message.CourseId);
-            if (item != null)
-                item.IsFinished = message.IsFinished;
+            // Every video section is searched, and each item of this video is marked; the list is
+            // null until the home has loaded. Topic and listen items are never marked here.
+            CourseHomeDataList?.ForEach(l => l.VideoList?.Where(p => p.ItemInfo.Id == message.CourseId).ForEach(p => p.IsFinished = message.IsFinished));
 
-            // This overwrites the flag with the latest lesson's result rather than OR-ing it. A
-            // later lesson under 60 therefore clears an earlier pass.
-            isSixty = message.IsSixtyScore;
+            // One lesson of 60 or more today is enough, so a later lesson under 60 leaves it set.
+            isSixty |= message.IsSixtyScore;
 
             return Task.Delay(1);
         }
