@@ -793,7 +793,8 @@ namespace ValdaTor.ViewModels
                 {
                     // New article rows are collected and added after the loop; an existing row is
                     // kept and only marked as downloading below.
-                    if (await UserDBContext.Instance.GetEntityByWhere<UserAritcleTable>(p => p.ArticleId == item.ItemId).ConfigureAwait(true) is null)
+                    var a = await UserDBContext.Instance.GetEntityByWhere<UserAritcleTable>(p => p.ArticleId == item.ItemId).ConfigureAwait(true);
+                    if (a is null)
                     {
                         uatList.Add(new UserAritcleTable
                         {
@@ -835,7 +836,6 @@ namespace ValdaTor.ViewModels
                             DownloadDirectory = Path.Combine(AppConfigDataInfo.DownloadDirectory, item.ItemType > 4 ? "Video" : "Audio")
                         });
                         // An existing article row is marked as downloading.
-                        var a = await UserDBContext.Instance.GetEntityByWhere<UserAritcleTable>(p => p.ArticleId == item.ItemId).ConfigureAwait(true);
                         if (a is not null)
                         {
                             a.DownloadStatus = 1;
